@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class ButtonSendChallenge : MonoBehaviour
+{
+    private void OnClick()
+    {
+        // All challenge logic lives in the helper.
+        FacebookHelper.Instance.SendChallenge();
+    }
+}

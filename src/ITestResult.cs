@@ -1,0 +1,14 @@
+/// <summary>
+/// Read-only view of a single test's outcome.
+/// </summary>
+public interface ITestResult
+{
+    UnityTest.TestResultState ResultState { get; }
+    string Message { get; }
+    bool Executed { get; }
+    string Name { get; }
+    string FullName { get; }
+    bool IsSuccess { get; }
+    double Duration { get; }
+    string StackTrace { get; }
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The pools list is kept parallel to items by index, with null where an item has no PoolObject, so
+/// GetItemForIndex can look up a pool by the same index.
+/// </summary>
+public class PooledLootTable : LootTable
+{
+    public List<Pool> pools = new List<Pool>();
+    
+    
+    void Awake()
+    {
+        foreach (LootItem item in items)
+        {
+            PoolObject poolObject = item.transform.GetComponent<PoolObject>();
+            if (poolObject != null)
+            {
+                Pool pool = Pool.Create(poolObject, item.poolCapacity);
+                pools.Add(pool);
+            }
+            else
+            {
+                pools.Add(null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Assumes the picked item has a pool; a null entry in pools would throw here.
+    /// </summary>
+    protected override Transform GetItemForIndex(int index)
+    {
+        PoolObject instance = pools[index].Spawn(false, null);
+        return instance.transform;
+    }
+}

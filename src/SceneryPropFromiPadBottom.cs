@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SceneryPropFromiPadBottom : SceneryProp 
+{
+	protected override void OnSpawnMsg ()
+	{
+		// Fixed shift of 384, half the base layout height.
+		base.OnSpawnMsg ();
+		
+		_transform.localPosition += new Vector3(0, -384);
+	}
+}

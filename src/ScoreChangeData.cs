@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class ScoreChangeData
+{
+	public enum Source
+	{
+		CondomDispenser,
+		Enemy
+	}
+
+	public ScoreChangeData.Source source;
+
+	public int scoreDelta;
+
+	/// <summary>
+	/// Where the score change happened, kept with its source and delta.
+	/// </summary>
+	public Vector3 position;
+
+	public ScoreChangeData(ScoreChangeData.Source source, int scoreDelta, Vector3 position)
+	{
+		this.source = source;
+		this.scoreDelta = scoreDelta;
+		this.position = position;
+	}
+}
