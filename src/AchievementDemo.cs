@@ -68,6 +68,6 @@ public class AchievementDemo : MonoBehaviour
         // Unsubscribed because reauthorizing can open the session again and call this handler once
         // more.
         FacebookManager.sessionOpenedEvent -= LoggedInHandler; // prevent loop
-        AVDebug.Log("user Access token " + (string.IsNullOrEmpty(Facebook.instance.accessToken) ? "missing" : "received"));
+        AVDebug.Log("user Access token " + (string.IsNullOrEmpty(Prime31.Facebook.instance.accessToken) ? "missing" : "received"));
     }
 }

@@ -281,7 +281,7 @@ public class AchievementsManager : MonoBehaviour
         bool gotAllWeaponUpgrades = true;
         foreach (PickupType pickupType in pickupTypes)
         {
-            if (pickupType != PickupType.None && gameDataManager.GetWeaponUpgradeTypePickedUp(pickupType) == 0)
+            if (pickupType != PickupType.DefaultWeapon && gameDataManager.GetWeaponUpgradeTypePickedUp(pickupType) == 0)
             {
                 gotAllWeaponUpgrades = false;
                 break;

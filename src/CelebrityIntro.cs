@@ -86,8 +86,8 @@ public class CelebrityIntro : MonoBehaviour
 		float outroLength = 0.5f;
 		// Slides off to the right, then despawns after another outroLength once the slide
 		// finishes.
-		MyTween.MoveXTo(this, 1200f, outroLength, myCoordinateSystem: MyTween.CoordinateSystem.Local, myEase : MyTween.Ease.easeInBack,
-		                onComplete:
+		MyTween.MoveXTo(this, 1200f, outroLength, coordinateSystem: MyTween.CoordinateSystem.Local, ease : MyTween.Ease.easeInBack,
+		                OnComplete:
 		                () =>
 		                {
 							if (MenuManager._instance.playScreen.gameObject.activeSelf)
@@ -97,6 +97,6 @@ public class CelebrityIntro : MonoBehaviour
 
 							_poolObject.Despawn(outroLength);
 
-		                }, myLoop : MyTween.Loop.none, myLoopCount : int.MaxValue, finishOnDestroy : false);
+		                }, loop : MyTween.Loop.none, numOfLoops : int.MaxValue);
 	}
 }

@@ -15,11 +15,3 @@ public enum CoreNotificationType
 	ReceivedStoreProducts,
 	UpdatedRequests,
 }
-
-/// <summary>
-/// Carries no data, so listeners learn only the notification's type.
-/// </summary>
-public class CoreNotification
-{
-    // This class is here if you'd like to add more parameters to notifications
-}

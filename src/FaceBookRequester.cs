@@ -88,7 +88,7 @@ public class FaceBookRequester : MonoBehaviour
     void SessionOpenedHandler()
     {
         AVDebug.Log("Session opened logged on");
-        Facebook.instance.graphRequest("me", HTTPVerb.GET, (error, obj) =>
+        Prime31.Facebook.instance.graphRequest("me", HTTPVerb.GET, (error, obj) =>
         {
             if (error != null)
             {
@@ -147,7 +147,7 @@ public class FaceBookRequester : MonoBehaviour
     public RequestInfo[] GetRequests(Action<RequestInfo[]> completionHandler)
     {
         // The access token is put into the path as well as being sent by the plugin.
-        Facebook.instance.graphRequest(String.Format("{0}/apprequests?access_token={1}", userID, Facebook.instance.accessToken), 
+        Prime31.Facebook.instance.graphRequest(String.Format("{0}/apprequests?access_token={1}", userID, Prime31.Facebook.instance.accessToken), 
             HTTPVerb.GET, 
             (string error, object obj) =>
             {
@@ -232,7 +232,7 @@ public class FaceBookRequester : MonoBehaviour
     public void DeleteRequest(string requestID, System.Action<string, object> completeHandler)
     {
         // Deletes by posting with method=delete in the query string.
-        Facebook.instance.graphRequest(String.Format("{0}?access_token={1}&method=delete", requestID, Prime31.Facebook.instance.accessToken),
+        Prime31.Facebook.instance.graphRequest(String.Format("{0}?access_token={1}&method=delete", requestID, Prime31.Facebook.instance.accessToken),
             HTTPVerb.POST,
             completeHandler
        );
@@ -258,7 +258,7 @@ public class FaceBookRequester : MonoBehaviour
                     listOfRequest.Add(new FacebookBatchRequest(message,"delete"));
                 }
                 System.Action<string, object> actionAfterCompletion = new System.Action<string, object>(this.DeletedAllRequests);
-                Facebook.instance.graphRequestBatch(listOfRequest, actionAfterCompletion);
+                Prime31.Facebook.instance.graphRequestBatch(listOfRequest, actionAfterCompletion);
             }
        );
     }

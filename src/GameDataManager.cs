@@ -283,24 +283,24 @@ public class GameDataManager : MonoBehaviour
         _enemiesCaughtWithWeapon[enemyType][(int) hitEvent.projectile.type]++;
 
         // Increment the Total Caught for this enemy
-        _enemiesCaughtWithWeapon[enemyType][(int) PickupType.weaponTotal]++;
+        _enemiesCaughtWithWeapon[enemyType][(int) PickupType.AnyWeapon]++;
 
         // Increment the TOTAL ENEMIES CAUGHT for each weapon
-        _enemiesCaughtWithWeapon[(int) EnemyType.total][(int) PickupType.weaponTotal]++;
-        _enemiesCaughtWithWeapon[(int) EnemyType.total][(int) hitEvent.projectile.type]++;
+        _enemiesCaughtWithWeapon[(int) EnemyType.anyEnemy][(int) PickupType.AnyWeapon]++;
+        _enemiesCaughtWithWeapon[(int) EnemyType.anyEnemy][(int) hitEvent.projectile.type]++;
 
         // Special Sperm Total and by weapon
-        if (enemyType >= (int) EnemyType.bronzeSperm && enemyType <= (int) EnemyType.goldSperm)
+        if (enemyType >= (int) EnemyType.standardSperm && enemyType <= (int) EnemyType.goldSperm)
         {
-            _enemiesCaughtWithWeapon[(int) EnemyType.specialSperm][(int) PickupType.weaponTotal]++;
-            _enemiesCaughtWithWeapon[(int)EnemyType.specialSperm][(int)hitEvent.projectile.type]++;
+            _enemiesCaughtWithWeapon[(int) EnemyType.anySperm][(int) PickupType.AnyWeapon]++;
+            _enemiesCaughtWithWeapon[(int)EnemyType.anySperm][(int)hitEvent.projectile.type]++;
         }
 
         // Sperm totals and by weapon
-        if (enemyType < (int) EnemyType.bronzeSperm)
+        if (enemyType < (int) EnemyType.standardSperm)
         {
-            _enemiesCaughtWithWeapon[(int) EnemyType.sperm][(int) PickupType.weaponTotal]++;
-            _enemiesCaughtWithWeapon[(int) EnemyType.sperm][(int) hitEvent.projectile.type]++;
+            _enemiesCaughtWithWeapon[(int) EnemyType.anyVirus][(int) PickupType.AnyWeapon]++;
+            _enemiesCaughtWithWeapon[(int) EnemyType.anyVirus][(int) hitEvent.projectile.type]++;
         }
     }
 
@@ -332,7 +332,7 @@ public class GameDataManager : MonoBehaviour
         var enemy = (Enemy)note.data;
         // A wave hit is credited only to the enemy's own row under spermicideWeapon. It does not
         // touch the weaponTotal column or the aggregate rows that OnHitSomething updates.
-        _enemiesCaughtWithWeapon[(int)enemy.type][(int)PickupType.spermicideWeapon]++;
+        _enemiesCaughtWithWeapon[(int)enemy.type][(int)PickupType.SpermicidalWave]++;
 
         // This counter covers only the current wave. OnFiredSpermidicalWave sets it back to 0, so
         // the best value is the largest single wave, not a running sum.
@@ -414,7 +414,7 @@ public class GameDataManager : MonoBehaviour
 
     public int GetEnemyTypeCaught(EnemyType enemyType)
     {
-        return _enemiesCaughtWithWeapon[(int)enemyType][(int)PickupType.weaponTotal];
+        return _enemiesCaughtWithWeapon[(int)enemyType][(int)PickupType.AnyWeapon];
     }
 
     public int GetEnemyTypeCaughtWithWeapon(EnemyType enemyType, PickupType weaponType)

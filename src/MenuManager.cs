@@ -322,7 +322,7 @@ public class MenuManager : MonoBehaviour
         GameOverData data = (GameOverData)note.data;
         // A passed virus goes to the virus info screen first; every other reason goes straight to
         // the summary.
-        if (data.reason == GameOverReason.VirusPassed)
+        if (data.reason == GameOverData.Reason.VirusPassed)
         {
             VirusInfoScreen virusScreen = virusInfoScreen.GetComponent<VirusInfoScreen>();
             virusScreen.SetVirus(data.virus.type);
@@ -379,7 +379,7 @@ public class MenuManager : MonoBehaviour
         if (productId == StoreProductId.specialwave_5)
         {
             // The 5 is passed with the special-wave message for the dialog to place in its text.
-            commonInfoDialog.SetTitleAndText("purchaseSuccessful.title", "purchaseSuccessful.specialWave.text", UIWidget.Pivot.Center, 5);
+            commonInfoDialog.SetTitleAndText("purchaseSuccessful.title", "purchaseSuccessful.specialWave.text", UIWidget.Pivot.Center, new object[] { 5 });
         }
         else
         {

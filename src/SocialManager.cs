@@ -95,7 +95,7 @@ public class SocialManager : MonoBehaviour {
     #region Other methods
     void Init() {
         FacebookAndroid.init(true);
-        _userAccessToken = Facebook.instance.accessToken;
+        _userAccessToken = Prime31.Facebook.instance.accessToken;
         userID = PlayerPrefs.GetString(FACEBOOK_USER_ID_PLAYER_PREFS_KEY, null);
         _appID = PlayerPrefs.GetString(FACEBOOK_APP_ID_PLAYER_PREFS_KEY, null);
         _name = PlayerPrefs.GetString(FACEBOOK_NAME_PLAYER_PREFS_KEY, null);
@@ -129,14 +129,14 @@ public class SocialManager : MonoBehaviour {
         FacebookManager.sessionOpenedEvent -= LoggedInHandler;
         FacebookManager.loginFailedEvent -= LoginFailedHandler;
         AVDebug.Log("Login Successful");
-        _userAccessToken = Facebook.instance.accessToken;
+        _userAccessToken = Prime31.Facebook.instance.accessToken;
 
 
         StartCoroutine(LoadAppIDCoroutine((success, appID) => {
             _appID = appID;
             PlayerPrefs.SetString(FACEBOOK_APP_ID_PLAYER_PREFS_KEY, _appID);
 
-            Facebook.instance.graphRequest("me", HTTPVerb.GET, (error, obj) => {
+            Prime31.Facebook.instance.graphRequest("me", HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
                     AVDebug.LogError("Error when getting info about facebook user: " + error);
                     if (_onLoginCompleted != null) _onLoginCompleted(false, error);
@@ -178,7 +178,7 @@ public class SocialManager : MonoBehaviour {
 
     public void LoadUserInfo(string userId, Action<bool, UserInfo> onComplete) {
 
-        Facebook.instance.graphRequest(userId, HTTPVerb.GET, (error, obj) => {
+        Prime31.Facebook.instance.graphRequest(userId, HTTPVerb.GET, (error, obj) => {
             if (error != null || obj == null) {
                 if (onComplete != null) onComplete(false, null);
                 return;
@@ -210,9 +210,9 @@ public class SocialManager : MonoBehaviour {
         foreach (var userId in userIds) {
             AVDebug.Log(userId);
             batchRequests.Add(new FacebookBatchRequest(string.Format("{0}?fields=id,first_name,last_name,username&access_token={1}",
-                                                                     userId, Facebook.instance.accessToken), "get"));
+                                                                     userId, Prime31.Facebook.instance.accessToken), "get"));
         }
-        Facebook.instance.graphRequestBatch(batchRequests, (err, obj) => {
+        Prime31.Facebook.instance.graphRequestBatch(batchRequests, (err, obj) => {
             if (err != null || obj == null) {
                 if (onComplete != null) onComplete(false, null);
                 return;
@@ -337,17 +337,17 @@ public class SocialManager : MonoBehaviour {
             PopulateAchievementDictionary((isSuccessful) => {
                 foreach (var achievement in _achievementDictionary.Values) {
                     batchRequests.Add(new FacebookBatchRequest(
-                        string.Format("{0}/achievements?achievement={1}&access_token={2}", userID, achievement.url, Facebook.instance.accessToken), "delete"));
+                        string.Format("{0}/achievements?achievement={1}&access_token={2}", userID, achievement.url, Prime31.Facebook.instance.accessToken), "delete"));
                 }
-                Facebook.instance.graphRequestBatch(batchRequests, onComplete);
+                Prime31.Facebook.instance.graphRequestBatch(batchRequests, onComplete);
             });
         }
         else {
             foreach (var achievement in _achievementDictionary.Values) {
                 batchRequests.Add(new FacebookBatchRequest(
-                    string.Format("{0}/achievements?achievement={1}&access_token={2}", userID, achievement.url, Facebook.instance.accessToken), "delete"));
+                    string.Format("{0}/achievements?achievement={1}&access_token={2}", userID, achievement.url, Prime31.Facebook.instance.accessToken), "delete"));
             }
-            Facebook.instance.graphRequestBatch(batchRequests, onComplete);
+            Prime31.Facebook.instance.graphRequestBatch(batchRequests, onComplete);
         }
     }
 
@@ -356,7 +356,7 @@ public class SocialManager : MonoBehaviour {
     /// </summary>
     /// <param name="onComplete">On complete.</param>
     public void LoadAchievements(Action<bool, FaceBookUnlockedAchievement[]> onComplete) {
-        Facebook.instance.graphRequest(string.Format("{0}/achievements?access_token={1}", userID, Facebook.instance.accessToken), HTTPVerb.GET, (error, obj) => {
+        Prime31.Facebook.instance.graphRequest(string.Format("{0}/achievements?access_token={1}", userID, Prime31.Facebook.instance.accessToken), HTTPVerb.GET, (error, obj) => {
             if (error != null || obj == null) {
                 if (onComplete != null)
                     onComplete(false, null);
@@ -563,7 +563,7 @@ public class SocialManager : MonoBehaviour {
             completionHandler(false, null);
             return;
         }
-        Facebook.instance.graphRequest(string.Format("{0}/apprequests?access_token={1}", userID, Facebook.instance.accessToken),
+        Prime31.Facebook.instance.graphRequest(string.Format("{0}/apprequests?access_token={1}", userID, Prime31.Facebook.instance.accessToken),
                                        HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
                     AVDebug.LogError("Facebook Graph request error " + error);
@@ -627,7 +627,7 @@ public class SocialManager : MonoBehaviour {
             completeHandler(false);
             return;
         }
-        Facebook.instance.graphRequest(string.Format("{0}?access_token={1}&method=delete", requestID, Facebook.instance.accessToken), HTTPVerb.POST, (error, obj) => {
+        Prime31.Facebook.instance.graphRequest(string.Format("{0}?access_token={1}&method=delete", requestID, Prime31.Facebook.instance.accessToken), HTTPVerb.POST, (error, obj) => {
             if (error != null || obj == null) {
                 if (completeHandler != null)
                     completeHandler(false);
@@ -649,12 +649,12 @@ public class SocialManager : MonoBehaviour {
 
             var batchRequests = new List<FacebookBatchRequest>();
             foreach (var requestInfo in requestInfos) {
-                string url = string.Format("{0}?access_token={1}", requestInfo.requestID, Facebook.instance.accessToken);
+                string url = string.Format("{0}?access_token={1}", requestInfo.requestID, Prime31.Facebook.instance.accessToken);
                 batchRequests.Add(new FacebookBatchRequest(url, "delete"));
             }
 
             Action<string, object> onComplete = DeletedAllRequests;
-            Facebook.instance.graphRequestBatch(batchRequests, onComplete);
+            Prime31.Facebook.instance.graphRequestBatch(batchRequests, onComplete);
         });
     }
 
@@ -701,7 +701,7 @@ public class SocialManager : MonoBehaviour {
     /// <param name="page_id">Page identifier.</param>
     /// <param name="onComplete">On complete.</param>
     public void GetLikeStatus(string page_id, Action<bool> onComplete) {
-        Facebook.instance.graphRequest(string.Format("{0}/likes?target_id={1}&access_token={2}", userID, page_id, Facebook.instance.accessToken),
+        Prime31.Facebook.instance.graphRequest(string.Format("{0}/likes?target_id={1}&access_token={2}", userID, page_id, Prime31.Facebook.instance.accessToken),
                                        HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
                     if (onComplete != null) {
@@ -724,7 +724,7 @@ public class SocialManager : MonoBehaviour {
     /// </summary>
     /// <param name="onComplete">On complete.</param>
     public void GetFriends(Action<string[]> onComplete) {
-        Facebook.instance.graphRequest(string.Format("me/friends?access_token={0}", Facebook.instance.accessToken),
+        Prime31.Facebook.instance.graphRequest(string.Format("me/friends?access_token={0}", Prime31.Facebook.instance.accessToken),
                                        HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
                     if (onComplete != null) {

@@ -190,7 +190,7 @@ public class SoundManager : MonoBehaviour
 	
 	public void DumpFromPrefs()
 	{
-		Debug.Log (PlayerPrefs.GetString("audioRecording"));
+		UnityEngine.Debug.Log (PlayerPrefs.GetString("audioRecording"));
 	}
 	
 	public void LoadFromText()

@@ -1,0 +1,22 @@
+// Stand-in for Prime31's P31Error: an error the plug-in reports, with its details in userInfo.
+using System.Collections.Generic;
+
+namespace Prime31
+{
+    public class P31Error
+    {
+        public string message;
+        public Dictionary<string, object> userInfo;
+
+        public P31Error(string message, Dictionary<string, object> userInfo)
+        {
+            this.message = message;
+            this.userInfo = userInfo;
+        }
+
+        public override string ToString()
+        {
+            return message;
+        }
+    }
+}
