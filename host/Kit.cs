@@ -87,6 +87,19 @@ namespace Host
             return go;
         }
 
+        /// <summary>The first object of that name under the root, at any depth.</summary>
+        internal static Transform Find(Transform root, string name)
+        {
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+            {
+                if (t.name == name)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+
         /// <summary>A prefab: an object kept inactive under the scene's prefab holder, cloned by the pools.</summary>
         internal static GameObject Prefab(string name)
         {

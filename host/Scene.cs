@@ -37,9 +37,9 @@ namespace Host
             Managers = new GameObject("Managers");
             Managers.SetActive(false);
 
+            Play.Build();
             Menus.Build();
             Social.Build();
-            Play.Build();
             BuildManagers();
 
             Kit.Add<MenuManager>(Game, m =>

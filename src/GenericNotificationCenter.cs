@@ -56,7 +56,12 @@ public class GenericNotificationCenter<TType, TNote> where TNote : GenericNotifi
         note.data = data;
         foreach (Action<TNote> handler in list.ToArray())
         {
-            if (list.Contains(handler))
+            // A listener whose object is destroyed (its scene is gone) is dropped, not called.
+            if (handler.Target is UnityEngine.Object target && target == null)
+            {
+                list.Remove(handler);
+            }
+            else if (list.Contains(handler))
             {
                 handler(note);
             }
