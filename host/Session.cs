@@ -28,6 +28,7 @@ namespace Host
             string root = Path.GetFullPath(dataFolder ?? Environment.GetEnvironmentVariable("GAME_DATA") ?? "gamedata");
             Directory.CreateDirectory(root);
             PlayerLoop.Reset();
+            Pool.ClearAllPools();
             Prime31.SocialGraph.FilePath = Path.Combine(root, "facebook-graph.json");
             Application.persistentDataPath = Path.Combine(root, "player-" + Prime31.SocialGraph.UserId);
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -121,15 +122,16 @@ namespace Host
         }
 
         /// <summary>
-        /// The renderer's stand-in: each active screen (a ScreenBase, or a root object) with what it shows — the text of
-        /// visible labels, the visible sprites and textures, the objects a tap reaches — then the IMGUI buttons and labels.
+        /// The renderer's stand-in: each active screen (a ScreenBase, or a root object) with what it shows on the screen —
+        /// the text of visible labels, the visible sprites and textures, the objects a tap reaches — then the IMGUI
+        /// buttons and labels.
         /// </summary>
         public string Show()
         {
             StringBuilder sb = new StringBuilder();
             foreach (GameObject root in PlayerLoop.ActiveObjects().Where(g => g.transform.parent == null))
             {
-                Describe(root.transform, root.name, sb);
+                Describe(root.transform, sb);
             }
             if (GUI.shown.Count > 0)
             {
@@ -142,50 +144,70 @@ namespace Host
             return sb.ToString();
         }
 
-        private static void Describe(Transform t, string screen, StringBuilder sb)
+        // Appends the screen's header and lines when it shows anything; a screen inside it gets its own header.
+        private static void Describe(Transform screen, StringBuilder sb)
+        {
+            StringBuilder lines = new StringBuilder();
+            List<Transform> inner = new List<Transform>();
+            Collect(screen, screen, lines, inner);
+            if (lines.Length > 0)
+            {
+                sb.AppendLine("== " + screen.name + " ==").Append(lines);
+            }
+            foreach (Transform t in inner)
+            {
+                Describe(t, sb);
+            }
+        }
+
+        private static void Collect(Transform t, Transform screen, StringBuilder lines, List<Transform> inner)
         {
             if (!t.gameObject.activeInHierarchy)
             {
                 return;
             }
-            if (t.GetComponent<ScreenBase>() != null || t.parent == null)
+            if (t != screen && t.GetComponent<ScreenBase>() != null)
             {
-                screen = t.name;
-                sb.AppendLine("== " + screen + " ==");
+                inner.Add(t);
+                return;
             }
-            List<string> items = new List<string>();
-            foreach (UIWidget w in t.GetComponents<UIWidget>().Where(w => w.enabled && w.alpha > 0.01f))
+            Vector3 p = t.position;
+            if (Mathf.Abs(p.x) <= 560 && Mathf.Abs(p.y) <= 420)
             {
-                if (w is UILabel label && !string.IsNullOrEmpty(label.text))
+                List<string> items = new List<string>();
+                foreach (UIWidget w in t.GetComponents<UIWidget>().Where(w => w.enabled && w.alpha > 0.01f))
                 {
-                    items.Add("\"" + label.text.Replace("\n", " / ") + "\"");
+                    if (w is UILabel label && !string.IsNullOrEmpty(label.text))
+                    {
+                        items.Add("\"" + label.text.Replace("\n", " / ") + "\"");
+                    }
+                    else if (w is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
+                    {
+                        items.Add("[sprite " + sprite.spriteName + "]");
+                    }
+                    else if (w is UITexture texture && texture.mainTexture != null)
+                    {
+                        items.Add("[texture " + texture.mainTexture.name + "]");
+                    }
                 }
-                else if (w is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
+                Collider c = t.GetComponent<Collider>();
+                if (c != null && c.enabled && t.GetComponents<MonoBehaviour>().Any(m => PlayerLoop.HasMessage(m, "OnClick") || PlayerLoop.HasMessage(m, "OnPress")))
                 {
-                    items.Add("[sprite " + sprite.spriteName + "]");
+                    items.Insert(0, "<tap " + t.name + ">");
                 }
-                else if (w is UITexture texture && texture.mainTexture != null)
+                GUIText guiText = t.GetComponent<GUIText>();
+                if (guiText != null && guiText.enabled)
                 {
-                    items.Add("[texture " + texture.mainTexture.name + "]");
+                    items.Add("\"" + guiText.text + "\"");
                 }
-            }
-            Collider c = t.GetComponent<Collider>();
-            if (c != null && c.enabled && t.GetComponents<MonoBehaviour>().Any(m => PlayerLoop.HasMessage(m, "OnClick") || PlayerLoop.HasMessage(m, "OnPress")))
-            {
-                items.Insert(0, "<tap " + t.name + ">");
-            }
-            GUIText guiText = t.GetComponent<GUIText>();
-            if (guiText != null && guiText.enabled)
-            {
-                items.Add("\"" + guiText.text + "\"");
-            }
-            if (items.Count > 0)
-            {
-                sb.AppendLine("  " + string.Join(" ", items));
+                if (items.Count > 0)
+                {
+                    lines.AppendLine("  " + string.Join(" ", items));
+                }
             }
             foreach (Transform child in t)
             {
-                Describe(child, screen, sb);
+                Collect(child, screen, lines, inner);
             }
         }
     }

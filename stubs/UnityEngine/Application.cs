@@ -81,6 +81,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
         public static void LoadLevel(int index) { Debug.Log("LoadLevel " + index + " (one scene only here)"); }
+        public static AsyncOperation LoadLevelAsync(int index) { return new LevelLoad(index); }
         public static void Quit() { Debug.Log("Quit"); }
     }
 
@@ -239,7 +240,35 @@ namespace UnityEngine
     {
         public virtual bool isDone { get { return true; } }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
+        public virtual bool allowSceneActivation { get; set; } = true;
         public override bool keepWaiting { get { return !isDone; } }
+    }
+
+    // A level's load: with one scene only here, the level is loaded at once (held at 0.9, as Unity holds a load that may
+    // not activate yet) and its activation is logged once allowed.
+    internal sealed class LevelLoad : AsyncOperation
+    {
+        private readonly int _index;
+        private bool _activated;
+
+        internal LevelLoad(int index) { _index = index; }
+        public override bool isDone { get { return Activate(); } }
+        public override float progress { get { return Activate() ? 1f : 0.9f; } }
+        public override bool allowSceneActivation
+        {
+            get { return base.allowSceneActivation; }
+            set { base.allowSceneActivation = value; Activate(); }
+        }
+
+        private bool Activate()
+        {
+            if (allowSceneActivation && !_activated)
+            {
+                _activated = true;
+                Debug.Log("LoadLevel " + _index + " (one scene only here)");
+            }
+            return _activated;
+        }
     }
 
     public static class QualitySettings

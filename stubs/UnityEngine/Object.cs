@@ -70,6 +70,9 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) { return Clone(original, null); }
+
+        /// <summary>A copy of the object's tree that stays inactive, as a prefab loaded from a bundle is.</summary>
+        internal static GameObject CloneInactive(GameObject original) { return (GameObject)Clone(original, null, false); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Clone(original, t => { t.position = position; t.rotation = rotation; });
@@ -82,7 +85,7 @@ namespace UnityEngine
 
         // Clones the whole tree of a GameObject (or of a component's GameObject) with the serialized field values of
         // its components; references to objects inside the tree point at their clones. The clone is a root object.
-        private static Object Clone(Object original, Action<Transform> place)
+        private static Object Clone(Object original, Action<Transform> place, bool activate = true)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -103,7 +106,7 @@ namespace UnityEngine
                 }
             }
             place?.Invoke(root.transform);
-            if (source.activeSelf)
+            if (source.activeSelf && activate)
             {
                 root.SetActive(true);
             }

@@ -141,7 +141,8 @@ namespace UnityEngine
 
     /// <summary>
     /// A bundle is a text file, one asset a line: "name Type [Component ...]". A Texture2D asset is a blank
-    /// placeholder of that name; a GameObject asset is an inactive object carrying the components named.
+    /// placeholder of that name; a GameObject asset is an inactive object carrying the components named, or, when it
+    /// names none, the skin's version of the scene's object of that name: an inactive copy of it (the art isn't here).
     /// </summary>
     public sealed class AssetBundle : Object
     {
@@ -168,6 +169,13 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject))
             {
+                GameObject scene = GameObject.Find(name);
+                if (components.Length == 0 && scene != null)
+                {
+                    GameObject copy = Object.CloneInactive(scene);
+                    copy.name = name;
+                    return copy;
+                }
                 GameObject go = new GameObject(name, false);
                 foreach (string c in components)
                 {

@@ -11,7 +11,7 @@ namespace Game.Tests
     {
         public CoreTests()
         {
-            PlayerLoop.Reset();
+            Run.NewScene();
         }
 
         [Fact]

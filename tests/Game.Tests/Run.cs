@@ -15,6 +15,13 @@ namespace Game.Tests
             return Session.Start(bench, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         }
 
+        /// <summary>An empty scene: the last one's objects destroyed and its pools cleared.</summary>
+        internal static void NewScene()
+        {
+            UnityEngine.PlayerLoop.Reset();
+            Pool.ClearAllPools();
+        }
+
         /// <summary>Runs the commands, one a line, and returns what they printed.</summary>
         internal static string Type(this Session session, params string[] commands)
         {
