@@ -11,7 +11,16 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            Session session = Session.Start(args.Length > 0 ? args[0] : null);
+            Session session;
+            try
+            {
+                session = Session.Start(args.Length > 0 ? args[0] : null);
+            }
+            catch (ArgumentException e)
+            {
+                Console.Error.WriteLine(e.Message);
+                return 1;
+            }
             Console.WriteLine(session.Title + " is up. Commands: tap NAME | tap X Y | gui TEXT | touch N | wait SECONDS | show | quit");
             string line;
             while ((line = Console.ReadLine()) != null)

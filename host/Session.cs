@@ -32,10 +32,18 @@ namespace Host
             Prime31.SocialGraph.FilePath = Path.Combine(root, "facebook-graph.json");
             Application.persistentDataPath = Path.Combine(root, "player-" + Prime31.SocialGraph.UserId);
             Directory.CreateDirectory(Application.persistentDataPath);
+            WWW.serverOverride = GameServer.GameServerHost.BaseUrl ?? GameServer.GameServerHost.Start(Path.Combine(root, "gameserver.json"));
             s._log = new StreamWriter(Path.Combine(root, "game.log"), true);
             Debug.output = s._log;
-            WWW.serverOverride = GameServer.GameServerHost.BaseUrl ?? GameServer.GameServerHost.Start(Path.Combine(root, "gameserver.json"));
-            s.Title = bench == null ? Scene.Build() : Benches.Build(bench);
+            try
+            {
+                s.Title = bench == null ? Scene.Build() : Benches.Build(bench);
+            }
+            catch (ArgumentException)
+            {
+                s.Stop();
+                throw;
+            }
             PlayerLoop.Run(1f);
             return s;
         }
@@ -71,21 +79,23 @@ namespace Host
                     }
                     else
                     {
-                        GameObject target = Tappable(arg);
+                        GameObject target = PlayerLoop.ActiveObjects().FirstOrDefault(g => g.name == arg && g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled);
                         if (target == null)
                         {
-                            return "no active object named '" + arg + "'\n";
+                            return "nothing named '" + arg + "' can be tapped now\n";
                         }
                         UICamera.Tap(target);
                     }
                     PlayerLoop.Frame();
                     break;
                 case "gui":
-                    if (!GUI.shown.Contains("[button] " + arg))
+                    string button = GUI.shown.Where(b => b.StartsWith("[button] ")).Select(b => b.Substring(9)).FirstOrDefault(b => b.Trim() == arg);
+                    if (button == null)
                     {
                         return "no button '" + arg + "' on the screen\n";
                     }
-                    GUI.Click(arg);
+                    GUI.Click(button);
+                    PlayerLoop.Frame();
                     PlayerLoop.Frame();
                     break;
                 case "touch":
@@ -112,13 +122,6 @@ namespace Host
             return result + string.Concat(Debug.exceptions.Skip(errors)
                 .Select(e => e.GetType().Name + ": " + e.Message + " (" + e.StackTrace?.Split('\n')[0].Trim() + ")")
                 .GroupBy(e => e).Select(g => "error" + (g.Count() > 1 ? " x" + g.Count() : "") + ": " + g.Key + "\n"));
-        }
-
-        // The object of that name a touch would reach: active, and with an enabled collider if one has it.
-        private static GameObject Tappable(string name)
-        {
-            GameObject[] named = PlayerLoop.ActiveObjects().Where(g => g.name == name).ToArray();
-            return named.FirstOrDefault(g => g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled) ?? named.FirstOrDefault();
         }
 
         /// <summary>
@@ -171,43 +174,79 @@ namespace Host
                 inner.Add(t);
                 return;
             }
-            Vector3 p = t.position;
-            if (Mathf.Abs(p.x) <= 560 && Mathf.Abs(p.y) <= 420)
+            // A tappable object's line carries what its own children show (a button's background and caption).
+            List<string> items = new List<string>();
+            if (Tappable(t))
             {
-                List<string> items = new List<string>();
-                foreach (UIWidget w in t.GetComponents<UIWidget>().Where(w => w.enabled && w.alpha > 0.01f))
-                {
-                    if (w is UILabel label && !string.IsNullOrEmpty(label.text))
-                    {
-                        items.Add("\"" + label.text.Replace("\n", " / ") + "\"");
-                    }
-                    else if (w is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
-                    {
-                        items.Add("[sprite " + sprite.spriteName + "]");
-                    }
-                    else if (w is UITexture texture && texture.mainTexture != null)
-                    {
-                        items.Add("[texture " + texture.mainTexture.name + "]");
-                    }
-                }
-                Collider c = t.GetComponent<Collider>();
-                if (c != null && c.enabled && t.GetComponents<MonoBehaviour>().Any(m => PlayerLoop.HasMessage(m, "OnClick") || PlayerLoop.HasMessage(m, "OnPress")))
-                {
-                    items.Insert(0, "<tap " + t.name + ">");
-                }
-                GUIText guiText = t.GetComponent<GUIText>();
-                if (guiText != null && guiText.enabled)
-                {
-                    items.Add("\"" + guiText.text + "\"");
-                }
-                if (items.Count > 0)
-                {
-                    lines.AppendLine("  " + string.Join(" ", items));
-                }
+                items.Add("<tap " + t.name + ">");
+                Items(t, items, true);
+            }
+            else
+            {
+                Items(t, items, false);
+            }
+            if (items.Count > 0)
+            {
+                lines.AppendLine("  " + string.Join(" ", items));
             }
             foreach (Transform child in t)
             {
-                Collect(child, screen, lines, inner);
+                if (!Tappable(t) || Tappable(child) || child.GetComponent<ScreenBase>() != null)
+                {
+                    Collect(child, screen, lines, inner);
+                }
+            }
+        }
+
+        private static bool Tappable(Transform t)
+        {
+            Collider c = t.GetComponent<Collider>();
+            return c != null && c.enabled && t.GetComponents<MonoBehaviour>().Any(m => PlayerLoop.HasMessage(m, "OnClick") || PlayerLoop.HasMessage(m, "OnPress"));
+        }
+
+        // What the object shows where it is on the screen: visible labels, sprites and textures (and, for a tappable
+        // object, those of its children that are not tappable themselves).
+        private static void Items(Transform t, List<string> items, bool withChildren)
+        {
+            Vector3 p = t.position;
+            if (!t.gameObject.activeInHierarchy || Mathf.Abs(p.x) > 560 || Mathf.Abs(p.y) > 420)
+            {
+                return;
+            }
+            foreach (UIWidget w in t.GetComponents<UIWidget>().Where(w => w.enabled && w.alpha > 0.01f))
+            {
+                if (w is UILabel label && !string.IsNullOrEmpty(label.text))
+                {
+                    items.Add("\"" + label.text.Replace("\n", " / ") + "\"");
+                }
+                else if (w is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
+                {
+                    items.Add("[sprite " + sprite.spriteName + "]");
+                }
+                else if (w is UITexture texture && texture.mainTexture != null)
+                {
+                    items.Add("[texture " + texture.mainTexture.name + "]");
+                }
+            }
+            Renderer renderer = t.GetComponent<Renderer>();
+            if (renderer != null && renderer.enabled && renderer.sharedMaterial.mainTexture != null)
+            {
+                items.Add("[texture " + renderer.sharedMaterial.mainTexture.name + "]");
+            }
+            GUIText guiText = t.GetComponent<GUIText>();
+            if (guiText != null && guiText.enabled)
+            {
+                items.Add("\"" + guiText.text + "\"");
+            }
+            if (withChildren)
+            {
+                foreach (Transform child in t)
+                {
+                    if (!Tappable(child) && child.GetComponent<ScreenBase>() == null)
+                    {
+                        Items(child, items, true);
+                    }
+                }
             }
         }
     }

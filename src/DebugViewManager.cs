@@ -6,7 +6,7 @@ public class DebugViewManager : MonoBehaviour
     public static Action OnDebugView;
 
     bool _showDebug;
-    bool _isExpanded;
+    bool _isExpanded = true;
 
 	/// <summary>
 	/// Toggles on a frame with exactly four touches where the first one ends.

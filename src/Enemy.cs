@@ -144,8 +144,6 @@ public class Enemy : Collidable, ILevelEditorGameEntity
 			condom.CapturedEnemy( this );
 			// The collider is disabled after capture so the same enemy is not caught again.
 			GetComponent<Collider>().enabled = false;
-
-			GotHit();
 		}
 	}
 

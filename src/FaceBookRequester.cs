@@ -100,6 +100,7 @@ public class FaceBookRequester : MonoBehaviour
                 var dict = obj as Dictionary<string, object>;
 
                 userID = dict.GetValueForKey("id").ToString();                
+                IsMonitoring = true;
             }
             else
             {

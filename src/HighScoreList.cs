@@ -57,6 +57,7 @@ public class HighScoreList : MonoBehaviour
 		// Each time the screen opens it resets to the global view, which also disables the switch
 		// buttons until scores arrive.
 		SwitchToGlobalListView();		
+		StartCoroutine(RefreshScoresCoroutine());
 		if(!ConnectivityPollManager.HasInternet)
 		{
 			GenericNotificationCenter<CoreNotificationType, CoreNotification>.AddListener(OnConnectivityChange,

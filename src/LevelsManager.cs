@@ -72,6 +72,8 @@ public class LevelsManager : MonoBehaviour
 
     void OnDestroy()
     {
+        // The objectives of a level left unfinished stop listening with their manager.
+        OnGameOver(null);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnSelectNextLevel, NotificationType.SelectNextLevel);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnSelectLevelWithStageEffects, NotificationType.SelectLevelWithStageEffects);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnGameStart, NotificationType.GameStart);

@@ -13,6 +13,10 @@ public abstract class ListBase : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
+        foreach (Transform item in itemsAnchor)
+        {
+            Destroy(item.gameObject);
+        }
         if (HasItems())
         {
             listEmptyLabel.SetActive(false);

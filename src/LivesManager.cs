@@ -251,10 +251,8 @@ public class LivesManager : MonoBehaviour
 
     public void RechargeLife()
     {
-        // Adds two lives per call when below the cap, so the result can go one past the cap.
         if (Lives < MAX_RECHARGABLE_LIVES)
         {
-            Lives++;
             Lives++;
         }
     }

@@ -145,10 +145,6 @@ public class MenuManager : MonoBehaviour
 
     void Awake()
     {
-        // Runs on every load and overwrites whatever level was stored, so the level check in
-        // onAdEndedEvent reads 10 unless something else writes the key later.
-        PlayerPrefs.SetInt("Level", 10);
-
         PlayerPrefs.Save();
 
         // Assigned before CreateFSM so that CurrentState never reads a half-built instance.
@@ -513,6 +509,7 @@ public class MenuManager : MonoBehaviour
         // server time anew.
         state.AddTransition(MenuTransition.GameOver, MenuState.Playing);
         state.AddTransition(MenuTransition.SelectLevel, MenuState.ViewingLevelObjectives);
+        state.AddTransition(MenuTransition.ExitToMainMenu, MenuState.MainMenu);
         state.DoBeforeEntering += OnEnteringViewingGameOverSummaryState;
         state.DoBeforeLeaving += OnLeavingViewingGameOverSummaryState;
         _fsm.AddState(state);
@@ -862,6 +859,7 @@ public class MenuManager : MonoBehaviour
         gameOverSummaryScreen.Show();
         gameOverSummaryScreen.SetObjectives(LevelsManager.Instance.CurrentLevel, false);
         gameOverSummaryScreen.UpdateObjectivesStateForGameOverScreen();
+        GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.ShowingScoresAfterGameOver);
         AVDebug.LogWarning("OnEnteringViewingGameOverSummaryState");
         
     }

@@ -2,13 +2,9 @@ using UnityEngine;
 
 public class SoundToggle : ToggleButton
 {
-    /// <summary>
-    /// The second call overrides the first, so the icon ends up following music volume alone.
-    /// </summary>
     private void Start()
     {
         SetEnabledState(SoundManager.Instance.SfxVolume == 1f);
-        SetEnabledState(SoundManager.Instance.MusicVolume == 0.6f);
     }
 
     void OnClick()

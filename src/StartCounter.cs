@@ -18,7 +18,7 @@ public class StartCounter : MonoBehaviour
 
     private int _count;
     private UILabel _label;
-    private int _nextAnimationTick;
+    private int _nextAnimationTick = -1;
     private Vector3 originalPos;
 
     private void Awake()
@@ -91,6 +91,7 @@ public class StartCounter : MonoBehaviour
             else
             {
                 // Posted once, because the next tick no longer matches after this.
+                _nextAnimationTick = -1;
                 GenericNotificationCenter<NotificationType, Notification>.Post(
                     NotificationType.StartSpawningEnemies);
                 iTween.MoveTo(gameObject, iTween.Hash(

@@ -200,6 +200,11 @@ namespace GameServer
                 string name = last.Substring(0, last.Length - ".unity3d".Length);
                 int split = name.LastIndexOf('_');
                 string bundle = split > 0 ? GetSkinBundle(name.Substring(0, split), name.Substring(split + 1)) : null;
+                // A level's background bundle (Level<N>_Backgrounds), as the bundle loader test bench asks for.
+                if (bundle == null && name.StartsWith("Level") && name.EndsWith("_Backgrounds") && int.TryParse(name.Substring(5, split - 5), out int level) && level >= 1 && level <= 10)
+                {
+                    bundle = "texture Texture2D\n";
+                }
                 if (bundle != null)
                 {
                     (status, bytes) = (200, Encoding.UTF8.GetBytes(bundle));

@@ -200,6 +200,8 @@ namespace GameServer
                             unlocked.Add(url);
                             Save();
                         }
+                        // The server publishes the unlock to the user's Facebook achievements.
+                        Prime31.SocialGraph.Request(userId, userId + "/achievements?achievement=" + Uri.EscapeDataString(url), "POST", out _);
                         return (200, "true");
                     case "ReportFbScore":
                         if (string.IsNullOrEmpty(userId) || !HashOk(f["hash"], userId + f["score"] + FbSecret) || ParseFloat(f["score"]) == null)
@@ -208,6 +210,8 @@ namespace GameServer
                         }
                         _data.facebookScores[userId] = f["score"];
                         Save();
+                        // The server publishes the score as the user's Facebook score.
+                        Prime31.SocialGraph.Request(userId, userId + "/scores?score=" + Uri.EscapeDataString(f["score"]), "POST", out _);
                         return (200, "true");
                     default:
                         return (0, null);

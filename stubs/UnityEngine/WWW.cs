@@ -142,7 +142,8 @@ namespace UnityEngine
     /// <summary>
     /// A bundle is a text file, one asset a line: "name Type [Component ...]". A Texture2D asset is a blank
     /// placeholder of that name; a GameObject asset is an inactive object carrying the components named, or, when it
-    /// names none, the skin's version of the scene's object of that name: an inactive copy of it (the art isn't here).
+    /// names none, the skin's version of the prefab of that name the scene was built from (a prefab is kept inactive
+    /// under a holder): a copy of it, since the skin's own art isn't here.
     /// </summary>
     public sealed class AssetBundle : Object
     {
@@ -169,10 +170,10 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject))
             {
-                GameObject scene = GameObject.Find(name);
-                if (components.Length == 0 && scene != null)
+                GameObject prefab = PlayerLoop.gameObjects.FirstOrDefault(g => g.name == name && g.transform.parent != null && !g.activeInHierarchy);
+                if (components.Length == 0 && prefab != null)
                 {
-                    GameObject copy = Object.CloneInactive(scene);
+                    GameObject copy = Object.CloneInactive(prefab);
                     copy.name = name;
                     return copy;
                 }
