@@ -146,7 +146,7 @@ namespace Host
             Transform info = Kit.Element(facebook.commonInfoDialog.transform, "Panel").transform;
             facebook.commonInfoDialog.title = Kit.Label(info, "Title", "", 0, 120);
             facebook.commonInfoDialog.text = Kit.Label(info, "Text", "", 0, 20);
-            Kit.Button<ButtonMessage>(info, "ButtonInfoOk", "OK", 0, -120, b =>
+            Kit.Button<UIButtonMessage>(info, "ButtonInfoOk", "OK", 0, -120, b =>
             {
                 b.target = facebook.commonInfoDialog.gameObject;
                 b.functionName = "Hide";

@@ -106,16 +106,4 @@ namespace Host
             return Node(Scene.Prefabs, name);
         }
     }
-
-    /// <summary>A button's named message to a target (the scene's NGUI button messages, e.g. "ShowGlobalResultsMsg").</summary>
-    internal sealed class ButtonMessage : MonoBehaviour
-    {
-        public GameObject target;
-        public string functionName;
-
-        private void OnClick()
-        {
-            target.SendMessage(functionName);
-        }
-    }
 }

@@ -199,13 +199,14 @@ namespace Host
             });
             Button<ButtonMenuTransitionEvent>(virus, "ButtonVirusBack", "<", -420, 0, b => b.transition = MenuManager.MenuTransition.BackPageVirus, 90, 90);
             Button<ButtonMenuTransitionEvent>(virus, "ButtonVirusNext", ">", 420, 0, b => b.transition = MenuManager.MenuTransition.NextPageVirus, 90, 90);
-            Button<ButtonMenuTransitionEvent>(virus, "ButtonVirusContinue", "Continue", 0, -300, b => b.transition = MenuManager.MenuTransition.Continue);
+            // "ButtonContinueScore" goes on to the score without the lives check (the virus may have taken the last life);
+            // it hides the time-up screen, which is therefore awake from the start, off screen.
+            Button<ButtonMenuTransitionEvent>(virus, "ButtonContinueScore", "Continue", 0, -300, b => b.transition = MenuManager.MenuTransition.Continue);
 
-            timeUpScreen = Screen<ScreenBase>("TimeUpScreen", MenuZ);
+            timeUpScreen = Screen<ScreenBase>("TimeUpScreen", MenuZ, true, s => s.showOnStart = false);
             Transform timeUp = Kit.Element(timeUpScreen.transform, "Panel", 0, 250).transform;
             Kit.Label(timeUp, "Title", "Time's up!", 0, 50);
             Kit.Add<FinishedTransaction>(timeUpScreen.gameObject, f => f.Label = Kit.Label(timeUp, "NextLevel", ""));
-            Button<ButtonMenuTransitionEvent>(timeUpScreen.transform, "ButtonContinueScore", "Continue", 0, -300, b => b.transition = MenuManager.MenuTransition.Continue);
         }
 
         // An objectives dialog: the score row, three objective rows and the target (the rows' grandparent is the dialog).
@@ -275,19 +276,11 @@ namespace Host
 
         private static void Close(Transform parent, string name, string caption, float x, float y, ScreenBase screen)
         {
-            Kit.Button<ButtonMessage>(parent, name, caption, x, y, b => { b.target = screen.gameObject; b.functionName = "Hide"; });
+            Kit.Button<UIButtonMessage>(parent, name, caption, x, y, b => { b.target = screen.gameObject; b.functionName = "Hide"; });
         }
     }
 
     /// <summary>A store button: buys the product that its BuyLabel offers (no component of the game does this).</summary>
-    internal class BuyButton : MonoBehaviour
-    {
-        private void OnClick()
-        {
-            StoreManager.Instance.Purchase(GetComponentInChildren<BuyLabel>().productId);
-        }
-    }
-
     /// <summary>Names the level buttons that LevelSelector clones (all "ButtonLevel(Clone)") ButtonLevel1, ButtonLevel2...,
     /// so that a user can tap them by name.</summary>
     internal class LevelButtonNames : MonoBehaviour

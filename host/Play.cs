@@ -241,11 +241,11 @@ namespace Host
                 new[] { Capture(2, EnemyType.chlamydia), Capture(15, EnemyType.anySperm) },
                 new[] { Capture(3, EnemyType.anyVirus), Survive(50) },
                 new[] { Capture(2, EnemyType.herpes), Ammo(60) },
-                new[] { Capture(3, EnemyType.hiv, PickupType.Homing), Survive(60) },
+                new[] { Capture(2, EnemyType.anyVirus, PickupType.Homing), Survive(60) },
                 new[] { Capture(25, EnemyType.anySperm), Capture(5, EnemyType.anyVirus) },
-                new[] { Capture(4, EnemyType.goldSperm), Ammo(90) },
+                new[] { Capture(3, EnemyType.goldSperm), Ammo(90) },
                 new[] { Capture(5, EnemyType.anyVirus, PickupType.Rocket), Survive(80) },
-                new[] { Capture(40, EnemyType.anyEnemy), Capture(5, EnemyType.syphilis) },
+                new[] { Capture(40, EnemyType.anyEnemy), Capture(4, EnemyType.syphilis) },
             };
             return Enumerable.Range(0, 10).Select(i => new LevelMapping
             {

@@ -26,6 +26,12 @@ namespace Host
             uiRoot.SetActive(false);
             Kit.Add<UIRoot>(uiRoot);
             Kit.Add<AspectRatioFixer>(uiRoot);
+            // The reference atlas and fonts (project prefabs) that the widgets use; a skin swaps their replacements.
+            Kit.Add<ResolutionSwitchController>(uiRoot, r =>
+            {
+                r.referenceAtlases = new[] { Kit.Add<UIAtlas>(Kit.Prefab("GameAtlas")) };
+                r.referenceFonts = new[] { "ButtonFont", "TextFont", "ScoreFont" }.Select(n => Kit.Add<UIFont>(Kit.Prefab(n))).ToArray();
+            });
             UI = uiRoot.transform;
             GameObject camera = Kit.Node(UI, "Camera", 0, 0, -1000);
             Kit.Add<Camera>(camera);
@@ -132,6 +138,7 @@ namespace Host
                 s.applyingSkinProgressIndicator = Menus.progressIndicator;
                 s.sceneryAnchor = Play.sceneryAnchor;
             });
+            Kit.Add<DummyAssetBundleStoreUI>(Manager("DummyAssetBundleStoreUI"));
             Kit.Add<AnalyticsSetup>(Manager("AnalyticsSetup"));
             Kit.Add<FrameRateSetter>(Manager("FrameRateSetter"));
         }

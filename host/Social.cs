@@ -44,7 +44,7 @@ namespace Host
         // A button that sends the message to the target as NGUI's button message did.
         private static GameObject Message(Transform parent, string name, string caption, float x, float y, GameObject target, string method)
         {
-            return Kit.Button<ButtonMessage>(parent, name, caption, x, y, m =>
+            return Kit.Button<UIButtonMessage>(parent, name, caption, x, y, m =>
             {
                 m.target = target;
                 m.functionName = method;

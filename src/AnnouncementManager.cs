@@ -23,6 +23,7 @@ public class AnnouncementManager : MonoBehaviour
     {
         // Announcement notifications must carry a string as data, or the cast throws.
         string message = (string)note.data;
+        _announcementsPool = Pool.Create(announcementPrefab, 5);
 
         TextAnnouncement announcement = _announcementsPool.Spawn().GetComponent<TextAnnouncement>();
         Transform announcementTransform = announcement.transform;

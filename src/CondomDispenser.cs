@@ -195,6 +195,12 @@ public class CondomDispenser : Collidable
 				condoms.RemoveAt( i );
 			}
 		}
+
+		// Out of ammo: the level ends once the last shot has flown and no upgrade can fire.
+		if ( ammoLeft == 0 && condoms.Count == 0 && _queuedTaps.Count == 0 && _currentWeapon.type == PickupType.DefaultWeapon && fsm.CurrentStateID == DispenserState.Idle )
+		{
+			GenericNotificationCenter<NotificationType, Notification>.Post( NotificationType.TransitToGameOver, new GameOverData( GameOverData.Reason.OutOfAmmo ) );
+		}
 	}
 
 	private void Reset( Notification note )

@@ -170,7 +170,7 @@ public class Skin
 	
 	private bool IsCurrentlyApplied()
 	{
-		return PlayerPrefs.GetString( CURRENTLY_APPLIED_SKIN, "" ) == product.productId;
+		return PlayerPrefs.GetString( CURRENTLY_APPLIED_SKIN, "default" ) == product.productId;
 	}
 	
 	#region FSM states and transitions
@@ -268,7 +268,7 @@ public class Skin
 	
 	private void OnEnteringAppliedState()
 	{
-		if( PlayerPrefs.GetString( CURRENTLY_APPLIED_SKIN, "" ) == product.productId )
+		if( PlayerPrefs.GetString( CURRENTLY_APPLIED_SKIN, "default" ) == product.productId )
 			return;
 
 		PlayerPrefs.SetString( CURRENTLY_APPLIED_SKIN, product.productId );

@@ -32,7 +32,7 @@ public class PooledLootTable : LootTable
     /// </summary>
     protected override Transform GetItemForIndex(int index)
     {
-        PoolObject instance = pools[index].Spawn(false, null);
+        PoolObject instance = Pool.Create(items[index].transform.GetComponent<PoolObject>(), items[index].poolCapacity).Spawn(false, null);
         return instance.transform;
     }
 }

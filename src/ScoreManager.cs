@@ -15,8 +15,6 @@ public class ScoreManager : MonoBehaviour
 
     void Awake()
     {
-        _hitPointsBonusPool = Pool.Get(hitPointsBonusPrefab);
-
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnGameStart, NotificationType.GameStart);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnAddToScore, NotificationType.AddToScore);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnUpdateScoreLabel, NotificationType.UpdateScoreLabel);
@@ -31,6 +29,7 @@ public class ScoreManager : MonoBehaviour
 
     private void OnGameStart(Notification note)
     {
+        _hitPointsBonusPool = Pool.Get(hitPointsBonusPrefab);
         UpdateLabel();
     }
 

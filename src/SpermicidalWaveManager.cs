@@ -24,6 +24,7 @@ public class SpermicidalWaveManager : MonoBehaviour
 	private void OnFireSpermicidalWave(Notification note)
 	{
 		SoundManager.Play(SoundEvent.spermicidalWaveFire);
+		_pool = Pool.Create(spermicidalWavePrefab, 2);
 		PoolObject poolObject = _pool.Spawn();
 		// Added to the dispenser's list alongside its other CondomBase instances.
 		condomDispenser.condoms.Add(poolObject.GetComponent<CondomBase>());

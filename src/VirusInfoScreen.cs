@@ -34,6 +34,7 @@ public class VirusInfoScreen : MonoBehaviour
 
 		Texture2D t = textures[curVirese];
 		background.mainTexture = t;
+		label.text = Localization.instance.Get("virus." + (EnemyType)curVirese + ".info");
 		// Scales the background to fill the screen in NGUI units for the current resolution.
 		background.transform.localScale = new Vector3(Screen.width * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), Screen.height * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), background.transform.localScale.z);
 		Debug.Log(Screen.height+" "+Screen.dpi);		
@@ -46,6 +47,7 @@ public class VirusInfoScreen : MonoBehaviour
 		
 		Texture2D t = textures[curVirese];
 		background.mainTexture = t;
+		label.text = Localization.instance.Get("virus." + (EnemyType)curVirese + ".info");
 		background.transform.localScale = new Vector3(Screen.width * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), Screen.height * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), background.transform.localScale.z);
 		Debug.Log(Screen.height+" "+Screen.dpi);
 	}

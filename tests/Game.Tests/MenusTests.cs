@@ -167,15 +167,31 @@ namespace Game.Tests
             Assert.Contains("\"Competition rules\"", s.Type("tap ButtonHelpBack", "wait 1", "tap ButtonCompetitionInfo", "wait 1", "show"));
             Assert.Contains("== CreditsScreen ==", s.Type("tap ButtonInfoOk", "tap ButtonSettings", "wait 1", "tap ButtonCredits", "wait 1", "show"));
 
-            // A virus let through in level 3 shows its page, and costs a life.
+            // A virus let through in level 3 shows its page, and costs the last life (one taken here from the debug view).
             PlayerPrefs.SetInt("Level", 3);
-            s.Type("tap ButtonCreditsClose", "wait 1");
+            s.Type("tap ButtonCreditsClose", "touch 4", "gui Show Life Options...", "gui Remove Life", "touch 4", "wait 1");
             Play(s, 3);
             string virus = Flat(s.Type("wait 70", "show"));
             EnemyType type = Enum.Parse<EnemyType>(Regex.Match(virus, "== VirusInfoScreen == \\[texture (\\w+)\\]").Groups[1].Value);
             Assert.Contains(Localization.instance.Get("virus." + type + ".info").Replace("\n", " / "), virus);
             Assert.Contains("[texture " + (type + 1) + "]", s.Type("tap ButtonVirusNext", "show"));
-            Assert.Matches("== LivesCounterScreen == .* \"1\" \"(20:00|19:\\d\\d)\"", Flat(s.Type("tap ButtonVirusContinue", "wait 1", "show")));
+            string summary = Flat(s.Type("tap ButtonContinueScore", "wait 1", "show"));
+            Assert.Matches("== LivesCounterScreen == .* \"0\" \"(20:00|19:\\d\\d)\"", summary);
+            Assert.Contains("== GameOverSummaryScreen ==", summary);
+        }
+
+        [Fact]
+        public void ALevelWithLimitedAmmoEndsOnceTheLastShotHasFlown()
+        {
+            Session s = Run.Start();
+            PlayerPrefs.SetInt("Level", 2);
+            Play(s, 2);
+            s.Type("wait 4");
+            for (int shot = 1; shot <= 25; shot++)
+            {
+                Assert.DoesNotContain("GameOverSummaryScreen", s.Type("tap 900 300", "wait 0.3", "show"));
+            }
+            Assert.Contains("\"Level 2 failed\"", s.Type("wait 4", "show"));
         }
 
         // The seconds survived, as the pause screen shows them.
