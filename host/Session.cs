@@ -174,34 +174,35 @@ namespace Host
                 inner.Add(t);
                 return;
             }
-            // A tappable object's line carries what its own children show (a button's background and caption).
+            // A button's line carries what its own children show (its background and caption); one that a tap can't
+            // reach now (its collider is off) is named in brackets.
             List<string> items = new List<string>();
-            if (Tappable(t))
+            if (Button(t))
             {
-                items.Add("<tap " + t.name + ">");
-                Items(t, items, true);
+                items.Add(Tappable(t) ? "<tap " + t.name + ">" : "(" + t.name + ")");
             }
-            else
-            {
-                Items(t, items, false);
-            }
+            Items(t, items, Button(t));
             if (items.Count > 0)
             {
                 lines.AppendLine("  " + string.Join(" ", items));
             }
             foreach (Transform child in t)
             {
-                if (!Tappable(t) || Tappable(child) || child.GetComponent<ScreenBase>() != null)
+                if (!Button(t) || Button(child) || child.GetComponent<ScreenBase>() != null)
                 {
                     Collect(child, screen, lines, inner);
                 }
             }
         }
 
+        private static bool Button(Transform t)
+        {
+            return t.GetComponent<Collider>() != null && t.GetComponents<MonoBehaviour>().Any(m => PlayerLoop.HasMessage(m, "OnClick") || PlayerLoop.HasMessage(m, "OnPress"));
+        }
+
         private static bool Tappable(Transform t)
         {
-            Collider c = t.GetComponent<Collider>();
-            return c != null && c.enabled && t.GetComponents<MonoBehaviour>().Any(m => PlayerLoop.HasMessage(m, "OnClick") || PlayerLoop.HasMessage(m, "OnPress"));
+            return Button(t) && t.GetComponent<Collider>().enabled;
         }
 
         // What the object shows where it is on the screen: visible labels, sprites and textures (and, for a tappable
@@ -242,7 +243,7 @@ namespace Host
             {
                 foreach (Transform child in t)
                 {
-                    if (!Tappable(child) && child.GetComponent<ScreenBase>() == null)
+                    if (!Button(child) && child.GetComponent<ScreenBase>() == null)
                     {
                         Items(child, items, true);
                     }
