@@ -140,6 +140,12 @@ namespace Host
             });
             Kit.Add<DummyAssetBundleStoreUI>(Manager("DummyAssetBundleStoreUI"));
             Kit.Add<AnalyticsSetup>(Manager("AnalyticsSetup"));
+            GameObject version = Manager("VersionChecker");
+            Kit.Add<ClientUpdateNotifier>(version, n =>
+            {
+                n.versionChecker = Kit.Add<VersionChecker>(version);
+                n.commonInfoDialog = Menus.commonInfoDialog;
+            });
             Kit.Add<FrameRateSetter>(Manager("FrameRateSetter"));
         }
     }

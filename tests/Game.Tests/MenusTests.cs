@@ -194,6 +194,23 @@ namespace Game.Tests
             Assert.Contains("\"Level 2 failed\"", s.Type("wait 4", "show"));
         }
 
+        [Fact]
+        public void TheVersionCheckTellsOfANewerVersionOnTheServerOnly()
+        {
+            Assert.DoesNotContain("A new version", Run.Start().Type("wait 1", "show"));
+            GameServer.GameServerHost.Version = "1.5";
+            GameServer.GameServerHost.WhatsNew = "Ten new levels";
+            try
+            {
+                Assert.Contains("\"A new version is out\" \"Version 1.5 is available in the store. / Ten new levels\"", Flat(Run.Start().Type("wait 1", "show")));
+            }
+            finally
+            {
+                GameServer.GameServerHost.Version = "1.0";
+                GameServer.GameServerHost.WhatsNew = "";
+            }
+        }
+
         // The seconds survived, as the pause screen shows them.
         private static int Survived(string shown)
         {
