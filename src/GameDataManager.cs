@@ -75,7 +75,7 @@ public class GameDataManager : MonoBehaviour
     {
         get
         {
-            // These are only the three special types. It does not read the specialSperm aggregate
+            // These are only the three special types. It does not read the anySperm aggregate
             // slot, which OnEnemyGoneThrough fills only if that value is posted.
             return
                 GetEnemyTypeGoneThrough(EnemyType.bronzeSperm) +
@@ -172,8 +172,8 @@ public class GameDataManager : MonoBehaviour
     {
         if (GUILayout.Button("Fake Game Data for Simulating Achievements"))
         {
-            // This applies to every EnemyType row, including the total and aggregate rows. Only
-            // the first weapon column is set, so weaponTotal stays unchanged.
+            // This applies to every EnemyType row, including the any* aggregate rows. Only the
+            // first weapon column is set, so AnyWeapon stays unchanged.
             EnemyType[] enemyTypes = (EnemyType[]) Enum.GetValues(typeof (EnemyType));
             foreach (EnemyType enemyType in enemyTypes)
             {
@@ -276,10 +276,10 @@ public class GameDataManager : MonoBehaviour
         var enemyType = (int) hitEnemy.type;
 
         // Each hit is counted in up to six cells: the enemy's own row (by weapon and in the
-        // weaponTotal column), the total row, and either the specialSperm or the sperm aggregate
-        // row. For example, a goldSperm hit by the rocket adds 1 to [goldSperm][rocket],
-        // [goldSperm][weaponTotal], [total][weaponTotal], [total][rocket],
-        // [specialSperm][weaponTotal] and [specialSperm][rocket].
+        // AnyWeapon column), the anyEnemy row, and either the anySperm or the anyVirus aggregate
+        // row. For example, a goldSperm hit by the rocket adds 1 to [goldSperm][Rocket],
+        // [goldSperm][AnyWeapon], [anyEnemy][AnyWeapon], [anyEnemy][Rocket],
+        // [anySperm][AnyWeapon] and [anySperm][Rocket].
         _enemiesCaughtWithWeapon[enemyType][(int) hitEvent.projectile.type]++;
 
         // Increment the Total Caught for this enemy
@@ -289,14 +289,14 @@ public class GameDataManager : MonoBehaviour
         _enemiesCaughtWithWeapon[(int) EnemyType.anyEnemy][(int) PickupType.AnyWeapon]++;
         _enemiesCaughtWithWeapon[(int) EnemyType.anyEnemy][(int) hitEvent.projectile.type]++;
 
-        // Special Sperm Total and by weapon
+        // Sperm total and by weapon
         if (enemyType >= (int) EnemyType.standardSperm && enemyType <= (int) EnemyType.goldSperm)
         {
             _enemiesCaughtWithWeapon[(int) EnemyType.anySperm][(int) PickupType.AnyWeapon]++;
             _enemiesCaughtWithWeapon[(int)EnemyType.anySperm][(int)hitEvent.projectile.type]++;
         }
 
-        // Sperm totals and by weapon
+        // Virus total and by weapon
         if (enemyType < (int) EnemyType.standardSperm)
         {
             _enemiesCaughtWithWeapon[(int) EnemyType.anyVirus][(int) PickupType.AnyWeapon]++;
@@ -330,8 +330,8 @@ public class GameDataManager : MonoBehaviour
     void OnSpermHitBySpermicidalWave(Notification note)
     {
         var enemy = (Enemy)note.data;
-        // A wave hit is credited only to the enemy's own row under spermicideWeapon. It does not
-        // touch the weaponTotal column or the aggregate rows that OnHitSomething updates.
+        // A wave hit is credited only to the enemy's own row under SpermicidalWave. It does not
+        // touch the AnyWeapon column or the aggregate rows that OnHitSomething updates.
         _enemiesCaughtWithWeapon[(int)enemy.type][(int)PickupType.SpermicidalWave]++;
 
         // This counter covers only the current wave. OnFiredSpermidicalWave sets it back to 0, so

@@ -28,7 +28,8 @@ public class PooledLootTable : LootTable
     }
 
     /// <summary>
-    /// Assumes the picked item has a pool; a null entry in pools would throw here.
+    /// The item's pool is looked up again each time, because applying a skin rebuilds the pools;
+    /// an item without a PoolObject would throw here.
     /// </summary>
     protected override Transform GetItemForIndex(int index)
     {

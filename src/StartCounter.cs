@@ -90,7 +90,7 @@ public class StartCounter : MonoBehaviour
             }
             else
             {
-                // Posted once, because the next tick no longer matches after this.
+                // Posted once: the countdown is disarmed until the next celebrity leaves.
                 _nextAnimationTick = -1;
                 GenericNotificationCenter<NotificationType, Notification>.Post(
                     NotificationType.StartSpawningEnemies);
