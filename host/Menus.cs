@@ -168,7 +168,7 @@ namespace Host
         {
             pausedScreen = Dialog("PausedScreen", "Paused");
             Button<ButtonMenuTransitionEvent>(pausedScreen.transform, "ButtonResume", "Resume", -150, -280, b => b.transition = MenuManager.MenuTransition.Continue);
-            ExitButton(pausedScreen.transform, 150, -280);
+            ExitButton(pausedScreen.transform, 150, -280, true);
 
             gameOverSummaryScreen = Dialog("GameOverSummaryScreen", "");
             Transform summary = gameOverSummaryScreen.transform;
@@ -187,7 +187,7 @@ namespace Host
             gameOverSummaryScreen.starsSummary = stars.GetComponent<StarsSummary>();
             // From the summary, GameOver plays the current level again: the next one after a win.
             Button<LifeCheckerButton>(summary, "ButtonReplay", "Play", -150, -280, b => b.transition = MenuManager.MenuTransition.GameOver);
-            ExitButton(summary, 150, -280);
+            ExitButton(summary, 150, -280, false);
 
             virusInfoScreen = Screen<ScreenBase>("VirusInfoScreen", MenuZ);
             Transform virus = virusInfoScreen.transform;
@@ -237,10 +237,14 @@ namespace Host
             });
         }
 
-        // Quitting to the main menu costs a life (InMainMenu), after the transition has been asked for.
-        private static void ExitButton(Transform screen, float x, float y)
+        // Quitting a running game to the main menu costs a life (InMainMenu), after the transition has been asked for.
+        private static void ExitButton(Transform screen, float x, float y, bool quitsAGame)
         {
-            Kit.Add<InMainMenu>(Button<ButtonMenuTransitionEvent>(screen, "ButtonExit", "Main menu", x, y, b => b.transition = MenuManager.MenuTransition.ExitToMainMenu).gameObject);
+            GameObject button = Button<ButtonMenuTransitionEvent>(screen, "ButtonExit", "Main menu", x, y, b => b.transition = MenuManager.MenuTransition.ExitToMainMenu).gameObject;
+            if (quitsAGame)
+            {
+                Kit.Add<InMainMenu>(button);
+            }
         }
 
         private static T Screen<T>(string name, float z, bool showing = false, Action<T> setup = null) where T : ScreenBase
