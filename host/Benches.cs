@@ -112,8 +112,7 @@ namespace Host
         // loading label, the loader of the next level, and the Facebook login started there.
         private static void Loading()
         {
-            Manager<SoundManager>(s => s.soundConfigs = Enum.GetValues(typeof(SoundEvent)).Cast<SoundEvent>()
-                .Select(e => new SoundConfig { soundEvent = e, clip = new AudioClip { name = e.ToString() } }).ToArray());
+            Scene.Sounds(Kit.Node(_bench, "SoundManager"));
             FacebookHelper facebook = Social();
             GameObject prefabs = Kit.Node(_bench, "Prefabs");
             prefabs.SetActive(false);
@@ -138,19 +137,8 @@ namespace Host
             Transform bar = Kit.Node(screen, "ProgressBar", -317, -300).transform;
             Kit.Add<LoadingProgressSperm>(Kit.Sprite(bar, "ProgressSperm", "progressSperm").gameObject);
             Kit.Add<FadeOutLoading>(Kit.Label(screen, "LoadingLabel", "Loading...", 0, -250).gameObject);
-            facebook.progressIndicator = Kit.Screen<ScreenBase>(screen, "ProgressIndicator", true, p => p.showOnStart = false);
-            Transform spinner = Kit.Element(facebook.progressIndicator.transform, "Spinner", 0, 0, true).transform;
-            Kit.Sprite(spinner, "Sprite", "spinner");
-            Kit.Label(spinner, "Label", "Please wait...", 0, -60);
-            facebook.commonInfoDialog = Kit.Screen<CommonInfoDialog>(screen, "CommonInfoDialog", false);
-            Transform info = Kit.Element(facebook.commonInfoDialog.transform, "Panel").transform;
-            facebook.commonInfoDialog.title = Kit.Label(info, "Title", "", 0, 120);
-            facebook.commonInfoDialog.text = Kit.Label(info, "Text", "", 0, 20);
-            Kit.Button<UIButtonMessage>(info, "ButtonInfoOk", "OK", 0, -120, b =>
-            {
-                b.target = facebook.commonInfoDialog.gameObject;
-                b.functionName = "Hide";
-            });
+            facebook.progressIndicator = Menus.ProgressIndicator(screen, 0);
+            facebook.commonInfoDialog = Menus.InfoDialog(screen, 0);
             Manager<NextLevelLoader>(l => l.fadeOutTime = 2f);
             Manager<LoadFacebookInOtherScene>();
         }

@@ -66,6 +66,16 @@ namespace Host
             return Add(go, setup);
         }
 
+        /// <summary>A button that sends the message to the target, as NGUI's UIButtonMessage did.</summary>
+        internal static GameObject Message(Transform parent, string name, string caption, float x, float y, GameObject target, string method)
+        {
+            return Button<UIButtonMessage>(parent, name, caption, x, y, m =>
+            {
+                m.target = target;
+                m.functionName = method;
+            }).gameObject;
+        }
+
         /// <summary>A screen: a ScreenBase under the parent. A screen not showing at start is built inactive and shows
         /// itself once its first Show has activated it.</summary>
         internal static T Screen<T>(Transform parent, string name, bool showing, Action<T> setup = null) where T : ScreenBase

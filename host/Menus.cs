@@ -18,19 +18,9 @@ namespace Host
 
         internal static void Build()
         {
-            // Popups first: the menu buttons refer to them. The progress indicator is awake from the start (its elements
-            // waiting off screen), since the scores list hides it before anything has shown it.
-            progressIndicator = Screen<ScreenBase>("ProgressIndicator", PopupZ, true, s => s.showOnStart = false);
-            Transform spinner = Kit.Element(progressIndicator.transform, "Spinner", 0, 0, true).transform;
-            Kit.Sprite(spinner, "Sprite", "spinner");
-            Kit.Label(spinner, "Label", "Please wait...", 0, -60);
-
-            commonInfoDialog = Screen<CommonInfoDialog>("CommonInfoDialog", PopupZ);
-            Transform info = Kit.Element(commonInfoDialog.transform, "Panel").transform;
-            Kit.Sprite(info, "Background", "dialog_background");
-            commonInfoDialog.title = Kit.Label(info, "Title", "", 0, 120);
-            commonInfoDialog.text = Kit.Label(info, "Text", "", 0, 20);
-            Close(info, "ButtonInfoOk", "OK", 0, -120, commonInfoDialog);
+            // Popups first: the menu buttons refer to them.
+            progressIndicator = ProgressIndicator(Scene.UI, PopupZ);
+            commonInfoDialog = InfoDialog(Scene.UI, PopupZ);
 
             ScreenBase credits = Screen<ScreenBase>("CreditsScreen", DialogZ);
             Transform creditsPanel = Kit.Element(credits.transform, "Panel").transform;
@@ -84,6 +74,30 @@ namespace Host
             ScreenBase toast = Screen<ScreenBase>("NotificationToast", PopupZ, true, s => s.showOnStart = false);
             Kit.Label(Kit.Element(toast.transform, "Panel", 0, 200).transform, "Text", "");
             Kit.Add<GenericUINotification>(toast.gameObject);
+        }
+
+        // The progress indicator is awake from the start (its elements waiting off screen), since the scores list hides it
+        // before anything has shown it.
+        internal static ScreenBase ProgressIndicator(Transform parent, float z)
+        {
+            ScreenBase indicator = Kit.Screen<ScreenBase>(parent, "ProgressIndicator", true, s => s.showOnStart = false);
+            indicator.transform.localPosition = new Vector3(0, 0, z);
+            Transform spinner = Kit.Element(indicator.transform, "Spinner", 0, 0, true).transform;
+            Kit.Sprite(spinner, "Sprite", "spinner");
+            Kit.Label(spinner, "Label", "Please wait...", 0, -60);
+            return indicator;
+        }
+
+        internal static CommonInfoDialog InfoDialog(Transform parent, float z)
+        {
+            CommonInfoDialog dialog = Kit.Screen<CommonInfoDialog>(parent, "CommonInfoDialog", false);
+            dialog.transform.localPosition = new Vector3(0, 0, z);
+            Transform info = Kit.Element(dialog.transform, "Panel").transform;
+            Kit.Sprite(info, "Background", "dialog_background");
+            dialog.title = Kit.Label(info, "Title", "", 0, 120);
+            dialog.text = Kit.Label(info, "Text", "", 0, 20);
+            Close(info, "ButtonInfoOk", "OK", 0, -120, dialog);
+            return dialog;
         }
 
         // The store: the packs with their prices and the video that gives waves; it closes when a purchase succeeds.
@@ -247,7 +261,7 @@ namespace Host
             }
         }
 
-        private static T Screen<T>(string name, float z, bool showing = false, Action<T> setup = null) where T : ScreenBase
+        internal static T Screen<T>(string name, float z, bool showing = false, Action<T> setup = null) where T : ScreenBase
         {
             T screen = Kit.Screen(Scene.UI, name, showing, setup);
             screen.transform.localPosition = new Vector3(0, 0, z);
@@ -255,7 +269,7 @@ namespace Host
         }
 
         /// <summary>A button that slides in and out with its screen.</summary>
-        private static T Button<T>(Transform screen, string name, string caption, float x, float y, Action<T> setup = null, float width = 240, float height = 90)
+        internal static T Button<T>(Transform screen, string name, string caption, float x, float y, Action<T> setup = null, float width = 240, float height = 90)
             where T : Component
         {
             T button = Kit.Button(screen, name, caption, x, y, setup, width, height);
@@ -280,11 +294,10 @@ namespace Host
 
         private static void Close(Transform parent, string name, string caption, float x, float y, ScreenBase screen)
         {
-            Kit.Button<UIButtonMessage>(parent, name, caption, x, y, b => { b.target = screen.gameObject; b.functionName = "Hide"; });
+            Kit.Message(parent, name, caption, x, y, screen.gameObject, "Hide");
         }
     }
 
-    /// <summary>A store button: buys the product that its BuyLabel offers (no component of the game does this).</summary>
     /// <summary>Names the level buttons that LevelSelector clones (all "ButtonLevel(Clone)") ButtonLevel1, ButtonLevel2...,
     /// so that a user can tap them by name.</summary>
     internal class LevelButtonNames : MonoBehaviour

@@ -177,8 +177,8 @@ namespace Host
             Kit.Add<StartCounter>(counter);
             // After a replay whose catches differ from the recording's, over whatever screen follows.
             GameObject cheated = Kit.Node(Scene.UI, "PlayerCheated", 0, 330, -60);
-            Kit.Label(cheated.transform, "PlayerCheatedLabel", "");
-            Kit.Add<PlayerCheatedDisplay>(cheated, d => d.label = cheated.transform.Find("PlayerCheatedLabel").gameObject);
+            GameObject cheatedLabel = Kit.Label(cheated.transform, "PlayerCheatedLabel", "").gameObject;
+            Kit.Add<PlayerCheatedDisplay>(cheated, d => d.label = cheatedLabel);
         }
 
         // On Scene.Game beside MenuManager: the managers of a played level.

@@ -90,6 +90,13 @@ namespace Host
             return "The game";
         }
 
+        // The sound manager with a clip, named after it, for every sound event (the loading scene has one too).
+        internal static SoundManager Sounds(GameObject go)
+        {
+            return Kit.Add<SoundManager>(go, s => s.soundConfigs = Enum.GetValues(typeof(SoundEvent)).Cast<SoundEvent>()
+                .Select(e => new SoundConfig { soundEvent = e, clip = new AudioClip { name = e.ToString() } }).ToArray());
+        }
+
         private static GameObject Manager(string name)
         {
             return Kit.Node(Managers.transform, name);
@@ -98,8 +105,7 @@ namespace Host
         // The singletons that live across scenes, each on its own object as in the editor.
         private static void BuildManagers()
         {
-            Kit.Add<SoundManager>(Manager("SoundManager"), s => s.soundConfigs = Enum.GetValues(typeof(SoundEvent)).Cast<SoundEvent>()
-                .Select(e => new SoundConfig { soundEvent = e, clip = new AudioClip { name = e.ToString() } }).ToArray());
+            Sounds(Manager("SoundManager"));
             GameObject music = Manager("MusicManager");
             Kit.Add<MusicManager>(music, m =>
             {

@@ -34,23 +34,6 @@ namespace Host
             BuildBadges();
         }
 
-        private static T Screen<T>(string name, float z) where T : ScreenBase
-        {
-            T screen = Kit.Screen<T>(Scene.UI, name, false, s => s.showOnStart = true);
-            screen.transform.localPosition = new Vector3(0, 0, z);
-            return screen;
-        }
-
-        // A button that sends the message to the target as NGUI's button message did.
-        private static GameObject Message(Transform parent, string name, string caption, float x, float y, GameObject target, string method)
-        {
-            return Kit.Button<UIButtonMessage>(parent, name, caption, x, y, m =>
-            {
-                m.target = target;
-                m.functionName = method;
-            }).gameObject;
-        }
-
         private static GameObject Transition(Transform parent, string name, string caption, float x, float y, MenuManager.MenuTransition transition)
         {
             return Kit.Button<ButtonMenuTransitionEvent>(parent, name, caption, x, y, b => b.transition = transition).gameObject;
@@ -58,7 +41,7 @@ namespace Host
 
         private static void BuildScoresScreen()
         {
-            ScreenBase screen = Screen<ScreenBase>("ScoresScreen", -20);
+            ScreenBase screen = Menus.Screen<ScreenBase>("ScoresScreen", -20);
             scoresScreen = screen;
             Transform t = screen.transform;
             // The avatars and rings line up leftwards from the screen's right edge; the list scrolls by moving the anchor.
@@ -96,10 +79,10 @@ namespace Host
             list.anchor = avatars;
             list.title = title;
             list.progressIndicator = Menus.progressIndicator;
-            list.buttonFacebook = Message(top, "ButtonFriendsScores", "Friends", 380, 0, screen.gameObject, "ShowFacebookResultsMsg");
-            list.buttonGlobal = Message(top, "ButtonWorldScores", "World", 380, 0, screen.gameObject, "ShowGlobalResultsMsg");
-            list.buttonMe = Message(top, "ButtonMe", "Me", -380, 0, screen.gameObject, "FocusOnPlayerAvatarMsg");
-            list.buttonTop10 = Message(top, "ButtonTop10", "Top 10", -380, 0, screen.gameObject, "FocusBackOnTop10Msg");
+            list.buttonFacebook = Kit.Message(top, "ButtonFriendsScores", "Friends", 380, 0, screen.gameObject, "ShowFacebookResultsMsg");
+            list.buttonGlobal = Kit.Message(top, "ButtonWorldScores", "World", 380, 0, screen.gameObject, "ShowGlobalResultsMsg");
+            list.buttonMe = Kit.Message(top, "ButtonMe", "Me", -380, 0, screen.gameObject, "FocusOnPlayerAvatarMsg");
+            list.buttonTop10 = Kit.Message(top, "ButtonTop10", "Top 10", -380, 0, screen.gameObject, "FocusBackOnTop10Msg");
             Pooled(list.avatarPrefab, 20);
             Pooled(screen.GetComponent<RingsManager>().ringPrefab, 6);
         }
@@ -107,9 +90,7 @@ namespace Host
         // The pooled prefabs join the scene's pre-pooler (one for the whole scene: a skin change rebuilds every pool).
         private static void Pooled(PoolObject prefab, int quantity)
         {
-            PrePooler prePooler = new[] { Scene.Game, Scene.Managers, Scene.UI.gameObject }
-                .SelectMany(g => g.GetComponentsInChildren<PrePooler>(true)).FirstOrDefault()
-                ?? Kit.Add<PrePooler>(Scene.Game, p => p.prePools = new PrePooler.PrePoolInfo[0]);
+            PrePooler prePooler = Scene.Game.GetComponent<PrePooler>();
             prePooler.prePools = prePooler.prePools.Append(new PrePooler.PrePoolInfo { prefab = prefab, quantity = quantity }).ToArray();
         }
 
@@ -153,7 +134,7 @@ namespace Host
         // A list screen: its title, the rows' anchor, the empty-list label and the way back to the main menu.
         private static ScreenBase List<T>(string name, string caption, string empty, string back, System.Action<T> setup) where T : ListBase
         {
-            ScreenBase screen = Screen<ScreenBase>(name, -20);
+            ScreenBase screen = Menus.Screen<ScreenBase>(name, -20);
             Transform t = screen.transform;
             Kit.Label(Kit.Element(t, "Top", 0, 330).transform, "Title", caption);
             Transform panel = Kit.Element(t, "Items", 0, 100).transform;
@@ -172,8 +153,8 @@ namespace Host
         private static ChallengeRequestItem ChallengeRequestItemPrefab()
         {
             GameObject item = Kit.Prefab("ChallengeRequestItem");
-            Message(item.transform, "ButtonAccept", "Accept", 250, 0, item, "OnAcceptButtonMsg");
-            Message(item.transform, "ButtonDecline", "Decline", 250, -60, item, "OnDeclineButtonMsg");
+            Kit.Message(item.transform, "ButtonAccept", "Accept", 250, 0, item, "OnAcceptButtonMsg");
+            Kit.Message(item.transform, "ButtonDecline", "Decline", 250, -60, item, "OnDeclineButtonMsg");
             return Kit.Add<ChallengeRequestItem>(item, c =>
             {
                 c.avatar = Kit.Texture(item.transform, "Picture", "anonymous avatar", -350, 0);
@@ -200,7 +181,7 @@ namespace Host
         private static T LifeItem<T>(string name, string action) where T : LifeBankItem
         {
             GameObject item = Kit.Prefab(name);
-            GameObject button = Message(item.transform, "ButtonLife", action, 250, 0, item, "OnButtonMsg");
+            GameObject button = Kit.Message(item.transform, "ButtonLife", action, 250, 0, item, "OnButtonMsg");
             return Kit.Add<T>(item, l =>
             {
                 l.avatar = Kit.Texture(item.transform, "Picture", "anonymous avatar", -350, 0);
@@ -211,20 +192,20 @@ namespace Host
 
         private static void BuildDialogs()
         {
-            ScreenBase whoWon = Screen<ScreenBase>("WhoWonChallengeScreen", -50);
+            ScreenBase whoWon = Menus.Screen<ScreenBase>("WhoWonChallengeScreen", -50);
             whoWonChallengeScreen = whoWon;
             Transform panel = Kit.Element(whoWon.transform, "Panel").transform;
             Kit.Label(panel, "Title", "Challenge over", 0, 150);
             ResultItem<WhoWonChallengeScreen>(whoWon.gameObject, panel);
-            Message(panel, "ButtonOk", "OK", -150, -150, whoWon.gameObject, "OnOkButtonMsg");
-            Message(panel, "ButtonShare", "Share", 150, -150, whoWon.gameObject, "OnShareButtonMsg");
+            Kit.Message(panel, "ButtonOk", "OK", -150, -150, whoWon.gameObject, "OnOkButtonMsg");
+            Kit.Message(panel, "ButtonShare", "Share", 150, -150, whoWon.gameObject, "OnShareButtonMsg");
 
-            FacebookLoginRequiredDialog login = Screen<FacebookLoginRequiredDialog>("FacebookLoginRequiredDialog", -50);
+            FacebookLoginRequiredDialog login = Menus.Screen<FacebookLoginRequiredDialog>("FacebookLoginRequiredDialog", -50);
             facebookLoginRequiredScreen = login;
             panel = Kit.Element(login.transform, "Panel").transform;
             Kit.Label(panel, "Text", "Log in to Facebook to play with your friends.", 0, 80);
-            Message(panel, "ButtonLogin", "Log in", -150, -80, login.gameObject, "OnLoginButtonMsg");
-            Message(panel, "ButtonLoginClose", "Close", 150, -80, login.gameObject, "Hide");
+            Kit.Message(panel, "ButtonLogin", "Log in", -150, -80, login.gameObject, "OnLoginButtonMsg");
+            Kit.Message(panel, "ButtonLoginClose", "Close", 150, -80, login.gameObject, "Hide");
 
             popupAnchor = Kit.Node(Scene.UI, "PopupAnchor", 0, 0, -60).transform;
             GameObject popup = Kit.Prefab("UnlockedAchievementPopup");
@@ -236,7 +217,7 @@ namespace Host
                 p.title = Kit.Label(panel, "Title", "", 0, 60);
                 p.description = Kit.Label(panel, "Description", "", 0, 0);
             });
-            Message(panel, "ButtonAchievementOk", "OK", 0, -100, popup, "OnButtonOKMessage");
+            Kit.Message(panel, "ButtonAchievementOk", "OK", 0, -100, popup, "OnButtonOKMessage");
         }
 
         // The badges on the main menu's Facebook buttons and the send-challenge button of the game-over summary.
@@ -251,9 +232,7 @@ namespace Host
             Badge<MessageCenterNotificationsCounter>("MessageCenter", (c, l) => c.notificationCount = l);
 
             Transform summary = Menus.gameOverSummaryScreen.transform;
-            Transform send = Kit.Find(summary, "ButtonSendChallenge")
-                ?? Kit.Button<UIElementTransition>(summary, "ButtonSendChallenge", "Challenge", 400, -280, e => e.hiddenPosition = new Vector3(400, -280, 0) + Kit.Offscreen).transform;
-            Kit.Add<ButtonSendChallenge>(send.gameObject);
+            Menus.Button<ButtonSendChallenge>(summary, "ButtonSendChallenge", "Challenge", 400, -280);
         }
 
         private static void Badge<T>(string button, System.Action<T, UILabel> setup) where T : Component

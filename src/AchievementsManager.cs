@@ -275,7 +275,7 @@ public class AchievementsManager : MonoBehaviour
 
         // Did you get all weapon upgrades?
         GameDataManager gameDataManager = GameDataManager.Instance;
-        // Requires at least one pickup of every PickupType apart from None. Adding a new enum
+        // Requires at least one pickup of every PickupType apart from DefaultWeapon. Adding a new enum
         // value makes this harder to reach.
         PickupType[] pickupTypes = (PickupType[])Enum.GetValues(typeof(PickupType));
         bool gotAllWeaponUpgrades = true;

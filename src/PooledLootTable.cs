@@ -33,7 +33,8 @@ public class PooledLootTable : LootTable
     /// </summary>
     protected override Transform GetItemForIndex(int index)
     {
-        PoolObject instance = Pool.Create(items[index].transform.GetComponent<PoolObject>(), items[index].poolCapacity).Spawn(false, null);
+        pools[index] = Pool.Create(items[index].transform.GetComponent<PoolObject>(), items[index].poolCapacity);
+        PoolObject instance = pools[index].Spawn(false, null);
         return instance.transform;
     }
 }

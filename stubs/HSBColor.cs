@@ -5,9 +5,9 @@ using UnityEngine;
 public struct HSBColor
 {
     public float h;
-    public float s;
-    public float b;
-    public float a;
+    internal float s;
+    internal float b;
+    internal float a;
 
     public HSBColor(Color color)
     {

@@ -8,7 +8,7 @@ namespace Facebook.MiniJSON
     {
         // Objects as Dictionary<string, object>, arrays as List<object>, whole numbers as long, others as double;
         // null when the text is not JSON.
-        public static object Deserialize(string json)
+        internal static object Deserialize(string json)
         {
             try
             {
@@ -23,7 +23,7 @@ namespace Facebook.MiniJSON
             }
         }
 
-        public static string Serialize(object obj)
+        internal static string Serialize(object obj)
         {
             return JsonSerializer.Serialize(obj, obj == null ? typeof(object) : obj.GetType());
         }

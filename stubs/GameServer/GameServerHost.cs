@@ -21,19 +21,17 @@ namespace GameServer
         /// <summary>
         /// The Facebook app id GetAppID.php answers; the achievement definitions carry it as application.id.
         /// </summary>
-        public const string AppId = "100000000000001";
+        internal const string AppId = "100000000000001";
 
         /// <summary>
-        /// What version.php announces: the server version, whether the update is forced, the what's-new text.
+        /// What version.php announces: the server version and the what's-new text (the update is never forced).
         /// </summary>
         public static string Version = "1.0";
-        public static bool ForceUpdate;
         public static string WhatsNew = string.Empty;
 
         static readonly string[] Skins = { "default", "skin001", "skin002" };
         static readonly Dictionary<int, byte[]> _pictures = new Dictionary<int, byte[]>();
         static HttpListener _listener;
-        static Thread _thread;
         static GameStore _store;
 
         public static string BaseUrl { get; private set; }
@@ -44,7 +42,6 @@ namespace GameServer
         /// </summary>
         public static string Start(string dataFile)
         {
-            Stop();
             _store = new GameStore(dataFile);
             for (int attempt = 0; ; attempt++)
             {
@@ -67,31 +64,17 @@ namespace GameServer
                 BaseUrl = "http://127.0.0.1:" + port;
                 break;
             }
-            _thread = new Thread(() => Serve(_listener)) { IsBackground = true, Name = "GameServer" };
-            _thread.Start();
+            new Thread(() => Serve(_listener)) { IsBackground = true, Name = "GameServer" }.Start();
             return BaseUrl;
         }
 
-        public static void Stop()
-        {
-            if (_listener == null)
-            {
-                return;
-            }
-            _listener.Close();
-            _thread.Join();
-            _listener = null;
-            _thread = null;
-            BaseUrl = null;
-        }
-
         /// <summary>
-        /// The achievement URLs UnlockFbAchievement.php recorded for the user (for the Facebook graph stand-in).
+        /// The achievement URLs UnlockFbAchievement.php recorded for the user (for the tests).
         /// </summary>
         public static string[] GetUnlockedAchievements(string userId) => _store == null ? new string[0] : _store.UnlockedAchievements(userId);
 
         /// <summary>
-        /// The last score ReportFbScore.php recorded for the user, -1 if none (for the Facebook graph stand-in).
+        /// The last score ReportFbScore.php recorded for the user, -1 if none (for the tests).
         /// </summary>
         public static int GetFacebookScore(string userId) => _store == null ? -1 : _store.FacebookScore(userId);
 
@@ -99,7 +82,7 @@ namespace GameServer
         /// The text of bundle &lt;skinId&gt;_&lt;part&gt;.unity3d: one asset a line, "name Type [Component ...]";
         /// null for an unknown skin or part.
         /// </summary>
-        public static string GetSkinBundle(string skinId, string part)
+        static string GetSkinBundle(string skinId, string part)
         {
             if (Array.IndexOf(Skins, skinId) < 0)
             {
@@ -177,7 +160,7 @@ namespace GameServer
             }
             else if (segments.Length == 3 && segments[0] == "iCTS" && segments[1] == "FbScripts" && last.EndsWith(".php"))
             {
-                (status, text) = _store.Fb(last.Substring(0, last.Length - 4), f, AppId);
+                (status, text) = _store.Fb(last.Substring(0, last.Length - 4), f);
                 if (status == 0)
                 {
                     (status, text) = (404, "Not found");
@@ -189,7 +172,7 @@ namespace GameServer
             }
             else if (path == "/iCTS/version.php")
             {
-                (status, text) = (200, Version + "\n" + (ForceUpdate ? "ForceUpdate" : "NoForceUpdate") + "\n" + WhatsNew + "\n");
+                (status, text) = (200, Version + "\n" + "NoForceUpdate" + "\n" + WhatsNew + "\n");
             }
             else if (path == "/iCTS/ServerTime.php")
             {

@@ -124,7 +124,7 @@ namespace GameServer
             "CaughtXEnemiesWithGiantProjectile",
         };
 
-        internal static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
+        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
 
         readonly string _dataFile;
         readonly StoreData _data;
@@ -170,7 +170,7 @@ namespace GameServer
         /// Answers an FbScripts endpoint (SocialManager) as an HTTP status and body; status 0 for an unknown script.
         /// SocialManager only sees failure as a WWW error, so a bad hash answers 403.
         /// </summary>
-        public (int, string) Fb(string script, NameValueCollection f, string appId)
+        public (int, string) Fb(string script, NameValueCollection f)
         {
             lock (_lock)
             {
@@ -178,9 +178,9 @@ namespace GameServer
                 switch (script)
                 {
                     case "GetAppID":
-                        return (200, appId);
+                        return (200, GameServerHost.AppId);
                     case "ReadFbAchievements":
-                        return (200, AchievementDefinitions(appId));
+                        return (200, AchievementDefinitions());
                     case "UnlockFbAchievement":
                         string url = f["achievement"];
                         if (string.IsNullOrEmpty(userId) || !HashOk(f["hash"], userId + url + FbSecret))
@@ -210,8 +210,6 @@ namespace GameServer
                         }
                         _data.facebookScores[userId] = f["score"];
                         Save();
-                        // The server publishes the score as the user's Facebook score.
-                        Prime31.SocialGraph.Request(userId, userId + "/scores?score=" + Uri.EscapeDataString(f["score"]), "POST", out _);
                         return (200, "true");
                     default:
                         return (0, null);
@@ -466,7 +464,7 @@ namespace GameServer
         #endregion
 
         #region Helpers
-        string AchievementDefinitions(string appId)
+        string AchievementDefinitions()
         {
             var definitions = AchievementNames.Select((name, i) =>
             {
@@ -480,8 +478,8 @@ namespace GameServer
                     type = "game.achievement",
                     updated_time = _startTime,
                     data = new { points = 10 },
-                    id = appId + (i + 1).ToString("D3"),
-                    application = new { id = appId, name = "Game", url = "https://apps.facebook.com/examplegame" },
+                    id = GameServerHost.AppId + (i + 1).ToString("D3"),
+                    application = new { id = GameServerHost.AppId, name = "Game", url = "https://apps.facebook.com/examplegame" },
                     context = new { display_order = i },
                 };
             });

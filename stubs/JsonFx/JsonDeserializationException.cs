@@ -5,7 +5,7 @@ namespace JsonFx.Json
 {
     public class JsonDeserializationException : Exception
     {
-        public JsonDeserializationException(string message, Exception innerException) : base(message, innerException)
+        internal JsonDeserializationException(string message, Exception innerException) : base(message, innerException)
         {
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class NGUITools
 {
-    /// <summary>A copy of the prefab under the parent, at the parent's origin with no rotation, scale one, its layer.</summary>
+    /// <summary>A copy of the prefab under the parent, at the parent's origin with no rotation, scale one.</summary>
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         GameObject go = Object.Instantiate(prefab);
@@ -14,7 +14,6 @@ public static class NGUITools
             t.localPosition = Vector3.zero;
             t.localRotation = Quaternion.identity;
             t.localScale = Vector3.one;
-            go.layer = parent.layer;
         }
         return go;
     }

@@ -56,7 +56,7 @@ public class UICamera : MonoBehaviour
 
     /// <summary>The active object whose enabled collider holds the point; the nearest to the camera (smallest z)
     /// wins, and of equals the one later in hierarchy order (drawn on top).</summary>
-    public static GameObject Raycast(Vector2 screenPoint)
+    private static GameObject Raycast(Vector2 screenPoint)
     {
         Camera cam = mainCamera;
         if (cam == null)

@@ -41,7 +41,6 @@ public class UISprite : UIWidget
     {
         Simple,
         Sliced,
-        Tiled,
         Filled
     }
 

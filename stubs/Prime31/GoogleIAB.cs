@@ -65,7 +65,7 @@ public class GooglePurchase
 {
     public string productId;
 
-    public GooglePurchase(string productId)
+    internal GooglePurchase(string productId)
     {
         this.productId = productId;
     }
@@ -74,11 +74,11 @@ public class GooglePurchase
 public class GoogleSkuInfo
 {
     public string productId;
-    public string title;
-    public string price;
-    public string description;
+    internal string title;
+    internal string price;
+    internal string description;
 
-    public GoogleSkuInfo(string productId, string title, string price, string description)
+    internal GoogleSkuInfo(string productId, string title, string price, string description)
     {
         this.productId = productId;
         this.title = title;

@@ -5,10 +5,10 @@ namespace Prime31
 {
     public class P31Error
     {
-        public string message;
+        internal string message;
         public Dictionary<string, object> userInfo;
 
-        public P31Error(string message, Dictionary<string, object> userInfo)
+        internal P31Error(string message, Dictionary<string, object> userInfo)
         {
             this.message = message;
             this.userInfo = userInfo;

@@ -17,28 +17,18 @@ namespace Prime31
         {
             if (_instance == null)
             {
-                lock (_pending)
-                {
-                    _pending.Clear();
-                }
+                _pending.Clear();
                 var go = new GameObject("PluginCallbacks");
                 DontDestroyOnLoad(go);
                 _instance = go.AddComponent<PluginCallbacks>();
             }
-            lock (_pending)
-            {
-                _pending.Add(action);
-            }
+            _pending.Add(action);
         }
 
         private void Update()
         {
-            Action[] due;
-            lock (_pending)
-            {
-                due = _pending.ToArray();
-                _pending.Clear();
-            }
+            Action[] due = _pending.ToArray();
+            _pending.Clear();
             foreach (var action in due)
             {
                 try

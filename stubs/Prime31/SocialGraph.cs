@@ -1,5 +1,5 @@
 // Stand-in for Facebook's servers behind Prime31's Facebook plug-in: a small social graph (users who are all friends of
-// each other, the app requests sent between them, posts, unlocked achievements, scores, page likes) kept in one JSON
+// each other, the app requests sent between them, posts, unlocked achievements, page likes) kept in one JSON
 // file, so that what one run sends a later run logged in as the friend receives.
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ namespace Prime31
         // Answers one Graph API call made as the given user ("me" names that user): null and the parsed result
         // (Dictionary<string, object>, List<object>, string, long, double or bool), or the error. A "method" query
         // parameter overrides the verb.
-        public static string Request(string asUserId, string path, string method, out object result)
+        internal static string Request(string asUserId, string path, string method, out object result)
         {
             result = null;
             string[] parts = path.Split(new[] { '?' }, 2);
@@ -50,8 +50,6 @@ namespace Prime31
             string[] segments = parts[0].Trim('/').Split('/');
             string id = segments[0] == "me" ? asUserId : segments[0];
             string edge = segments.Length > 1 ? segments[1] : null;
-            if (string.IsNullOrEmpty(id))
-                return "OAuthException: An active access token must be used to query information about the current user.";
             lock (_lock)
             {
                 var graph = Load();
@@ -114,7 +112,7 @@ namespace Prime31
                         url += "&to%5B" + i + "%5D=" + recipients[i]["id"];
                     }
                 }
-                else if (dialog == "stream.publish" || dialog == "feed")
+                else if (dialog == "stream.publish")
                 {
                     var post = new Dictionary<string, object>();
                     foreach (var parameter in parameters)
@@ -185,25 +183,9 @@ namespace Prime31
                     string target = Get(query, "target_id");
                     result = Data(List(user["likes"]).FindAll(l => target == null || (string)Dict(l)["id"] == target));
                     return null;
-                case "scores GET":
-                    var players = Friends(graph, user);
-                    players.Add(user);
-                    players.RemoveAll(p => Convert.ToInt64(p["score"]) <= 0);
-                    players.Sort((a, b) => Convert.ToInt64(b["score"]).CompareTo(Convert.ToInt64(a["score"])));
-                    result = Data(players.ConvertAll(p => (object)new Dictionary<string, object>
-                    {
-                        { "user", Ref(p) }, { "score", Convert.ToInt64(p["score"]) }, { "application", graph["app"] }
-                    }));
-                    return null;
-                case "scores POST":
-                    double score;
-                    if (!double.TryParse(Get(query, "score"), NumberStyles.Float, CultureInfo.InvariantCulture, out score))
-                        return "(#100) Param score must be a number";
-                    user["score"] = (long)score;
-                    return null;
                 default:
                     result = null;
-                    return Array.IndexOf(new[] { null, "friends", "apprequests", "achievements", "likes", "scores" }, edge) >= 0
+                    return Array.IndexOf(new[] { null, "friends", "apprequests", "achievements", "likes" }, edge) >= 0
                         ? "(#100) Unsupported " + verb + " request" : "(#2500) Unknown path components: /" + edge;
             }
         }
@@ -236,12 +218,12 @@ namespace Prime31
                     users.Add(new Dictionary<string, object>
                     {
                         { "id", u[0] }, { "first_name", u[1] }, { "last_name", u[2] }, { "username", (u[1] + "." + u[2]).ToLowerInvariant() },
-                        { "name", u[1] + " " + u[2] }, { "likes", new List<object>() }, { "achievements", new List<object>() }, { "score", 0L }
+                        { "name", u[1] + " " + u[2] }, { "likes", new List<object>() }, { "achievements", new List<object>() }
                     });
                 }
                 Save(new Dictionary<string, object>
                 {
-                    { "app", new Dictionary<string, object> { { "id", "100000000000001" }, { "name", "Game" } } },
+                    { "app", new Dictionary<string, object> { { "id", GameServer.GameServerHost.AppId }, { "name", "Game" } } },
                     { "next_id", 500000001L }, { "users", users }, { "requests", new List<object>() }, { "posts", new List<object>() }
                 });
             }

@@ -21,12 +21,9 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return _time; } }
-        public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float realDelta)
         {
-            frameCount++;
             unscaledDeltaTime = realDelta;
             realtimeSinceStartup += realDelta;
             _deltaTime = realDelta * timeScale;
@@ -76,13 +73,11 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = 60;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string loadedLevelName { get { return "Game"; } }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
         public static void LoadLevel(int index) { Debug.Log("LoadLevel " + index + " (one scene only here)"); }
         public static AsyncOperation LoadLevelAsync(int index) { return new LevelLoad(index); }
-        public static void Quit() { Debug.Log("Quit"); }
     }
 
     public static class Screen
@@ -192,7 +187,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
         public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
 
         // Written at each change, so that a value survives the process as it survives a quit on a device.

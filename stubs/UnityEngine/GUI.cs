@@ -60,9 +60,7 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(text); }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Button(text); }
         public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(text); }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(text); }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
         {
             GUI.Label("[slider] " + value);
@@ -76,7 +74,6 @@ namespace UnityEngine
         public static void EndVertical() { }
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }

@@ -11,15 +11,7 @@ namespace UnityEngine
         internal bool activeSelfField = true;
         private readonly Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
         internal GameObject(string name, bool active)
         {
             this.name = name;
@@ -30,11 +22,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return _transform; } }
-        public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) { return tag == t; }
         public bool activeSelf { get { return activeSelfField; } }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool activeInHierarchy
         {
             get
@@ -60,13 +48,6 @@ namespace UnityEngine
             activeSelfField = value;
             PlayerLoop.HierarchyActivationChanged(this, before);
         }
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in _transform.GetComponentsInChildren<Transform>(true))
-            {
-                t.gameObject.SetActive(state);
-            }
-        }
 
         // Creates a component without its Awake (used while a tree is being built or cloned).
         internal Component CreateComponent(Type type)
@@ -86,7 +67,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                foreach (Type required in new[] { r.m_Type0, r.m_Type1 })
                 {
                     if (required != null && GetComponent(required) == null)
                     {
@@ -101,18 +82,15 @@ namespace UnityEngine
             }
             return c;
         }
-        public Component AddComponent(string className) { return AddComponent(PlayerLoop.FindType(className)); }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
         public T GetComponentInChildren<T>() { return _transform.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _transform.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _transform.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _transform.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return _transform.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -178,15 +156,6 @@ namespace UnityEngine
             return !path.StartsWith("/") || t == null;
         }
 
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            GameObject go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            go.AddComponent<BoxCollider>();
-            return go;
-        }
-
         internal override void DestroyNow() { PlayerLoop.DestroyGameObject(this); }
     }
 
@@ -194,15 +163,5 @@ namespace UnityEngine
     {
         RequireReceiver,
         DontRequireReceiver
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
     }
 }

@@ -14,10 +14,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public enum KeyCode
@@ -49,8 +47,8 @@ namespace UnityEngine
             for (int i = 0; i < fingers; i++)
             {
                 Vector2 p = new Vector2(mousePosition.x + i * 40, mousePosition.y);
-                _touches[i] = new Touch { fingerId = i, position = p, phase = TouchPhase.Began, tapCount = 1 };
-                _nextTouches[i] = new Touch { fingerId = i, position = p, phase = TouchPhase.Ended, tapCount = 1 };
+                _touches[i] = new Touch { position = p, phase = TouchPhase.Began };
+                _nextTouches[i] = new Touch { position = p, phase = TouchPhase.Ended };
             }
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's colliders, camera, textures, materials, meshes, audio, particles, animation and
-// attributes (UnityEngine). Nothing is drawn or played: art and sounds are blank placeholders carrying their names;
-// an AudioSource keeps its state and "plays" for the clip's length of game time.
+// attributes (UnityEngine). Nothing is drawn or played: art and sounds are blank placeholders carrying their names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,7 +38,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 384f;
-        public bool orthographic = true;
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
 
         private float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
@@ -82,17 +80,6 @@ namespace UnityEngine
         }
 
         private static int BigEndian(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
-
-        public bool LoadImage(byte[] data)
-        {
-            Texture2D t = FromPng(data);
-            if (t != null)
-            {
-                width = t.width;
-                height = t.height;
-            }
-            return t != null;
-        }
 
         /// <summary>A blank (transparent) PNG of the texture's size.</summary>
         public byte[] EncodeToPNG()
@@ -139,24 +126,17 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
-
     public class Material : Object
     {
         private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
         public Vector2 mainTextureScale = Vector2.one;
-        public Shader shader;
 
         public Material() { }
         public Material(Material source)
         {
             mainTexture = source.mainTexture;
-            shader = source.shader;
             foreach (KeyValuePair<string, Color> c in source._colors)
             {
                 _colors[c.Key] = c.Value;
@@ -179,10 +159,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public Vector2[] uv = new Vector2[0];
-        public int[] triangles = new int[0];
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 
     public class MeshFilter : Component
@@ -196,30 +172,23 @@ namespace UnityEngine
         public float length = 1f;
     }
 
-    /// <summary>Keeps what the game sets; a played clip counts as playing for its length of game time.</summary>
+    /// <summary>Keeps what the game sets; nothing is heard.</summary>
     public class AudioSource : Behaviour
     {
-        private float _endTime = -1f;
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public float time;
 
-        public bool isPlaying { get { return clip != null && (loop ? _endTime >= 0 : Time.time < _endTime); } }
-        public void Play() { _endTime = Time.time + (clip == null ? 0 : clip.length / Mathf.Max(pitch, 0.01f)); }
-        public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
+        public void Play() { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
-        public void Stop() { _endTime = -1f; }
-        public void Pause() { _endTime = -1f; }
+        public void Stop() { }
     }
 
     public class AudioListener : Behaviour
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public class ParticleSystem : Component
@@ -230,7 +199,6 @@ namespace UnityEngine
             public Vector3 velocity;
             public float size;
             public float lifetime;
-            public float startLifetime;
             public Color32 color;
         }
 
@@ -240,9 +208,8 @@ namespace UnityEngine
         public int particleCount { get { return _particles.Count; } }
         public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
         {
-            _particles.Add(new Particle { position = position, velocity = velocity, size = size, lifetime = lifetime, startLifetime = lifetime, color = color });
+            _particles.Add(new Particle { position = position, velocity = velocity, size = size, lifetime = lifetime, color = color });
         }
-        public void Emit(int count) { }
         public int GetParticles(Particle[] particles)
         {
             int n = Math.Min(particles.Length, _particles.Count);
@@ -257,9 +224,6 @@ namespace UnityEngine
                 _particles.Add(particles[i]);
             }
         }
-        public void Play() { enableEmission = true; }
-        public void Stop() { enableEmission = false; }
-        public void Clear() { _particles.Clear(); }
     }
 
     public struct Color32
@@ -282,8 +246,6 @@ namespace UnityEngine
     {
         public List<AnimationClip> clips = new List<AnimationClip>();
         public AnimationClip GetClip(string name) { return clips.Find(c => c.name == name); }
-        public bool Play() { return true; }
-        public bool Play(string name) { return GetClip(name) != null; }
     }
 
     public class UnityException : Exception
@@ -294,7 +256,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }

@@ -15,8 +15,6 @@ namespace UnityEngine
         [NonSerialized] private string _name = "";
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return _id; }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -69,23 +67,15 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null); }
+        public static Object Instantiate(Object original) { return Clone(original); }
 
         /// <summary>A copy of the object's tree that stays inactive, as a prefab loaded from a bundle is.</summary>
-        internal static GameObject CloneInactive(GameObject original) { return (GameObject)Clone(original, null, false); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, t => { t.position = position; t.rotation = rotation; });
-        }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
+        internal static GameObject CloneInactive(GameObject original) { return (GameObject)Clone(original, false); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
         // Clones the whole tree of a GameObject (or of a component's GameObject) with the serialized field values of
         // its components; references to objects inside the tree point at their clones. The clone is a root object.
-        private static Object Clone(Object original, Action<Transform> place, bool activate = true)
+        private static Object Clone(Object original, bool activate = true)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -105,7 +95,6 @@ namespace UnityEngine
                     CopyFields(pair.Key, pair.Value, map);
                 }
             }
-            place?.Invoke(root.transform);
             if (source.activeSelf && activate)
             {
                 root.SetActive(true);
@@ -118,8 +107,6 @@ namespace UnityEngine
             GameObject go = new GameObject(source.name, false);
             map[source] = go;
             map[source.transform] = go.transform;
-            go.layer = source.layer;
-            go.tag = source.tag;
             go.activeSelfField = parent != null && source.activeSelf;
             go.transform.CopyLocal(source.transform);
             if (parent != null)
@@ -240,15 +227,5 @@ namespace UnityEngine
             }
             return false;
         }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
     }
 }

@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> _pendingStart = new List<MonoBehaviour>();
+        private static readonly List<MonoBehaviour> _pass = new List<MonoBehaviour>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<Invocation> _invokes = new List<Invocation>();
         private static readonly List<KeyValuePair<Object, float>> _toDestroy = new List<KeyValuePair<Object, float>>();
@@ -84,9 +85,12 @@ namespace UnityEngine
             RunDestroys();
         }
 
+        // Over a copy made in a reused list, so that a pass allocates nothing.
         private static void ForEach(Func<MonoBehaviour, Action> fn)
         {
-            foreach (MonoBehaviour m in _behaviours.ToArray())
+            _pass.Clear();
+            _pass.AddRange(_behaviours);
+            foreach (MonoBehaviour m in _pass)
             {
                 Action a = fn(m);
                 if (a != null && m.started && m.isActiveAndEnabled)
@@ -307,19 +311,7 @@ namespace UnityEngine
                     }
                     if (after)
                     {
-                        if (!m.awakened)
-                        {
-                            m.awakened = true;
-                            Call(m, "Awake");
-                        }
-                        if (m.enabledField && g.activeInHierarchy && !m.destroyed)
-                        {
-                            Call(m, "OnEnable");
-                            if (!m.started && !_pendingStart.Contains(m))
-                            {
-                                _pendingStart.Add(m);
-                            }
-                        }
+                        Activate(m);
                     }
                     else
                     {
@@ -333,9 +325,10 @@ namespace UnityEngine
             }
         }
 
+        // The object itself (just switched off, when deactivated) and the descendants that are active themselves.
         private static void CollectActiveSelf(Transform t, List<GameObject> list)
         {
-            if (!t.gameObject.activeSelfField)
+            if (list.Count > 0 && !t.gameObject.activeSelfField)
             {
                 return;
             }
@@ -499,7 +492,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in _coroutines.ToArray())
             {
-                if (!c.done && _coroutines.Contains(c) && due(c))
+                if (!c.done && due(c))
                 {
                     Step(c);
                 }
@@ -522,11 +515,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour m, string method)
         {
             _invokes.RemoveAll(i => i.target == (object)m && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour m, string method)
-        {
-            return _invokes.Any(i => i.target == (object)m && (method == null || i.method == method));
         }
     }
 

@@ -6,12 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -35,41 +29,28 @@ namespace UnityEngine
             parent?.children.Add(this);
         }
 
+        /// <summary>Setting it keeps the world position, rotation and scale.</summary>
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            if (p == _parent)
+            set
             {
-                return;
-            }
-            Vector3 pos = position, scale = lossyScale;
-            Quaternion rot = rotation;
-            bool before = gameObject.activeInHierarchy;
-            AttachTo(p);
-            if (worldPositionStays)
-            {
+                if (value == _parent)
+                {
+                    return;
+                }
+                Vector3 pos = position, scale = lossyScale;
+                Quaternion rot = rotation;
+                bool before = gameObject.activeInHierarchy;
+                AttachTo(value);
                 position = pos;
                 rotation = rot;
-                localScale = p == null ? scale : Divide(scale, p.lossyScale);
+                localScale = value == null ? scale : Divide(scale, value.lossyScale);
+                PlayerLoop.HierarchyActivationChanged(gameObject, before);
             }
-            PlayerLoop.HierarchyActivationChanged(gameObject, before);
         }
 
-        public Transform root { get { Transform t = this; while (t._parent != null) { t = t._parent; } return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) { if (t == p) { return true; } } return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) { c.parent = null; } }
 
         public Transform Find(string name)
         {
@@ -84,7 +65,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string name) { return Find(name); }
 
         public Vector3 position
         {
@@ -120,54 +100,15 @@ namespace UnityEngine
             Vector3 q = _parent == null ? p : _parent.InverseTransformPoint(p);
             return Divide(Quaternion.Inverse(localRotation) * (q - localPosition), localScale);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 v) { Translate(v, Space.Self); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(Vector3 v, Space space) { position += space == Space.Self ? TransformDirection(v) : v; }
-        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(Vector3 euler, Space space)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (space == Space.Self)
-            {
-                localRotation = localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-        public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Vector3 target)
-        {
-            rotation = Quaternion.FromToRotation(Vector3.forward, target - position);
-        }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = new List<Component>();
-            Collect(type, includeInactive, found);
-            return found.ToArray();
-        }
-        private void Collect(Type type, bool includeInactive, List<Component> found)
+        internal void Collect(Type type, bool includeInactive, List<Component> found)
         {
             if (!includeInactive && !gameObject.activeInHierarchy)
             {
@@ -178,18 +119,6 @@ namespace UnityEngine
             {
                 c.Collect(type, includeInactive, found);
             }
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = this; t != null; t = t._parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !c.Equals(null))
-                {
-                    return c;
-                }
-            }
-            return default(T);
         }
     }
 }

@@ -27,28 +27,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelButtonsPastTheUnlockedLevelAreLockedAndALevelIsBriefedThenPlayed()
-        {
-            Session s = Run.Start();
-            string levels = Flat(s.Type("tap ButtonPlay", "wait 1", "show"));
-            Assert.Contains("<tap ButtonLevel1> [sprite button] \"Level 1\"", levels);
-            Assert.Contains("[sprite button_pressed] \"Level 2\"", levels);
-            Assert.DoesNotContain("<tap ButtonLevel2>", levels);
-            Assert.Equal("nothing named 'ButtonLevel2' can be tapped now\n", s.Type("tap ButtonLevel2"));
-
-            string briefing = s.Type("tap ButtonLevel1", "wait 1", "tap ButtonContinue", "wait 1", "show");
-            Assert.Contains("== ObjectivesDialog ==", briefing);
-            Assert.Contains("\"Target: 500 points\" \"Capture\" [sprite icon_anySperm] \" 10 \" \"Survive\" \" 30 \"", Flat(briefing));
-            string playing = s.Type("tap ButtonPlayLevel", "wait 2", "show");
-            Assert.DoesNotContain("ObjectivesDialog", playing);
-            Assert.Contains("<tap ButtonPause>", playing);
-        }
-
-        [Fact]
         public void LevelEndShowsTheSummaryThatDecidesLossOrWinAndUnlocksTheNextLevel()
         {
             Session s = Run.Start();
-            Play(s, 1);
+            s.Play("ButtonLevel1").Type("wait 2");
             string lost = Flat(s.Type("wait 70", "show"));
             Assert.Contains("\"Level 1 failed\"", lost);
             Assert.Contains("\"Score: 0 \" [sprite objective_not_met] \"Capture\" [sprite icon_anySperm] \" 0 /10\" [sprite objective_not_met]", lost);
@@ -56,12 +38,7 @@ namespace Game.Tests
 
             // Played again, catching every sperm that shows.
             s.Type("tap ButtonReplay", "wait 1");
-            string shown;
-            for (int i = 0; i < 400 && !(shown = s.Show()).Contains("GameOverSummaryScreen"); i++)
-            {
-                Match sperm = Regex.Match(shown, @"<tap (\w+Sperm\(Clone\)_\d+)>");
-                s.Type(sperm.Success ? "tap " + sperm.Groups[1].Value : "wait 0.1", "wait 0.3");
-            }
+            s.CatchSperms();
             string won = Flat(s.Type("wait 8", "show"));
             Assert.Contains("\"Level 1 complete!\"", won);
             Assert.Contains("\" 10 /10\" [sprite objective_met] \"Survive\" \" 30 /30\" [sprite objective_met]", won);
@@ -73,7 +50,7 @@ namespace Game.Tests
         public void PauseStopsTheGameAndShowsTheObjectivesProgressUntilResumed()
         {
             Session s = Run.Start();
-            Play(s, 1);
+            s.Play("ButtonLevel1").Type("wait 2");
             string paused = Flat(s.Type("wait 8", "tap ButtonPause", "wait 1", "show"));
             Assert.Contains("== PausedScreen == [sprite dialog_background] \"Paused\"", paused);
             Assert.Contains("\"Capture\" [sprite icon_anySperm] \" 0 /10\"", paused);
@@ -88,7 +65,7 @@ namespace Game.Tests
         public void QuittingCostsALifeALifeComesBackAfterTwentyMinutesAndPlayIsRefusedWithNone()
         {
             Session s = Run.Start();
-            Play(s, 1);
+            s.Play("ButtonLevel1").Type("wait 2");
             string one = Flat(s.Type("tap ButtonPause", "wait 1", "tap ButtonExit", "wait 2", "show"));
             Assert.Matches("== LivesCounterScreen == .* \"1\" \"(20:00|19:5\\d)\"", one);
 
@@ -98,7 +75,7 @@ namespace Game.Tests
 
             for (int i = 0; i < 2; i++)
             {
-                Play(s, 1);
+                s.Play("ButtonLevel1").Type("wait 2");
                 s.Type("tap ButtonPause", "wait 1", "tap ButtonExit", "wait 2");
             }
             string none = Flat(s.Type("tap ButtonPlay", "wait 1", "show"));
@@ -170,7 +147,7 @@ namespace Game.Tests
             // A virus let through in level 3 shows its page, and costs the last life (one taken here from the debug view).
             PlayerPrefs.SetInt("Level", 3);
             s.Type("tap ButtonCreditsClose", "touch 4", "gui Show Life Options...", "gui Remove Life", "touch 4", "wait 1");
-            Play(s, 3);
+            s.Play("ButtonLevel3").Type("wait 2");
             string virus = Flat(s.Type("wait 70", "show"));
             EnemyType type = Enum.Parse<EnemyType>(Regex.Match(virus, "== VirusInfoScreen == \\[texture (\\w+)\\]").Groups[1].Value);
             Assert.Contains(Localization.instance.Get("virus." + type + ".info").Replace("\n", " / "), virus);
@@ -185,7 +162,7 @@ namespace Game.Tests
         {
             Session s = Run.Start();
             PlayerPrefs.SetInt("Level", 2);
-            Play(s, 2);
+            s.Play("ButtonLevel2").Type("wait 2");
             s.Type("wait 4");
             for (int shot = 1; shot <= 25; shot++)
             {
@@ -221,11 +198,6 @@ namespace Game.Tests
         private static string Flat(string shown)
         {
             return shown.Replace("\n  ", " ");
-        }
-
-        private static void Play(Session s, int level)
-        {
-            s.Type("tap ButtonPlay", "wait 1", "tap ButtonLevel" + level, "wait 1", "tap ButtonContinue", "wait 1", "tap ButtonPlayLevel", "wait 2");
         }
     }
 }

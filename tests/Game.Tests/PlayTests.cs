@@ -6,13 +6,6 @@ namespace Game.Tests
     /// <summary>The play field's jobs, played from the main menu as a user would (times are from the Play tap).</summary>
     public class PlayTests
     {
-        private static Session Play(string levelButton)
-        {
-            Session s = Run.Start();
-            s.Type("tap ButtonPlay", "wait 1", "tap " + levelButton, "wait 2", "tap ButtonContinue", "wait 1", "tap ButtonPlayLevel");
-            return s;
-        }
-
         [Fact]
         public void Job2_ChooseALevelAndPlayIt()
         {
@@ -21,7 +14,7 @@ namespace Game.Tests
             Assert.DoesNotContain("<tap ButtonLevel2>", s.Show());
             Assert.Equal("nothing to tap there\n", s.Type("tap 312 504"));
             s.Type("tap ButtonLevel1", "wait 2", "tap ButtonContinue", "wait 1");
-            Assert.Contains("\"Capture\"", s.Show());
+            Assert.Contains("\"Target: 500 points\"\n  \"Capture\"", s.Show());
             s.Type("tap ButtonPlayLevel", "wait 1");
             Assert.Contains("[sprite celebSperm_", s.Show());
             s.Type("wait 3.5");
@@ -35,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void Job3_TapToFireCatchesAndScores()
         {
-            Session s = Play("ButtonLevel1");
+            Session s = Run.Start().Play("ButtonLevel1");
             s.Type("wait 2", "tap 900 400", "wait 1");
             string intro = s.Show();
             Assert.DoesNotContain("[sprite Condom]", intro);
@@ -50,7 +43,7 @@ namespace Game.Tests
         [Fact]
         public void Job4_APickupArmsTheAutomaticUntilItRunsOut()
         {
-            Session s = Play("ButtonLevel1");
+            Session s = Run.Start().Play("ButtonLevel1");
             s.Type("wait 19", "tap PickupAutomatic(Clone)_0", "wait 1");
             string armed = s.Show();
             Assert.Contains("\"Time: 7\"", armed);
@@ -64,7 +57,7 @@ namespace Game.Tests
         [Fact]
         public void Job5_TheSpermicidalWave()
         {
-            Session s = Play("ButtonLevel1");
+            Session s = Run.Start().Play("ButtonLevel1");
             s.Type("wait 6", "tap ButtonSpermicidalWave", "tap ButtonSpermicidalWave", "wait 0.5");
             string fired = s.Show();
             Assert.Contains("[sprite SpermicidalWave]", fired);
@@ -78,7 +71,7 @@ namespace Game.Tests
         [Fact]
         public void Job6_WallsBreakAndCheckpointsAddTime()
         {
-            Session s = Play("ButtonLevelWithStageEffects");
+            Session s = Run.Start().Play("ButtonLevelWithStageEffects");
             s.Type("wait 14.5");
             for (int i = 0; i < 5; i++)
             {
@@ -96,7 +89,7 @@ namespace Game.Tests
         [Fact]
         public void Job17_ARecordedGameIsPlayedBack()
         {
-            Session s = Play("ButtonLevel1");
+            Session s = Run.Start().Play("ButtonLevel1");
             s.Type("wait 8", "tap goldSperm(Clone)_0", "wait 70");
             string recorded = s.Show();
             Assert.Contains("\"Score: 519 \"", recorded);

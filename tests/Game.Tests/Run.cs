@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
@@ -12,6 +13,9 @@ namespace Game.Tests
     {
         internal static Session Start(string bench = null)
         {
+            // An app start as the graph's first user, with no Facebook session left open by an earlier test.
+            FacebookAndroid.logout();
+            Prime31.SocialGraph.UserId = null;
             return Session.Start(bench, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
         }
 
@@ -31,6 +35,24 @@ namespace Game.Tests
                 printed += session.Execute(command);
             }
             return printed;
+        }
+
+        /// <summary>From the main menu into the level of that button, up to the tap that starts it.</summary>
+        internal static Session Play(this Session session, string levelButton)
+        {
+            session.Type("tap ButtonPlay", "wait 1", "tap " + levelButton, "wait 2", "tap ButtonContinue", "wait 1", "tap ButtonPlayLevel");
+            return session;
+        }
+
+        /// <summary>Taps the sperms that show, up to that many, until the level's summary comes up.</summary>
+        internal static void CatchSperms(this Session session, int catches = int.MaxValue)
+        {
+            string shown;
+            for (int i = 0; i < 400 && !(shown = session.Show()).Contains("GameOverSummaryScreen"); i++)
+            {
+                Match sperm = Regex.Match(shown, @"<tap (\w+Sperm\(Clone\)_\d+)>");
+                session.Type(sperm.Success && catches-- > 0 ? "tap " + sperm.Groups[1].Value : "wait 0.2", "wait 0.3");
+            }
         }
     }
 }

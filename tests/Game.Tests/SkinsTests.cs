@@ -15,8 +15,7 @@ namespace Game.Tests
             string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Session s = Session.Start(null, folder);
             // A level played first, so that its managers hold pools that the skin rebuilds.
-            string[] play = { "tap ButtonPlay", "wait 1", "tap ButtonLevel1", "wait 2", "tap ButtonContinue", "wait 1", "tap ButtonPlayLevel" };
-            s.Type(play);
+            s.Play("ButtonLevel1");
             s.Type("wait 3", "tap ButtonPause", "wait 1", "tap ButtonExit", "wait 2", "touch 4", "gui Buy", "wait 1");
             Assert.DoesNotContain("Skin 001 0.99 (AvailableForApplying)", s.Show());
             try
@@ -40,7 +39,7 @@ namespace Game.Tests
 
             // The rebuilt pools serve the next level: a catch scores, the wave fires.
             s.Type("touch 4");
-            s.Type(play);
+            s.Play("ButtonLevel1");
             Assert.Equal("", s.Type("wait 5", "tap goldSperm(Clone)_0", "tap ButtonSpermicidalWave", "wait 1"));
             Assert.Matches("\"00[5-9][0-9][0-9]\"", s.Show());
             s.Stop();

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
@@ -29,13 +28,15 @@ namespace Game.Tests
         // until that many are caught: all that come win it (10 sperms and 30 s), a few lose it.
         private static void PlayLevel1(Session s, int catches, params string[] start)
         {
-            s.Type(start.Length > 0 ? start : new[] { "tap ButtonPlay", "wait 1", "tap ButtonLevel1", "wait 1", "tap ButtonContinue", "wait 1", "tap ButtonPlayLevel", "wait 1" });
-            string shown;
-            for (int i = 0; i < 400 && !(shown = s.Show()).Contains("GameOverSummaryScreen"); i++)
+            if (start.Length > 0)
             {
-                Match sperm = Regex.Match(shown, @"<tap (\w+Sperm\(Clone\)_\d+)>");
-                s.Type(sperm.Success && catches-- > 0 ? "tap " + sperm.Groups[1].Value : "wait 0.2", "wait 0.3");
+                s.Type(start);
             }
+            else
+            {
+                s.Play("ButtonLevel1").Type("wait 1");
+            }
+            s.CatchSperms(catches);
             s.Type("wait 3");
         }
 
