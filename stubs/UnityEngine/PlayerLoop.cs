@@ -441,6 +441,11 @@ namespace UnityEngine
                 if (!moved || c.done)
                 {
                     Finish(c);
+                    // A coroutine waiting on this one goes on at once, in the same frame.
+                    foreach (Coroutine parent in _coroutines.Where(x => x.wait == (object)c).ToArray())
+                    {
+                        Step(parent);
+                    }
                     return;
                 }
                 object y = c.Routine.Current;
