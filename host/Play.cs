@@ -450,6 +450,7 @@ namespace Host
                 Kit.Add<Animation>(go).clips.Add(new AnimationClip { name = "CelebIntro", length = 1 });
                 Kit.Add<CelebrityIntro>(go, c => c.soundEvents = Enum.GetValues(typeof(SoundEvent)).Cast<SoundEvent>()
                     .Where(e => e.ToString().StartsWith("celebSperm_" + n + "_")).ToArray());
+                Kit.Add<DespawnOnGameOverOrStartReplay>(go);
                 return poolObject;
             }).ToArray();
         }

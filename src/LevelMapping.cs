@@ -47,8 +47,15 @@ public class LevelMapping
         return Ammo != CondomDispenser.INFINITE_AMMO;
     }
 
+    /// <summary>
+    /// True for a won level: the score reaches star 1 and every objective is met.
+    /// </summary>
     public bool AreAllObjectivesMet()
     {
+        if (GameDataManager.Instance.Score < star1Threshold)
+        {
+            return false;
+        }
         foreach (LevelObjective objective in objectives)
         {
             if (!objective.IsMet)

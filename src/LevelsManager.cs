@@ -13,9 +13,10 @@ public class LevelsManager : MonoBehaviour
 
     private int _currentLevelIndex;
     /// <summary>
-    /// False after a level with stage effects was chosen; such a level starts its own timer.
+    /// The level with stage effects last chosen; such a level starts its own timer.
     /// </summary>
-    private bool _isLevelFromDiskSelected = true;
+    private Level _levelWithStageEffects;
+    private LevelWithStageEffectsProgressionManager _levelWithStageEffectsProgressionManager;
     private LevelMapping _playedLevel;
 
     public static LevelsManager Instance
@@ -44,6 +45,15 @@ public class LevelsManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The level with stage effects that is played, or null for a level from disk. The summary reloads
+    /// a level from disk without a notification, so the enabled progression manager tells which.
+    /// </summary>
+    public Level SelectedLevelWithStageEffects
+    {
+        get { return _levelWithStageEffectsProgressionManager.enabled ? _levelWithStageEffects : null; }
+    }
+
+    /// <summary>
     /// Winning the last level moves the index one past it (ObjectivesDialog.CurrentResult); the last
     /// level then stays the current one.
     /// </summary>
@@ -63,6 +73,7 @@ public class LevelsManager : MonoBehaviour
 
         _instance = this;
         DontDestroyOnLoad(gameObject);
+        _levelWithStageEffectsProgressionManager = GetComponent<LevelWithStageEffectsProgressionManager>();
 
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnSelectNextLevel, NotificationType.SelectNextLevel);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnSelectLevelWithStageEffects, NotificationType.SelectLevelWithStageEffects);
@@ -89,13 +100,12 @@ public class LevelsManager : MonoBehaviour
         // The index is set before posting: GameUpdateManager loads the file named in the data and
         // MenuManager shows the current level's objectives.
         _currentLevelIndex = (int)note.data;
-        _isLevelFromDiskSelected = true;
         GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.SelectLevelFromDisk, CurrentLevel.levelName);
     }
 
     void OnSelectLevelWithStageEffects(Notification note)
     {
-        _isLevelFromDiskSelected = false;
+        _levelWithStageEffects = (Level)note.data;
     }
 
     void OnGameStart(Notification note)
@@ -105,7 +115,7 @@ public class LevelsManager : MonoBehaviour
         {
             objective.StartTracking();
         }
-        if (_isLevelFromDiskSelected)
+        if (SelectedLevelWithStageEffects == null)
         {
             GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.StartGameTimer, _playedLevel.levelTime);
         }

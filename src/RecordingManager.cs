@@ -32,6 +32,7 @@ public class RecordingManager : MonoBehaviour
     private int _playbackIndex;
     private int _playedBackHits;
     private int _recordedLevelIndex;
+    private Level _recordedLevelWithStageEffects;
 
     public static RecordingManager Instance
     {
@@ -154,6 +155,11 @@ public class RecordingManager : MonoBehaviour
             LevelsManager.Instance.CurrentLevelIndex = _recordedLevelIndex;
             StartPlayback(GetReplayData(), SocialManager.Instance.userID);
             GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.MenuTransition, MenuManager.MenuTransition.GameOver);
+            // Leaving the summary has loaded a level from disk; a level with stage effects is chosen again.
+            if (_recordedLevelWithStageEffects != null)
+            {
+                GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.SelectLevelWithStageEffects, _recordedLevelWithStageEffects);
+            }
         }
     }
 
@@ -167,6 +173,7 @@ public class RecordingManager : MonoBehaviour
         {
             _events.Clear();
             _recordedLevelIndex = LevelsManager.Instance.CurrentLevelIndex;
+            _recordedLevelWithStageEffects = LevelsManager.Instance.SelectedLevelWithStageEffects;
         }
     }
 

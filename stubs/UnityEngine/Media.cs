@@ -137,6 +137,8 @@ namespace UnityEngine
         public Material(Material source)
         {
             mainTexture = source.mainTexture;
+            mainTextureOffset = source.mainTextureOffset;
+            mainTextureScale = source.mainTextureScale;
             foreach (KeyValuePair<string, Color> c in source._colors)
             {
                 _colors[c.Key] = c.Value;
@@ -151,7 +153,13 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial = new Material();
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        [NonSerialized] private Material _material;
+        // The first read gives the renderer its own copy of the shared material, which becomes its shared one.
+        public Material material
+        {
+            get { if (_material != sharedMaterial) { _material = sharedMaterial = new Material(sharedMaterial); } return _material; }
+            set { _material = sharedMaterial = value; }
+        }
     }
 
     public class MeshRenderer : Renderer { }

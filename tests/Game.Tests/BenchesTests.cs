@@ -10,16 +10,6 @@ namespace Game.Tests
     /// <summary>The loading screen (job 22), the developer's benches and debug view (23), analytics and ads (24).</summary>
     public class BenchesTests
     {
-        // The session's log (game.log in its data folder), read while the session writes it.
-        private static string Log()
-        {
-            string path = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "game.log");
-            using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-            {
-                return reader.ReadToEnd();
-            }
-        }
-
         [Fact]
         public void LoadingScreen_SpermsDriftTheProgressSpermLeavesAndTheLabelFadesOut()
         {
@@ -31,7 +21,7 @@ namespace Game.Tests
             Assert.True(sperm.localPosition.x > x);
             Assert.Null(GameObject.Find("ProgressSperm"));
             Assert.DoesNotContain("Loading...", s.Show());
-            Assert.Contains("LoadLevel 1", Log());
+            Assert.Contains("LoadLevel 1", Run.Log());
             s.Stop();
         }
 
@@ -43,7 +33,7 @@ namespace Game.Tests
             Session s = Run.Start("DummyStoreUI");
             Assert.DoesNotContain("Buy Test Product 1", s.Show());
             s.Type("touch 4", "gui Buy Test Product 1 0.99", "wait 1");
-            Assert.Contains("[Flurry] Purchase Failed {sku: testproduct1}", Log());
+            Assert.Contains("[Flurry] Purchase Failed {sku: testproduct1}", Run.Log());
             s.Stop();
 
             // A request sent by one friend is listed on the other's request tester.
@@ -68,7 +58,7 @@ namespace Game.Tests
             Assert.Contains("[button] Show Life Options...", shown);
             Assert.Contains("[button] Reset Lives", shown);
             s.Type("gui Email Last Exception", "wait 0.1");
-            Assert.Contains("OpenURL mailto:", Log());
+            Assert.Contains("OpenURL mailto:", Run.Log());
             s.Stop();
         }
 
@@ -78,7 +68,7 @@ namespace Game.Tests
             Session s = Run.Start();
             s.Type("wait 2", "tap ButtonPlay", "wait 1", "tap ButtonLevel1", "wait 1", "tap ButtonBuyWave", "wait 1",
                 "tap ButtonContinue", "wait 2", "tap ButtonPlayLevel", "wait 8", "tap 512 300", "wait 70");
-            string log = Log();
+            string log = Run.Log();
             Assert.Contains("[Flurry] session started", log);
             Assert.Contains("[Vungle] playing an ad", log);
             Assert.Contains("onAdEndedEvent", log);

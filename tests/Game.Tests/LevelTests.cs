@@ -92,7 +92,9 @@ namespace Game.Tests
         [Fact]
         public void PlayIsRecordedAtItsTicksAndReadsBackAsTheSameEvents()
         {
-            Kit.Add<LevelsManager>(new GameObject("Levels"), l => l.levels = new[] { new LevelMapping { levelName = "Level 1", objectives = new LevelObjective[0] } });
+            GameObject levels = new GameObject("Levels");
+            Kit.Add<LevelWithStageEffectsProgressionManager>(levels, m => m.enabled = false);
+            Kit.Add<LevelsManager>(levels, l => l.levels = new[] { new LevelMapping { levelName = "Level 1", objectives = new LevelObjective[0] } });
             Kit.Add<RecordingManager>(new GameObject("Recording"));
             NotificationCenter.Post(NotificationType.GameStart);
             NotificationCenter.Post(NotificationType.CelebrityDisappeared);

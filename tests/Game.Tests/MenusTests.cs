@@ -36,11 +36,21 @@ namespace Game.Tests
             Assert.Contains("\"Score: 0 \" [sprite objective_not_met] \"Capture\" [sprite icon_anySperm] \" 0 /10\" [sprite objective_not_met]", lost);
             Assert.DoesNotContain("star_full", lost);
 
+            // Played again with every objective met but the score under the target: each shot that misses costs points.
+            s.Type("tap ButtonReplay", "wait 1");
+            s.CatchSperms(otherwise: "tap 100 700");
+            string lostOnScore = Flat(s.Type("wait 8", "show"));
+            Assert.Contains("\"Level 1 failed\"", lostOnScore);
+            Assert.Contains("\" 10 /10\" [sprite objective_met]", lostOnScore);
+            Assert.DoesNotContain("star_full", lostOnScore);
+            Assert.DoesNotContain("Level completed", Run.Log());
+
             // Played again, catching every sperm that shows.
             s.Type("tap ButtonReplay", "wait 1");
             s.CatchSperms();
             string won = Flat(s.Type("wait 8", "show"));
             Assert.Contains("\"Level 1 complete!\"", won);
+            Assert.Contains("Level completed", Run.Log());
             Assert.Contains("\" 10 /10\" [sprite objective_met] \"Survive\" \" 30 /30\" [sprite objective_met]", won);
             Assert.Contains("[sprite star_full]", won);
             Assert.Contains("<tap ButtonLevel2>", s.Type("tap ButtonExit", "wait 1", "tap ButtonPlay", "wait 1", "show"));

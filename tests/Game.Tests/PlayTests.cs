@@ -114,6 +114,10 @@ namespace Game.Tests
             Assert.Contains("[texture levelEnd]", s.Show());
             s.Type("wait 15");
             Assert.Contains("GameOverSummaryScreen", s.Show());
+
+            // The summary's Play reloads a level from disk, which runs on its own timer.
+            s.Type("tap ButtonReplay", "wait 12");
+            Assert.Contains("<tap ButtonPause>", s.Show());
         }
     }
 }

@@ -26,6 +26,16 @@ namespace Game.Tests
             Pool.ClearAllPools();
         }
 
+        /// <summary>The session's log (game.log in its data folder), read while the session writes it.</summary>
+        internal static string Log()
+        {
+            string path = Path.Combine(Path.GetDirectoryName(UnityEngine.Application.persistentDataPath), "game.log");
+            using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
         /// <summary>Runs the commands, one a line, and returns what they printed.</summary>
         internal static string Type(this Session session, params string[] commands)
         {
@@ -44,14 +54,14 @@ namespace Game.Tests
             return session;
         }
 
-        /// <summary>Taps the sperms that show, up to that many, until the level's summary comes up.</summary>
-        internal static void CatchSperms(this Session session, int catches = int.MaxValue)
+        /// <summary>Taps the sperms that show, up to that many, until the level's summary comes up; otherwise waits or types that.</summary>
+        internal static void CatchSperms(this Session session, int catches = int.MaxValue, string otherwise = "wait 0.2")
         {
             string shown;
             for (int i = 0; i < 400 && !(shown = session.Show()).Contains("GameOverSummaryScreen"); i++)
             {
                 Match sperm = Regex.Match(shown, @"<tap (\w+Sperm\(Clone\)_\d+)>");
-                session.Type(sperm.Success && catches-- > 0 ? "tap " + sperm.Groups[1].Value : "wait 0.2", "wait 0.3");
+                session.Type(sperm.Success && catches-- > 0 ? "tap " + sperm.Groups[1].Value : otherwise, "wait 0.3");
             }
         }
     }
