@@ -31,7 +31,9 @@ namespace Host
         {
             background = Kit.Node(Scene.UI, "Background", 0, 0, 50);
             background.SetActive(false);
-            Kit.Texture(background.transform, "BackgroundTexture", "background");
+            // The background's three parts, side by side, that a skin's three textures replace.
+            Kit.Add<BackgroundManager>(background, b => b.backgrounds = Enumerable.Range(0, 3)
+                .Select(i => Kit.Texture(background.transform, "BackgroundTexture" + i, "background" + i, -341 + 341 * i)).ToArray());
             for (int i = 0; i < 3; i++)
             {
                 Kit.Add<CellAnim>(Kit.Sprite(background.transform, "Cell" + i, "cell", -300 + 300 * i, 200 - 150 * i).gameObject);
@@ -123,6 +125,7 @@ namespace Host
                     }),
                 };
             });
+            Kit.Add<TweakCondomDispenserValues>(dispenser);
             Kit.Add<CapturedEntitiesZOrderManager>(dispenser, m =>
             {
                 m.capturedEntitiesAnchorLeft = Kit.Node(field, "CapturedEnemies").transform;
@@ -162,6 +165,7 @@ namespace Host
             Kit.Label(timer.transform, "TimeLabel", "");
             Kit.Add<TimerEffects>(timer);
             Kit.Add<WeaponUpgradeHUD>(Kit.Label(hud, "WeaponUpgradeLabel", "", 0, -300).gameObject, w => w.posYWhenWithoutLimitedAmmo = -340);
+            Kit.Add<AmmoLeftHUD>(Kit.Label(hud, "AmmoLeftLabel", "", 0, -340).gameObject);
             Transform scoreBar = Kit.Node(hud, "ScoreBar", 0, 340).transform;
             Kit.Sprite(scoreBar, "Bar", "scoreBar").transform.localPosition = new Vector3(0, 0, 1);
             Kit.Add<ScoreBar>(scoreBar.gameObject, b => b.starTargets = Enumerable.Range(1, 3).Select(i =>

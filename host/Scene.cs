@@ -139,6 +139,7 @@ namespace Host
             Kit.Add<ServerTime>(Manager("ServerTime"));
             Kit.Add<Logger>(Manager("Logger"));
             Kit.Add<DebugViewManager>(Manager("DebugViewManager"));
+            Kit.Add<DebugLanguageSwitcher>(Manager("DebugLanguageSwitcher"));
             Kit.Add<SkinDownloadManager>(Manager("SkinDownloadManager"), s =>
             {
                 s.applyingSkinProgressIndicator = Menus.progressIndicator;

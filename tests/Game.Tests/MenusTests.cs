@@ -163,10 +163,12 @@ namespace Game.Tests
             Session s = Run.Start();
             PlayerPrefs.SetInt("Level", 2);
             s.Play("ButtonLevel2").Type("wait 2");
-            s.Type("wait 4");
+            Assert.Contains("\"Ammo: 25\"", s.Type("wait 4", "show"));
             for (int shot = 1; shot <= 25; shot++)
             {
-                Assert.DoesNotContain("GameOverSummaryScreen", s.Type("tap 900 300", "wait 0.3", "show"));
+                string shown = s.Type("tap 900 300", "wait 0.3", "show");
+                Assert.DoesNotContain("GameOverSummaryScreen", shown);
+                Assert.Contains("\"Ammo: " + (25 - shot) + "\"", shown);
             }
             Assert.Contains("\"Level 2 failed\"", s.Type("wait 4", "show"));
         }
