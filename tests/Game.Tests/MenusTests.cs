@@ -173,7 +173,10 @@ namespace Game.Tests
             Session s = Run.Start();
             PlayerPrefs.SetInt("Level", 2);
             s.Play("ButtonLevel2").Type("wait 2");
-            Assert.Contains("\"Ammo: 25\"", s.Type("wait 4", "show"));
+            string started = s.Type("wait 4", "show");
+            // The skin applied at the start has put its backgrounds on.
+            Assert.Contains("[texture texture0]\n  [texture texture1]\n  [texture texture2]", started);
+            Assert.Contains("\"Ammo: 25\"", started);
             for (int shot = 1; shot <= 25; shot++)
             {
                 string shown = s.Type("tap 900 300", "wait 0.3", "show");

@@ -32,7 +32,6 @@ namespace Game.Tests
             GameObject defaultScenery = GameObject.Find("Scenery");
             Assert.Equal("", s.Type("gui Apply", "wait 2"));
             Assert.Contains("Skin 001 0.99 (Applied)", s.Show());
-            Assert.Contains("[texture texture0]\n  [texture texture1]\n  [texture texture2]", s.Show());
             Assert.True(defaultAtlas == null && defaultScenery == null);
             Assert.Equal("GameAtlasHD", atlases.referenceAtlases[0].replacement.name);
             Assert.Equal("TextFontHD", atlases.referenceFonts[1].replacement.name);
