@@ -54,6 +54,9 @@ public class DummyAssetBundleStoreUI : MonoBehaviour
 			products = GetKnownProducts();
 		}
 
+		// a later product list (billing is announced again on each IAP.init, StoreManager's too) replaces the skins
+		_skins.Clear();
+
 		// manually add the default skin
 		Skin defaultSkin = new Skin( GetDefaultSkinProduct() );
 		_skins.Add( defaultSkin );

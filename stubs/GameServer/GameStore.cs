@@ -318,19 +318,21 @@ namespace GameServer
             return challenge.id.ToString();
         }
 
-        // A result is a challenge the user has played that at least one other participant has played too; scores
-        // are the played ones, the challenger's first, ranked among themselves.
+        // A result is a challenger–opponent pair of a challenge that the user is in, both having played; its two scores
+        // are the challenger's first, ranked between the two.
         string LoadChallengeResults(NameValueCollection f)
         {
             string userId = f["userId"];
             int limit = int.TryParse(f["limit"], out int l) ? l : int.MaxValue;
             IEnumerable<ChallengeResultDto> results = _data.challenges
-                .Where(c => c.participants.Any(p => p.userId == userId && p.score != null) && c.participants.Count(p => p.score != null) >= 2)
                 .OrderByDescending(c => c.id)
+                .SelectMany(c => c.participants
+                    .Where(p => p.userId != c.userId && p.score != null && (userId == c.userId || userId == p.userId))
+                    .Select(p => (c, played: new List<ParticipantRecord> { c.participants.Find(o => o.userId == c.userId), p })))
                 .Take(Math.Max(limit, 0))
-                .Select(c =>
+                .Select(pair =>
                 {
-                    List<ParticipantRecord> played = c.participants.Where(p => p.score != null).ToList();
+                    (ChallengeRecord c, List<ParticipantRecord> played) = pair;
                     return new ChallengeResultDto
                     {
                         challenge = ToDto(c),

@@ -143,6 +143,12 @@ namespace Game.Tests
             Assert.Contains("\"Challenge sent\"", anna.Show());
             anna.Stop();
 
+            // Clara declines first: that hides only her own result, not Ben's nor Anna's of Ben.
+            Session clara = As("100003");
+            clara.Type("wait 10", "tap ButtonChallenges", "wait 1", "tap ButtonDecline", "wait 11", "tap ButtonChallengesBack", "wait 1", "tap ButtonChallenges", "wait 1");
+            Assert.Contains("\"No challenges yet.\"", clara.Show());
+            clara.Stop();
+
             Session ben = As("100002");
             ben.Type("wait 10");
             Assert.Contains("\"Challenges\" \"1\"", ben.Show());
@@ -157,10 +163,14 @@ namespace Game.Tests
             Assert.Contains("\"You beat Anna Berg!\"", ben.Show());
             ben.Stop();
 
-            Session clara = As("100003");
-            clara.Type("wait 10", "tap ButtonChallenges", "wait 1", "tap ButtonDecline", "wait 11", "tap ButtonChallengesBack", "wait 1", "tap ButtonChallenges", "wait 1");
-            Assert.Contains("\"No challenges yet.\"", clara.Show());
-            clara.Stop();
+            anna = As("100001");
+            anna.Type("wait 10");
+            Assert.Contains("\"Results\" \"1\"", anna.Show());
+            anna.Type("tap ButtonResults", "wait 1");
+            string results = anna.Show();
+            Assert.Contains("\"Ben Carter beat you!\"", results);
+            Assert.DoesNotContain("Clara", results);
+            anna.Stop();
         }
 
         [Fact]
