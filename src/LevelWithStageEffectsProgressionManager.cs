@@ -32,6 +32,11 @@ public class LevelWithStageEffectsProgressionManager : LevelProgressionManager
         }
     }
 
+    public Level SelectedLevel
+    {
+        get { return _level; }
+    }
+
     public void SelectLevel(Level level)
     {
         if (_level != null && _level != level)

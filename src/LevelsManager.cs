@@ -13,9 +13,8 @@ public class LevelsManager : MonoBehaviour
 
     private int _currentLevelIndex;
     /// <summary>
-    /// The level with stage effects last chosen; such a level starts its own timer.
+    /// Runs the level with stage effects while enabled; such a level starts its own timer.
     /// </summary>
-    private Level _levelWithStageEffects;
     private LevelWithStageEffectsProgressionManager _levelWithStageEffectsProgressionManager;
     private LevelMapping _playedLevel;
 
@@ -50,7 +49,7 @@ public class LevelsManager : MonoBehaviour
     /// </summary>
     public Level SelectedLevelWithStageEffects
     {
-        get { return _levelWithStageEffectsProgressionManager.enabled ? _levelWithStageEffects : null; }
+        get { return _levelWithStageEffectsProgressionManager.enabled ? _levelWithStageEffectsProgressionManager.SelectedLevel : null; }
     }
 
     /// <summary>
@@ -76,7 +75,6 @@ public class LevelsManager : MonoBehaviour
         _levelWithStageEffectsProgressionManager = GetComponent<LevelWithStageEffectsProgressionManager>();
 
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnSelectNextLevel, NotificationType.SelectNextLevel);
-        GenericNotificationCenter<NotificationType, Notification>.AddListener(OnSelectLevelWithStageEffects, NotificationType.SelectLevelWithStageEffects);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnGameStart, NotificationType.GameStart);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnGameOver, NotificationType.GameOver);
     }
@@ -86,7 +84,6 @@ public class LevelsManager : MonoBehaviour
         // The objectives of a level left unfinished stop listening with their manager.
         OnGameOver(null);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnSelectNextLevel, NotificationType.SelectNextLevel);
-        GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnSelectLevelWithStageEffects, NotificationType.SelectLevelWithStageEffects);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnGameStart, NotificationType.GameStart);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnGameOver, NotificationType.GameOver);
     }
@@ -101,11 +98,6 @@ public class LevelsManager : MonoBehaviour
         // MenuManager shows the current level's objectives.
         _currentLevelIndex = (int)note.data;
         GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.SelectLevelFromDisk, CurrentLevel.levelName);
-    }
-
-    void OnSelectLevelWithStageEffects(Notification note)
-    {
-        _levelWithStageEffects = (Level)note.data;
     }
 
     void OnGameStart(Notification note)
