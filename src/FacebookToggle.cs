@@ -11,6 +11,12 @@ public class FacebookToggle : ToggleButton
         FacebookManager.reauthorizationSucceededEvent += OnLoggedIn;
     }
 
+    private void OnDestroy()
+    {
+        FacebookManager.sessionOpenedEvent -= OnLoggedIn;
+        FacebookManager.reauthorizationSucceededEvent -= OnLoggedIn;
+    }
+
     private void OnLoggedIn()
     {
         if (FacebookHelper.Instance.HasAcceptedPublishPermissions())

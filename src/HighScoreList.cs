@@ -313,6 +313,7 @@ public class HighScoreList : MonoBehaviour
 						else
 						{
 							AVDebug.LogWarning("Player does not have any friends?");
+							ProcessScores(false, null);
 						}
 					});
 			}
@@ -339,6 +340,8 @@ public class HighScoreList : MonoBehaviour
 		}
 		
 		progressIndicator.Hide();
+		UIUtils.EnableWidgets(buttonGlobal, true);
+		UIUtils.EnableWidgets(buttonFacebook, true);
 		if(success)
 		{		
 			// Combined results are turned into plain Score entries, overall score and rank, so
@@ -370,8 +373,8 @@ public class HighScoreList : MonoBehaviour
 		}
 		
 		progressIndicator.Hide();
-		// Switch buttons disabled in SwitchTo*ListView are re-enabled only here, once results
-		// arrive, even if loading failed.
+		// Switch buttons disabled in SwitchTo*ListView are re-enabled once results arrive, even if
+		// loading failed.
 		UIUtils.EnableWidgets(buttonGlobal, true);
 		UIUtils.EnableWidgets(buttonFacebook, true);
 		if(success)

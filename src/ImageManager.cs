@@ -120,13 +120,15 @@ public class ImageManager : MonoBehaviour
 		WWW w = new WWW(url);
 		yield return w;
 
-		if (w.texture != null && !w.texture.IsBogus())
+		// Each read of w.texture makes a new texture, so it is read once.
+		Texture2D texture = w.texture;
+		if (texture != null && !texture.IsBogus())
 		{
 			AVDebug.Log("Downloaded " + url);
-			Instance.SaveImage (w.texture, textureName);
+			Instance.SaveImage (texture, textureName);
 			if(onComplete != null)
 			{
-				onComplete(true, w.texture);
+				onComplete(true, texture);
 			}
 		}
 		else

@@ -321,8 +321,8 @@ public class MessageCenter : MonoBehaviour
 
 	/// <summary>
 	/// onComplete reports only the delete result. It runs before the refetch below finishes. After
-	/// a successful delete, the refetch rebroadcasts through HandleSocialReceivedRequest. The ID is
-	/// then removed in case the fetched list still contained it.
+	/// a successful delete, the ID is removed and the refetch, less that ID in case it still
+	/// contained it, rebroadcasts through HandleSocialReceivedRequest.
 	/// </summary>
 	public void DeleteRequest(string requestID, Action<bool> onComplete)
 	{
@@ -337,7 +337,6 @@ public class MessageCenter : MonoBehaviour
 						{
 							if(isGetRequestsSuccessful)
 							{
-								HandleSocialReceivedRequest(requests);
 								if(challengeRequestsDict.ContainsKey(requestID))
 								{
 									challengeRequestsDict.Remove(requestID);
@@ -350,6 +349,7 @@ public class MessageCenter : MonoBehaviour
 								{
 									lifeDemandRequestsDict.Remove(requestID);
 								}
+								HandleSocialReceivedRequest(Array.FindAll(requests, r => r.requestID != requestID));
 							}
 						});
 				}

@@ -73,11 +73,11 @@ public class ScoreAvatar : MonoBehaviour
             SetLabelColors(theirNameColor, theirInfoColor);
         }
 
-        // The callback may arrive after the row is destroyed, hence the null check on avatar
-        // before assigning.
+        // The callback may arrive after the row is destroyed or reused for another player, hence
+        // the checks on avatar and on the row's data before assigning.
         SocialManager.Instance.GetFacebookProfilePicture(data.user.id, SocialManager.ProfilePicSettings.square, (isSuccessful, textureObject) =>
         {
-            if (isSuccessful && avatar != null)
+            if (isSuccessful && avatar != null && _scoreData == data)
             {
                 avatar.mainTexture = textureObject;
             }

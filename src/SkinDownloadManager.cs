@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class SkinDownloadManager : MonoBehaviour
 {
-    const int NUM_OF_SUB_PARTS = 1;
+    const int NUM_OF_SUB_PARTS = 3;
     /// <summary>
     /// A cached bundle is reused only if it was stored under this same version. Raising it makes
     /// every skin download again.
@@ -144,7 +144,7 @@ public class SkinDownloadManager : MonoBehaviour
         {
             while (!www.isDone)
             {
-                float skinDownloadProgress = (_subPartsDownloadedSoFar / NUM_OF_SUB_PARTS) + (www.progress / (float)NUM_OF_SUB_PARTS);
+                float skinDownloadProgress = (_subPartsDownloadedSoFar / (float)NUM_OF_SUB_PARTS) + (www.progress / (float)NUM_OF_SUB_PARTS);
                 // The payload is an object array holding the skin id and the float progress.
                 GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.SkinDownloadProgress, new object[]{skinId, skinDownloadProgress});
                 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using Xunit;
 
@@ -74,6 +75,19 @@ namespace Game.Tests
             Assert.Contains("\"All levels - World scores\"", world);
             Assert.Contains("\"Ben Carter\"\n  \"#1\"\n  \"9,000\"", world);
             Assert.DoesNotContain("Clara Diaz", world);
+            Assert.Contains("<tap ButtonFriendsScores>", world);
+
+            // A row reused before its last player's picture came shows the new player's picture.
+            ScoreAvatar row = UnityEngine.Object.FindObjectsOfType(typeof(ScoreAvatar)).OfType<ScoreAvatar>().First(a => a.playerName.text == "Ben Carter");
+            UnityEngine.Texture picture = row.avatar.mainTexture;
+            row.SetData(new Score { user = new User { id = "100004", name = "David", surname = "Evans" } });
+            row.SetData(new Score { user = new User { id = "100002", name = "Ben", surname = "Carter" }, rank = 1, score = 9000 });
+            s.Type("wait 0.1");
+            Assert.Same(picture, row.avatar.mainTexture);
+
+            // Not logged in, a level's friends list finds no friends and gives back the switch.
+            s.Type("tap ButtonScoresBack", "wait 1", "tap ButtonPlay", "wait 1", "tap ButtonLevel1", "wait 3", "tap ButtonFriendsScores", "wait 3");
+            Assert.Contains("<tap ButtonWorldScores>", s.Show());
 
             // Logged in, the player's own avatar is the one the list can focus on.
             s.Type("tap ButtonScoresBack", "wait 1", "tap ButtonChallenges", "wait 1", "tap ButtonLogin", "wait 3", "tap ButtonLeaderboard", "wait 3", "tap ButtonMe", "wait 1");
@@ -131,6 +145,8 @@ namespace Game.Tests
             Assert.Contains("\"Anna Berg sent you a life.\"", accepted);
             Assert.Contains("\"Accepted\"", accepted);
             Assert.DoesNotContain("<tap ButtonLife>", accepted);
+            ben.Type("tap ButtonLifeBankBack", "wait 1");
+            Assert.DoesNotContain("\"Life bank\" \"1\"", ben.Show());
             ben.Stop();
         }
 
