@@ -96,5 +96,7 @@ public class ConnectivityPollManager : MonoBehaviour
         {
             _hasPingedDestination = true;
         }
+
+        www.Dispose();
     }
 }

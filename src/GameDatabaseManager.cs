@@ -819,6 +819,7 @@ public class GameDatabaseManager : MonoBehaviour
 		
 		SHA1CryptoServiceProvider cryptoProvider = new SHA1CryptoServiceProvider ();
 		byte[] hashBytes = cryptoProvider.ComputeHash (messageBuffer);
+		cryptoProvider.Dispose ();
 		
 		string hash = string.Empty;
 		

@@ -27,8 +27,8 @@ public class MessageCenterStub : MonoBehaviour
     }
 
     /// <summary>
-    /// Stays null until the first requests callback, so the message center screen expects that
-    /// callback to have fired.
+    /// Stays null until the first requests callback; until then the message center screen lists
+    /// no requests.
     /// </summary>
     ReceivedRequestsArgs _requests;
 
@@ -251,6 +251,11 @@ public class MessageCenterStub : MonoBehaviour
             _screenState = ScreenState.StartScreen;
         }
 
+        if (_requests == null)
+        {
+            return;
+        }
+
         GUILayout.BeginVertical();
         foreach (RequestInfo request in _requests.lifeRequests)
         {
@@ -261,11 +266,14 @@ public class MessageCenterStub : MonoBehaviour
                 AVDebug.Log("Deleting " + request.requestID);
                 _enabled = false;
 
-                // The life is recharged once the callback runs, whatever isSuccessful reports.
+                // The life is recharged only when the delete succeeds, so a gift is accepted once.
                 MessageCenter.Instance.DeleteRequest(request.requestID, isSuccessful =>
                     {
                         _enabled = true;
-                        LivesManager.Instance.RechargeLife();
+                        if (isSuccessful)
+                        {
+                            LivesManager.Instance.RechargeLife();
+                        }
                     });
 
             }
