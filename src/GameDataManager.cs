@@ -55,6 +55,8 @@ public class GameDataManager : MonoBehaviour
         // level changes.
         DontDestroyOnLoad(gameObject);
 
+        // The stats start zeroed, so a hit or a getter before the first GameStart finds them.
+        ResetData();
         RegisterListeners();
     }
 
@@ -379,8 +381,7 @@ public class GameDataManager : MonoBehaviour
 
         // The arrays are created once and then only zeroed. Their sizes come from the enum name
         // counts, so enum values must run from 0 without gaps or the casts used as indices go out
-        // of range. Until the first reset has run the arrays are null, and every getter below
-        // depends on them.
+        // of range. Awake runs the first reset, so the arrays exist for every getter below.
         if (_enemiesCaughtWithWeapon == null)
         {
             int rowCount = System.Enum.GetNames(typeof (EnemyType)).Length;

@@ -88,5 +88,9 @@ public class HitableObstacle : DataCodec
 	{
 		hits = BitConverter.ToInt32(data, index);
 		index += sizeof(int);
+		// The level's hits come after Awake, so the parts per hit follow them here.
+		if (hits != 0) {
+			_partsRemovedPerHit = (int)(parts.Length / hits);
+		}
 	}
 }

@@ -40,12 +40,19 @@ public abstract class Pickup : CompareXMonoBehaviour, ILevelEditorGameEntity
 			SoundManager.Play(SoundEvent.pickup);
 			PickupAction();
 			AnimateTowardsTarget();
+			// No further press reaches it while it flies to its target; a spawn turns it back on.
+			GetComponent<Collider>().enabled = false;
 		}
 		
 		if (transform.localPosition.x > 1024)
 		{
 			_poolObject.Despawn();
 		}
+	}
+	
+	void OnSpawnMsg()
+	{
+		GetComponent<Collider>().enabled = true;
 	}
 	
 	void OnPress(bool isPressed)

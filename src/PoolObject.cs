@@ -57,6 +57,11 @@ public class PoolObject : MonoBehaviour
     public PoolObject GetClone()
     {
         PoolObject clone = pool.Spawn(isForCloning : true);
+        // An exhausted pool gives no clone; the caller goes on without one.
+        if (clone == null)
+        {
+            return null;
+        }
 
         //Copy the public properties of original
         clone.transform.parent = transform.parent;

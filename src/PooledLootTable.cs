@@ -29,12 +29,12 @@ public class PooledLootTable : LootTable
 
     /// <summary>
     /// The item's pool is looked up again each time, because applying a skin rebuilds the pools;
-    /// an item without a PoolObject would throw here.
+    /// an item without a PoolObject would throw here. An exhausted pool drops nothing (null).
     /// </summary>
     protected override Transform GetItemForIndex(int index)
     {
         pools[index] = Pool.Create(items[index].transform.GetComponent<PoolObject>(), items[index].poolCapacity);
         PoolObject instance = pools[index].Spawn(false, null);
-        return instance.transform;
+        return instance == null ? null : instance.transform;
     }
 }

@@ -57,6 +57,11 @@ public class SplitBehaviour : MonoBehaviour
 		if (_x < splitAtX && x >= splitAtX) {
 			SoundManager.Play(SoundEvent.splitting);
 			_clone = _poolObject.GetClone();
+			if (_clone == null) {
+				// The pool has no object left for a clone, so this one goes on unsplit.
+				_x = x;
+				return;
+			}
 			GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.ClonedAnEnemy, _clone);
 
 			// Setting the clone's last x to the current x stops it from splitting again on its own

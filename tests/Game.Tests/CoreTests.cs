@@ -55,6 +55,12 @@ namespace Game.Tests
             PoolObject b = pool.Spawn();
 
             Assert.Null(pool.Spawn());
+            Assert.Null(a.GetClone());
+            GameObject lootHolder = new GameObject("Loot");
+            lootHolder.SetActive(false);
+            PooledLootTable loot = Kit.Add<PooledLootTable>(lootHolder, t => { t.useRandomSingleton = false; t.items.Add(new LootTable.LootItem { transform = prefab.transform, weight = 1, poolCapacity = 2 }); });
+            lootHolder.SetActive(true);
+            Assert.Null(loot.GetRandomItem());
             Assert.NotSame(a.gameObject, prefab);
             Assert.True(a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy);
             Assert.Equal(50, b.GetComponent<EnemyBounds>().maxY);

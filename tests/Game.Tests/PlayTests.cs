@@ -28,7 +28,10 @@ namespace Game.Tests
         [Fact]
         public void Job3_TapToFireCatchesAndScores()
         {
-            Session s = Run.Start().Play("ButtonLevel1");
+            // The debug view's fake stats, before any level has started them.
+            Session s = Run.Start();
+            Assert.DoesNotContain("error", s.Type("touch 4", "gui Fake Game Data for Simulating Achievements", "touch 4"));
+            s.Play("ButtonLevel1");
             s.Type("wait 2", "tap 900 400", "wait 1");
             string intro = s.Show();
             Assert.DoesNotContain("[sprite Condom]", intro);
@@ -64,7 +67,7 @@ namespace Game.Tests
             Assert.Matches("<tap ButtonSpermicidalWave>( \\[sprite spermicidalWave\\])? \"2\"", fired);
             s.Type("wait 2.5", "tap ButtonSpermicidalWave", "wait 3", "tap ButtonSpermicidalWave", "wait 3", "tap ButtonSpermicidalWave", "wait 0.5");
             Assert.Contains("\"No spermicidal waves left. Get more in the store!\"", s.Show());
-            s.Type("wait 26", "tap PickupSpermicidalWave(Clone)_0", "wait 1");
+            s.Type("wait 26", "tap PickupSpermicidalWave(Clone)_0", "wait 0.1", "tap PickupSpermicidalWave(Clone)_0", "wait 1");
             Assert.Matches("<tap ButtonSpermicidalWave>( \\[sprite spermicidalWave\\])? \"1\"", s.Show());
         }
 
