@@ -109,7 +109,8 @@ public class ButtonSpermicidalWave : MonoBehaviour
 					_usedWavesInThisLevel++;
 					Logger.LogFlurryEvent("Used Spermicidal Wave");
 					
-					if (!HasInInventory())
+					// The fixed step consumes this wave later, so the last one disables the button now.
+					if (GetCountInInventory() <= 1)
 					{
 						SetButtonEnabled(false);
 					}

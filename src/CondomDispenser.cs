@@ -208,6 +208,8 @@ public class CondomDispenser : Collidable
 		ammoLeft = LevelsManager.Instance.CurrentLevel.Ammo;
 		GenericNotificationCenter<NotificationType, Notification>.Post( NotificationType.UpdateAmmoLeft, ammoLeft );
 
+		// A move or recoil tween of the last game would go on moving it and call the new machine.
+		iTween.Stop( gameObject );
 		transform.localPosition = _originalPosition;
 		_queuedTaps.Clear();
 		ResetWeaponToDefault();

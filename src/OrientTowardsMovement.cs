@@ -14,10 +14,14 @@ public class OrientTowardsMovement : MovementBase
 
 	/// <summary>
 	/// Turns z to face the step taken since the last call, measured from Vector3.right, and keeps
-	/// the x and y rotation.
+	/// the x and y rotation. With no step the heading stays as it is.
 	/// </summary>
 	private void CustomFixedUpdate()
 	{
+		if (_transform.localPosition == _oldPos)
+		{
+			return;
+		}
 		Vector3 normalized = (_transform.localPosition - _oldPos).normalized;
 		float z = Quaternion.FromToRotation(Vector3.right, normalized).eulerAngles.z;
 		Vector3 eulerAngles = _transform.rotation.eulerAngles;
