@@ -242,15 +242,24 @@ public class AchievementsManager : MonoBehaviour
     void UnlockAchievement(AchievementType achievementType)
     {
         // The local list is updated at once, without waiting for the server reply, so repeated
-        // checks in one game over never send the same unlock twice.
+        // checks in one game over never send the same unlock twice. A failed unlock leaves both
+        // lists again, so that a later game over retries it.
         if (!_unlockedAchievements.Contains(achievementType))
         {
             AVDebug.Log("Unlocking achievement " + achievementType);
             SocialManager.Instance.UnlockAchievement(achievementType.ToString(), (isSuccessful, msg) =>
             {
-                // The preference is written whether or not the request succeeded.
-                PlayerPrefs.SetInt("Unlocked" + achievementType, 1);
-                PlayerPrefs.Save();
+                // The preference is written only when the request succeeded.
+                if (isSuccessful)
+                {
+                    PlayerPrefs.SetInt("Unlocked" + achievementType, 1);
+                    PlayerPrefs.Save();
+                }
+                else
+                {
+                    _unlockedAchievements.Remove(achievementType);
+                    _unlockedAchievementsInJustPlayedGame.Remove(achievementType);
+                }
 
                 AVDebug.Log("Unlock successful : " + isSuccessful);
                 AVDebug.Log("Unlock msg : " + msg);

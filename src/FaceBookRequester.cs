@@ -143,7 +143,8 @@ public class FaceBookRequester : MonoBehaviour
     #region Request receiving methods
 
     /// <summary>
-    /// Results arrive only through completionHandler; the return value is always null.
+    /// Results arrive only through completionHandler (null on an error or a null result); the
+    /// return value is always null.
     /// </summary>
     public RequestInfo[] GetRequests(Action<RequestInfo[]> completionHandler)
     {
@@ -155,6 +156,7 @@ public class FaceBookRequester : MonoBehaviour
                 if (error != null)
                 {
                     AVDebug.Log("Error - " + error);
+                    completionHandler.Invoke(null);
                 }
                 else if (obj != null)
                 {
@@ -210,12 +212,12 @@ public class FaceBookRequester : MonoBehaviour
                         fBRequestInfos.Add(requestInfo);
                     }
 
-                    // Runs only on success, never on an error or a null result.
                     completionHandler.Invoke(fBRequestInfos.ToArray());
                 }
                 else
                 {
                     AVDebug.Log("Obj is null");
+                    completionHandler.Invoke(null);
                 }
             }
         );
@@ -247,6 +249,11 @@ public class FaceBookRequester : MonoBehaviour
         GetRequests(
             delegate(RequestInfo[] requestInfos)
             {
+                if (requestInfos == null)
+                {
+                    return;
+                }
+
                 List<FacebookBatchRequest> listOfRequest = new List<FacebookBatchRequest>();
 
                 foreach (RequestInfo rInfo in requestInfos)
@@ -300,7 +307,7 @@ public class FaceBookRequester : MonoBehaviour
 
             List<RequestInfo> ri = new List<RequestInfo>();
 
-            // If the fetch fails, this callback never runs and the loop waits forever.
+            // A failed fetch calls back with null, so the loop goes on to the next poll.
             GetRequests(delegate(RequestInfo[] rInfo)
                 {
                     if (rInfo != null)

@@ -170,8 +170,7 @@ public class FacebookHelper : MonoBehaviour
     {
         AVDebug.Log("FacebookHelper OnSessionOpened");
 
-        // Request monitoring starts only once the session has permissions;
-        // HasAcceptedPublishPermissions is true whenever any permission list is returned.
+        // Request monitoring starts only once the session has the publish permission.
         if (HasAcceptedPublishPermissions())
         {
             SocialManager.Instance.StartMonitoring(REQUESTS_MONITOR_INTERVAL_SECONDS);
@@ -325,14 +324,15 @@ public class FacebookHelper : MonoBehaviour
 
     public bool HasAcceptedPublishPermissions()
     {
-        // Any non-null permission list counts as accepted; the list's contents are not checked.
+        // Accepted only when the session's permissions hold the publish permission that
+        // SocialManager.GetPublishPermissions asks for.
         List<object> permissions = FacebookAndroid.getSessionPermissions();
         if (permissions == null)
         {
             return false;
         }
 
-        return true;
+        return permissions.Contains("publish_actions");
     }
 
     public void LikePage()

@@ -190,7 +190,7 @@ public class SocialManager : MonoBehaviour {
                 u.id = result["id"].ToString();
                 u.first_name = result["first_name"].ToString();
                 u.last_name = result["last_name"].ToString();
-                u.username = result["username"].ToString();
+                u.username = result.ContainsKey("username") ? result["username"].ToString() : u.id;
                 if (onComplete != null) onComplete(true, u);
             }
             else {
@@ -266,12 +266,12 @@ public class SocialManager : MonoBehaviour {
                         _achievementDictionary.Add(privateKey, achievement);
                     }
                 }
-                if (onComplete != null)
-                    onComplete(isSuccessful);
             }
             else {
                 AVDebug.LogWarning("Populating achievements failed");
             }
+            if (onComplete != null)
+                onComplete(isSuccessful);
         }));
     }
 
@@ -396,6 +396,7 @@ public class SocialManager : MonoBehaviour {
                 }
                 else {
                     AVDebug.LogWarning("Populating achievements was not successful for " + achievementKeyId);
+                    if (onComplete != null) onComplete(false, String.Empty);
                 }
             });
         }
@@ -404,6 +405,7 @@ public class SocialManager : MonoBehaviour {
         }
         else {
             AVDebug.LogError("Could not unlock achievement " + achievementKeyId + ". Achievement Dictionary did not contain it");
+            if (onComplete != null) onComplete(false, String.Empty);
         }
     }
 

@@ -46,6 +46,10 @@ namespace Game.Tests
             s = Session.Start("RequestTester", folder);
             s.Type("gui Login", "wait 4");
             Assert.Contains("Name: Ben Carter", s.Show());
+            // The session drops for a poll and opens again: the polls go on and show the requests deleted.
+            FacebookAndroid.logout();
+            s.Type("wait 4", "gui Login", "wait 1", "gui Delete All Requests", "wait 4");
+            Assert.DoesNotContain("Name: Ben Carter", s.Show());
             s.Stop();
             Prime31.SocialGraph.UserId = null;
 

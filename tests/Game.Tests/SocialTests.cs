@@ -94,7 +94,9 @@ namespace Game.Tests
         public void FacebookScreensAskForTheLoginAndTheSettingsToggleLogsOut()
         {
             Session s = As("100001", logIn: false);
-            s.Type("tap ButtonLifeBank", "wait 1");
+            // A session with the read permissions alone (the publish permission declined) is no login.
+            FacebookAndroid.loginWithReadPermissions(new[] { "public_profile", "email" });
+            s.Type("wait 1", "tap ButtonLifeBank", "wait 1");
             Assert.Contains("== FacebookLoginRequiredDialog ==", s.Show());
 
             s.Type("tap ButtonLogin", "wait 3", "tap ButtonLifeBank", "wait 1");
@@ -177,7 +179,13 @@ namespace Game.Tests
         public void AchievementsUnlockedWhenALevelEndsGoToFacebookAndPopUpOneByOne()
         {
             Session s = As("100001");
-            PlayLevel1(s, 0);
+            // The network drops in the last seconds of a level lost on time: the unlock fails, and the next such game over sends it.
+            s.Play("ButtonLevel1").Type("wait 62");
+            UnityEngine.WWW.serverOverride = "http://127.0.0.1:1";
+            s.Type("wait 4");
+            UnityEngine.WWW.serverOverride = GameServer.GameServerHost.BaseUrl;
+            Assert.Empty(GameServer.GameServerHost.GetUnlockedAchievements("100001"));
+            PlayLevel1(s, 0, "tap ButtonReplay", "wait 1");
             string unlocked = "https://game.example/iCTS/FbScripts/Achievements/FinishedTimedModeWithoutCapturingASingleSperm.html";
             Assert.Contains(unlocked, GameServer.GameServerHost.GetUnlockedAchievements("100001"));
             // A level won, then the next one lost to a virus: its Continue brings the popups of what the two games unlocked.
