@@ -17,8 +17,9 @@ public class AchievementDemo : MonoBehaviour
             // The plugin is initialised right before login on each press of the button.
             FacebookAndroid.init(true);
             FacebookAndroid.loginWithReadPermissions(permissions);
-            // Subscribed after the login call, and again on every press, so repeated presses add
-            // more handlers.
+            // Subscribed after the login call, once however often the button is pressed; removed
+            // again on destroy.
+            FacebookManager.sessionOpenedEvent -= LoggedInHandler;
             FacebookManager.sessionOpenedEvent += LoggedInHandler;
         }
 
@@ -49,6 +50,11 @@ public class AchievementDemo : MonoBehaviour
                 });
             }
         }
+    }
+
+    void OnDestroy()
+    {
+        FacebookManager.sessionOpenedEvent -= LoggedInHandler;
     }
 
     /// <summary>

@@ -75,11 +75,17 @@ public class FaceBookRequester : MonoBehaviour
 
     void Awake()
     {
-        // Subscribed without being removed on destroy.
+        // Subscribed here and removed again on destroy.
         instance = this;
         FacebookManager.sessionOpenedEvent += SessionOpenedHandler;
 
         FacebookManager.preLoginSucceededEvent += PreLoginSucceededHandler;
+    }
+
+    void OnDestroy()
+    {
+        FacebookManager.sessionOpenedEvent -= SessionOpenedHandler;
+        FacebookManager.preLoginSucceededEvent -= PreLoginSucceededHandler;
     }
 
     #endregion

@@ -268,6 +268,7 @@ public class FacebookHelper : MonoBehaviour
                             {
                                 commonInfoDialog.SetTitleAndText("facebook.lifeGiftRequest.failed.title", "facebook.lifeGiftRequest.failed.text", UIWidget.Pivot.Center);
                             }
+                            commonInfoDialog.Show();
 
                             if (onComplete != null)
                             {
@@ -279,15 +280,12 @@ public class FacebookHelper : MonoBehaviour
                 else
                 {
                     commonInfoDialog.SetTitleAndText("facebook.lifeGiftRequest.failed.title", "facebook.lifeGiftRequest.failed.text", UIWidget.Pivot.Center);
+                    commonInfoDialog.Show();
                     if (onComplete != null)
                     {
                         onComplete(false);
                     }
                 }
-
-                // Shown on every branch; on success the dialog text is set later by the delete
-                // callback, so it may still show earlier text when it opens.
-                commonInfoDialog.Show();
             });
     }
 

@@ -39,6 +39,7 @@ public class SocialManager : MonoBehaviour {
     public Action<RequestInfo[]> ReceivedRequest;
     private Action<bool, RequestInfo> _closeDialog;
     private bool _isMonitoring;
+    private Coroutine _monitor;
     private float _monitoringTime = 3f;
     public Dictionary<string, FaceBookAchievement> _achievementDictionary = new Dictionary<string, FaceBookAchievement>();
 
@@ -65,7 +66,9 @@ public class SocialManager : MonoBehaviour {
             _isMonitoring = value;
             if (prev != value && value) {
                 AVDebug.Log("Activated monitor");
-                StartCoroutine(MonitorIncomingRequests());
+                // The loop of an earlier start may still be in its wait; it must not poll beside the new one.
+                if (_monitor != null) StopCoroutine(_monitor);
+                _monitor = StartCoroutine(MonitorIncomingRequests());
             }
         }
     }
@@ -106,7 +109,7 @@ public class SocialManager : MonoBehaviour {
 
     void Update() {
         if (Input.GetKeyDown(KeyCode.R))
-            OnReceivedRequest(new[] { new RequestInfo { data = "type=life", requestID = new System.Random(60).ToString() } });
+            OnReceivedRequest(new[] { new RequestInfo { data = "type=life", requestID = Random.Range(0, 60).ToString() } });
         if (Input.GetKeyDown(KeyCode.P))
             Application.LoadLevel(1);
     }
@@ -133,8 +136,11 @@ public class SocialManager : MonoBehaviour {
 
 
         StartCoroutine(LoadAppIDCoroutine((success, appID) => {
-            _appID = appID;
-            PlayerPrefs.SetString(FACEBOOK_APP_ID_PLAYER_PREFS_KEY, _appID);
+            // A failed request keeps the app ID stored before.
+            if (success) {
+                _appID = appID;
+                PlayerPrefs.SetString(FACEBOOK_APP_ID_PLAYER_PREFS_KEY, _appID);
+            }
 
             Prime31.Facebook.instance.graphRequest("me", HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
@@ -303,8 +309,7 @@ public class SocialManager : MonoBehaviour {
                 var result = JsonReader.Deserialize<FaceBookAchievements>(w.text);
                 var array = result.data;
 
-                if (array != null)
-                    onComplete(true, array);
+                onComplete(array != null, array);
             }
             else {
                 onComplete(false, null);
@@ -707,7 +712,7 @@ public class SocialManager : MonoBehaviour {
                                        HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
                     if (onComplete != null) {
-                        AVDebug.Log("Get Like Status Error : " + error.ToString());
+                        AVDebug.Log("Get Like Status Error : " + error);
                         onComplete(false);
                     }
                     return;
@@ -730,7 +735,7 @@ public class SocialManager : MonoBehaviour {
                                        HTTPVerb.GET, (error, obj) => {
                 if (error != null || obj == null) {
                     if (onComplete != null) {
-                        AVDebug.Log("Get friends : " + error.ToString());
+                        AVDebug.Log("Get friends : " + error);
                         onComplete(null);
                     }
                     return;
