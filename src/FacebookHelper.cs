@@ -170,8 +170,7 @@ public class FacebookHelper : MonoBehaviour
     {
         AVDebug.Log("FacebookHelper OnSessionOpened");
 
-        // Request monitoring starts only once the session has permissions;
-        // HasAcceptedPublishPermissions is true whenever any permission list is returned.
+        // Request monitoring starts only once the session has the publish permission.
         if (HasAcceptedPublishPermissions())
         {
             SocialManager.Instance.StartMonitoring(REQUESTS_MONITOR_INTERVAL_SECONDS);
@@ -269,6 +268,7 @@ public class FacebookHelper : MonoBehaviour
                             {
                                 commonInfoDialog.SetTitleAndText("facebook.lifeGiftRequest.failed.title", "facebook.lifeGiftRequest.failed.text", UIWidget.Pivot.Center);
                             }
+                            commonInfoDialog.Show();
 
                             if (onComplete != null)
                             {
@@ -280,15 +280,12 @@ public class FacebookHelper : MonoBehaviour
                 else
                 {
                     commonInfoDialog.SetTitleAndText("facebook.lifeGiftRequest.failed.title", "facebook.lifeGiftRequest.failed.text", UIWidget.Pivot.Center);
+                    commonInfoDialog.Show();
                     if (onComplete != null)
                     {
                         onComplete(false);
                     }
                 }
-
-                // Shown on every branch; on success the dialog text is set later by the delete
-                // callback, so it may still show earlier text when it opens.
-                commonInfoDialog.Show();
             });
     }
 
@@ -325,14 +322,15 @@ public class FacebookHelper : MonoBehaviour
 
     public bool HasAcceptedPublishPermissions()
     {
-        // Any non-null permission list counts as accepted; the list's contents are not checked.
+        // Accepted only when the session's permissions hold the publish permission that
+        // SocialManager.GetPublishPermissions asks for.
         List<object> permissions = FacebookAndroid.getSessionPermissions();
         if (permissions == null)
         {
             return false;
         }
 
-        return true;
+        return permissions.Contains("publish_actions");
     }
 
     public void LikePage()
