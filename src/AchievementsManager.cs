@@ -241,12 +241,16 @@ public class AchievementsManager : MonoBehaviour
 
     void UnlockAchievement(AchievementType achievementType)
     {
-        // The local list is updated at once, without waiting for the server reply, so repeated
-        // checks in one game over never send the same unlock twice. A failed unlock leaves both
-        // lists again, so that a later game over retries it.
+        // The local list is updated at once, before the request and without waiting for the server
+        // reply, so repeated checks in one game over never send the same unlock twice. A failed
+        // unlock, even one answered at once, leaves both lists again, so that a later game over
+        // retries it.
         if (!_unlockedAchievements.Contains(achievementType))
         {
             AVDebug.Log("Unlocking achievement " + achievementType);
+            _unlockedAchievements.Add(achievementType);
+            // Queued for the popups shown after the match.
+            _unlockedAchievementsInJustPlayedGame.Add(achievementType);
             SocialManager.Instance.UnlockAchievement(achievementType.ToString(), (isSuccessful, msg) =>
             {
                 // The preference is written only when the request succeeded.
@@ -264,10 +268,6 @@ public class AchievementsManager : MonoBehaviour
                 AVDebug.Log("Unlock successful : " + isSuccessful);
                 AVDebug.Log("Unlock msg : " + msg);
             });
-
-            _unlockedAchievements.Add(achievementType);
-            // Queued for the popups shown after the match.
-            _unlockedAchievementsInJustPlayedGame.Add(achievementType);
         }
         else
         {
