@@ -52,16 +52,25 @@ public class Logger : MonoBehaviour
 
     /// <summary>
     /// Unity keeps a single log callback. Disabling this component sets it to null, which removes
-    /// any other handler as well.
+    /// any other handler as well. A duplicate destroyed in Awake still gets OnEnable and
+    /// OnDisable, so only the kept instance touches the callback.
     /// </summary>
     void OnEnable() 
     {
+        if (_instance != this)
+        {
+            return;
+        }
 		Application.RegisterLogCallback(LogCallbackHandler);
         DebugViewManager.OnDebugView += OnDebugView;
 	}
 
 	void OnDisable() 
     {
+        if (_instance != this)
+        {
+            return;
+        }
 		Application.RegisterLogCallback(null);
         DebugViewManager.OnDebugView -= OnDebugView;
 	}

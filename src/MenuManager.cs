@@ -754,7 +754,7 @@ public class MenuManager : MonoBehaviour
 
     void OnLeavingPausedState()
     {
-        // Time scale and audio stay paused until the server answers with a valid time.
+        // Time scale and audio stay paused until the server answers.
         progressIndicator.Show();
         ServerTime.Instance.RetrieveServerTime((long serverTime) =>
         {
@@ -766,10 +766,20 @@ public class MenuManager : MonoBehaviour
             }
             else
             {
+                // Time, audio and the pause screen are restored on the way to the main menu as well.
+                Time.timeScale = _previousTimeScale;
+                AudioListener.pause = false;
+                pausedScreen.Hide();
                 // Error dialog.
                 commonInfoDialog.SetTitleAndText("serverError.title", "serverError.text", UIWidget.Pivot.Center, null);
                 commonInfoDialog.Show();
-                _fsm.PerformTransition(MenuTransition.ExitToMainMenu);
+                // A failed resume ends the game, as the pause screen's exit does (that exit is
+                // already on the main menu).
+                if (_fsm.CurrentStateID == MenuState.Playing)
+                {
+                    GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.GameOver);
+                    _fsm.PerformTransition(MenuTransition.ExitToMainMenu);
+                }
             }
         }
         );
@@ -777,7 +787,7 @@ public class MenuManager : MonoBehaviour
 
     void ContinueToExitPause()
     {
-        // Time and audio resume only here, after the pause end time has been stored.
+        // Time and audio resume here once the pause end time has been stored.
         Time.timeScale = _previousTimeScale;
         pausedScreen.Hide();
         GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.GameResume);

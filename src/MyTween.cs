@@ -297,9 +297,14 @@ public static class MyTween {
             int numOfLoops,
             bool useRealTime
         ) {
-        // WaitForSeconds counts scaled game time even when useRealTime is set.
-        if(delay > 0.0f) {
-            yield return new WaitForSeconds(delay);
+        // The delay is counted frame by frame on the tween's own clock (real time when useRealTime
+        // is set), and a stop during it ends the tween.
+        Float lastRealTime = Time.realtimeSinceStartup;
+        for(Float waited = 0.0f; waited < delay; waited += GetDeltaTime(useRealTime, ref lastRealTime)) {
+            yield return null;
+            if(ShouldStop(id)) {
+                yield break;
+            }
         }
 
         Float timeSoFar = 0.0f;
@@ -316,7 +321,7 @@ public static class MyTween {
 
         // The real-time clock starts here, after the delay, so the first real-time step covers
         // only the time since this point.
-        Float lastRealTime = Time.realtimeSinceStartup;
+        lastRealTime = Time.realtimeSinceStartup;
         
         while(playing) {
             //calculate percentage
@@ -429,8 +434,12 @@ public static class MyTween {
             int numOfLoops,
             bool useRealTime
         ) {
-        if(delay > 0.0f) {
-            yield return new WaitForSeconds(delay);
+        Float lastRealTime = Time.realtimeSinceStartup;
+        for(Float waited = 0.0f; waited < delay; waited += GetDeltaTime(useRealTime, ref lastRealTime)) {
+            yield return null;
+            if(ShouldStop(id)) {
+                yield break;
+            }
         }
 
         //calculating easing
@@ -458,7 +467,7 @@ public static class MyTween {
 
         bool playing = true;
 
-        Float lastRealTime = Time.realtimeSinceStartup;
+        lastRealTime = Time.realtimeSinceStartup;
         
         while(playing) {
             //calculate percentage
@@ -642,8 +651,12 @@ public static class MyTween {
             int numOfLoops,
             bool useRealTime
         ) {
-        if(delay > 0.0f) {
-            yield return new WaitForSeconds(delay);
+        Float lastRealTime = Time.realtimeSinceStartup;
+        for(Float waited = 0.0f; waited < delay; waited += GetDeltaTime(useRealTime, ref lastRealTime)) {
+            yield return null;
+            if(ShouldStop(id)) {
+                yield break;
+            }
         }
 
         Float timeSoFar = 0.0f;
@@ -656,7 +669,7 @@ public static class MyTween {
 
         bool playing = true;
 
-        Float lastRealTime = Time.realtimeSinceStartup;
+        lastRealTime = Time.realtimeSinceStartup;
         
         while(playing) {
             //calculate percentage
@@ -736,8 +749,12 @@ public static class MyTween {
             int numOfLoops,
             bool useRealTime
         ) {
-        if(delay > 0.0f) {
-            yield return new WaitForSeconds(delay);
+        Float lastRealTime = Time.realtimeSinceStartup;
+        for(Float waited = 0.0f; waited < delay; waited += GetDeltaTime(useRealTime, ref lastRealTime)) {
+            yield return null;
+            if(ShouldStop(id)) {
+                yield break;
+            }
         }
 
         //calculating easing
@@ -764,7 +781,7 @@ public static class MyTween {
 
         bool playing = true;
 
-        Float lastRealTime = Time.realtimeSinceStartup;
+        lastRealTime = Time.realtimeSinceStartup;
         
         while(playing) {
             //calculate percentage
@@ -884,8 +901,12 @@ public static class MyTween {
             int numOfLoops,
             bool useRealTime
         ) {
-        if(delay > 0.0f) {
-            yield return new WaitForSeconds(delay);
+        Float lastRealTime = Time.realtimeSinceStartup;
+        for(Float waited = 0.0f; waited < delay; waited += GetDeltaTime(useRealTime, ref lastRealTime)) {
+            yield return null;
+            if(ShouldStop(id)) {
+                yield break;
+            }
         }
 
         Float timeSoFar = 0.0f;
@@ -899,7 +920,7 @@ public static class MyTween {
 
         bool playing = true;
 
-        Float lastRealTime = Time.realtimeSinceStartup;
+        lastRealTime = Time.realtimeSinceStartup;
         
         while(playing) {
             //calculate percentage
@@ -1022,8 +1043,12 @@ public static class MyTween {
             int numOfLoops,
             bool useRealTime
         ) {
-        if(delay > 0.0f) {
-            yield return new WaitForSeconds(delay);
+        Float lastRealTime = Time.realtimeSinceStartup;
+        for(Float waited = 0.0f; waited < delay; waited += GetDeltaTime(useRealTime, ref lastRealTime)) {
+            yield return null;
+            if(ShouldStop(id)) {
+                yield break;
+            }
         }
 
         Float timeSoFar = 0.0f;
@@ -1032,7 +1057,7 @@ public static class MyTween {
         //calculating easing
         bool reverse = false;
         bool playing = true;
-        Float lastRealTime = Time.realtimeSinceStartup;
+        lastRealTime = Time.realtimeSinceStartup;
         
         while(playing) {
             //calculate percentage

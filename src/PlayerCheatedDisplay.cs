@@ -11,6 +11,11 @@ public class PlayerCheatedDisplay : MonoBehaviour
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnPlayerMayHaveCheated, NotificationType.PlayerMayHaveCheated);
     }
 
+    void OnDestroy()
+    {
+        GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnPlayerMayHaveCheated, NotificationType.PlayerMayHaveCheated);
+    }
+
     private void OnPlayerMayHaveCheated(Notification note)
     {
         label.SetActive(true);

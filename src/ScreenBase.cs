@@ -65,6 +65,8 @@ public class ScreenBase : MonoBehaviour
         }
 
         SendMessage("ShowMsg", SendMessageOptions.DontRequireReceiver);
+        // A hide still waiting to finish would deactivate the screen that is now showing.
+        StopCoroutine("OnHideTransitionsCompleteCoroutine");
 
         foreach (UIElementTransition uiet in _elements)
         {
@@ -86,7 +88,7 @@ public class ScreenBase : MonoBehaviour
         // the callback.
         if (gameObject.activeSelf)
         {
-            StartCoroutine(OnHideTransitionsCompleteCoroutine());
+            StartCoroutine("OnHideTransitionsCompleteCoroutine");
         }
     }
 

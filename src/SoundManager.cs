@@ -287,6 +287,7 @@ public class SoundManager : MonoBehaviour
 		
 		audioSource.pitch = soundConfig.pitch;
 		audioSource.clip = soundConfig.clip;
+		audioSource.volume = soundConfig.volume * sfxVolume;
 
 		audioSource.Play();
 		
@@ -351,7 +352,7 @@ public class SoundManager : MonoBehaviour
 
 	private void _Stop(SoundEvent soundEvent)
 	{
-		audioSources[((int)soundEvent)].Stop();
+		GetAudioSourceFor(soundEvent).Stop();
 		
 		if(isRecording)
 		{

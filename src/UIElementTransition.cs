@@ -153,6 +153,7 @@ public class UIElementTransition : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash(
                 "from", _widgets[0].alpha,
                 "to", 1,
+                "ignoretimescale", true,
                 "time", TRANSITION_IN_TIME,
                 "onupdate", "OniTweenUpdateAlpha",
                 "onupdatetarget", gameObject
@@ -169,6 +170,7 @@ public class UIElementTransition : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash(
                 "from", _widgets[0].alpha,
                 "to", 0,
+                "ignoretimescale", true,
                 "time", TRANSITION_OUT_TIME,
                 "onupdate", "OniTweenUpdateAlpha",
                 "onupdatetarget", gameObject

@@ -51,6 +51,9 @@ namespace Game.Tests
 
             // The game's debug view: the log viewer, the last exception mailed, the managers' tools.
             s = Run.Start();
+            // A scene holding a Logger of its own loads again: the duplicate goes, the log stays caught.
+            new GameObject("Logger").AddComponent<Logger>();
+            s.Type("wait 0.1");
             Debug.LogException(new InvalidOperationException("a crash"));
             s.Type("touch 4", "gui Show Log", "wait 0.1");
             string shown = s.Show();

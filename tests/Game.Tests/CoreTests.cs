@@ -21,6 +21,7 @@ namespace Game.Tests
             root.SetActive(false);
             ScreenBase screen = root.AddComponent<ScreenBase>();
             Transform panel = Kit.Element(root.transform, "Panel", 10, 20).transform;
+            UISprite icon = Kit.Sprite(Kit.Element(root.transform, "Fading", 0, 0, true).transform, "Icon", "icon");
             bool hidden = false;
             screen.OnHideComplete = () => hidden = true;
 
@@ -39,6 +40,18 @@ namespace Game.Tests
             PlayerLoop.Run(1f);
             Assert.True(root.activeSelf);
             Assert.Equal(new Vector3(10, 20, 0), panel.localPosition);
+
+            // Shown again before a hide has finished, it stays; hidden while the game is paused, its widgets fade out.
+            screen.Hide();
+            PlayerLoop.Run(0.2f);
+            screen.Show();
+            PlayerLoop.Run(1f);
+            Assert.True(root.activeSelf);
+            Assert.Equal(1f, icon.alpha);
+            Time.timeScale = 0f;
+            screen.Hide();
+            PlayerLoop.Run(1f);
+            Assert.InRange(icon.alpha, 0f, 0.01f);
         }
 
         [Fact]
@@ -79,6 +92,18 @@ namespace Game.Tests
             PlayerLoop.Run(0.6f);
             Assert.Equal(100f, mover.transform.localPosition.x, 3);
             Assert.True(done);
+
+            // Stopped while it waits out its delay, a tween never starts; on real time its delay runs while paused.
+            done = false;
+            mover.StopAnimation(mover.MoveTo(new Vector3(100, 50, 0), 0.2f, 0.5f, MyTween.CoordinateSystem.Local, MyTween.Ease.linear, () => done = true));
+            PlayerLoop.Run(1f);
+            Assert.Equal(0f, mover.transform.localPosition.y);
+            Assert.False(done);
+            Time.timeScale = 0f;
+            mover.MoveTo(Vector3.zero, 0.2f, 0.5f, MyTween.CoordinateSystem.Local, MyTween.Ease.linear, null, MyTween.Loop.none, 1, true);
+            PlayerLoop.Run(1f);
+            Time.timeScale = 1f;
+            Assert.Equal(0f, mover.transform.localPosition.x, 3);
         }
 
         [Fact]

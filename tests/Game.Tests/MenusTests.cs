@@ -69,6 +69,16 @@ namespace Game.Tests
             Assert.DoesNotContain("PausedScreen", s.Type("tap ButtonResume", "wait 1", "show"));
             string again = s.Type("wait 2", "tap ButtonPause", "wait 1", "show");
             Assert.InRange(Survived(again) - Survived(paused), 2, 4);
+
+            // Resumed while the server can't be reached: back on the main menu, no longer paused.
+            string server = WWW.serverOverride;
+            WWW.serverOverride = "http://127.0.0.1:1";
+            string failed = s.Type("tap ButtonResume", "wait 1", "show");
+            WWW.serverOverride = server;
+            Assert.Contains("\"Server error\"", failed);
+            Assert.Contains("== MainMenuScreen ==", failed);
+            Assert.DoesNotContain("PausedScreen", failed);
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -143,6 +153,11 @@ namespace Game.Tests
             Assert.Contains("[sprite music_on]", kept);
             Assert.Contains("[sprite sound_off]", kept);
             Assert.Contains("[sprite sound_on]", s.Type("tap ButtonSound", "show"));
+
+            // Off again: a sound first played now is silent too, and one never played stops without an error.
+            s.Type("tap ButtonSound", "tap ButtonPlay", "wait 1", "tap ButtonLevel1");
+            Assert.Equal(0f, SoundManager.Instance.GetAudioSourceFor(SoundEvent.button).volume);
+            SoundManager.Stop(SoundEvent.torpedo);
         }
 
         [Fact]
@@ -161,7 +176,10 @@ namespace Game.Tests
             string virus = Flat(s.Type("wait 70", "show"));
             EnemyType type = Enum.Parse<EnemyType>(Regex.Match(virus, "== VirusInfoScreen == \\[texture (\\w+)\\]").Groups[1].Value);
             Assert.Contains(Localization.instance.Get("virus." + type + ".info").Replace("\n", " / "), virus);
-            Assert.Contains("[texture " + (type + 1) + "]", s.Type("tap ButtonVirusNext", "show"));
+            string next = Flat(s.Type("tap ButtonVirusNext", "show"));
+            Assert.Contains("[texture " + (type + 1) + "]", next);
+            Assert.Contains(Localization.instance.Get("virus." + (type + 1) + ".info").Replace("\n", " / "), next);
+            Assert.Contains(Localization.instance.Get("virus." + type + ".info").Replace("\n", " / "), Flat(s.Type("tap ButtonVirusBack", "show")));
             string summary = Flat(s.Type("tap ButtonContinueScore", "wait 1", "show"));
             Assert.Matches("== LivesCounterScreen == .* \"0\" \"(20:00|19:\\d\\d)\"", summary);
             Assert.Contains("== GameOverSummaryScreen ==", summary);
