@@ -24,6 +24,8 @@ public class GenericUINotification : MonoBehaviour
     {
         label.text = (string)note.data;
         screen.Show();
+        // A hide pending from an earlier message would cut this one short.
+        screen.CancelInvoke("Hide");
         screen.Invoke("Hide", 2);
     }
 }

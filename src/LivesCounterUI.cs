@@ -33,6 +33,7 @@ public class LivesCounterUI : MonoBehaviour
     void OnDestroy()
     {
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnGameStart, NotificationType.GameStart);
+        GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnGameOver, NotificationType.GameOver);
         DebugViewManager.OnDebugView -= OnDebugView;
     }
 

@@ -50,7 +50,7 @@ public class ObjectivesDialog : ScreenBase
         // Hide the ammo constraint for in level purposes, especially for pause screen
         if (!showAmmoConstraint)
         {
-            for (int i = 0; i < numObjectives; ++i)
+            for (int i = 0; i < level.objectives.Length; ++i)
             {
                 if (level.objectives[i].type == LevelObjective.ObjectiveType.LimitedAmmo)
                     --numObjectives;

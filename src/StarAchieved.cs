@@ -48,8 +48,8 @@ public class StarAchieved : MonoBehaviour
         full.cachedTransform.localScale = _originalScale * 2.0f;
         full.ScaleTo(_originalScale, TRANSITION_TIME, delay, MyTween.Ease.easeInOutBounce);
 
-        // Play the sound
-        SoundManager.Play(starSound);
+        // Play the sound when the star appears
+        SoundManager.Play(starSound, delay);
     }
 
     #endregion

@@ -103,7 +103,9 @@ public class StarTarget : MonoBehaviour
     private void AnimateLoosingStar()
     {
         // Losing a star switches the sprite straight back to empty, with no animation.
-        StopAllCoroutines();
+        _sprite.StopAllCoroutines();
+        _sprite.alpha = 1.0f;
+        _sprite.cachedTransform.localScale = _originalScale;
 
         _sprite.spriteName = STAR_EMPTY;
         _sprite.MakePixelPerfect();
