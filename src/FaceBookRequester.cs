@@ -29,6 +29,7 @@ public class FaceBookRequester : MonoBehaviour
     #region private variables
 
     bool _isMonitoring;
+    Coroutine _monitor;
 
     /// <summary>
     /// Seconds to wait between polls.
@@ -53,8 +54,12 @@ public class FaceBookRequester : MonoBehaviour
 
             if (previousbool != value)
             {
+                // The loop of an earlier start may still be in its wait; it must not poll beside the new one.
                 if (value)
-                    StartCoroutine(MonitorIncomingRequests());
+                {
+                    if (_monitor != null) StopCoroutine(_monitor);
+                    _monitor = StartCoroutine(MonitorIncomingRequests());
+                }
             }
         }
     }

@@ -771,6 +771,7 @@ public class SocialManager : MonoBehaviour {
         var btyesArray = encoder.GetBytes(message);
         var hasher = new System.Security.Cryptography.SHA1CryptoServiceProvider();
         var hash = hasher.ComputeHash(btyesArray);
+        hasher.Dispose();
 
         var hString = string.Empty;
         for (var i = 0; i < hash.Length; i++) {
