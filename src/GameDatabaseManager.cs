@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using System.Security.Cryptography;
-using GameDatabaseManagerStructs;
 using JsonFx.Json;
 
 public class GameDatabaseManager : MonoBehaviour

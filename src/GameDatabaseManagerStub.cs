@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using GameDatabaseManagerStructs;
-
 public class GameDatabaseManagerStub : MonoBehaviour {
 
 #region PROPERTIES

@@ -364,7 +364,6 @@ public class MessageCenter : MonoBehaviour
 
 }
 
-namespace GameDatabaseManagerStructs { } // imported by GameDatabaseManager(Stub); the types below stay global
 [Serializable]
 public class User 
 {
