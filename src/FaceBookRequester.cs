@@ -49,10 +49,10 @@ public class FaceBookRequester : MonoBehaviour
         get { return _isMonitoring; }
         set
         {
-            bool previousbool = _isMonitoring;
+            bool wasMonitoring = _isMonitoring;
             _isMonitoring = value;
 
-            if (previousbool != value)
+            if (wasMonitoring != value)
             {
                 // The loop of an earlier start may still be in its wait; it must not poll beside the new one.
                 if (value)
@@ -269,12 +269,12 @@ public class FaceBookRequester : MonoBehaviour
 
                 foreach (RequestInfo rInfo in requestInfos)
                 {
-                    var message = String.Format("{0}?access_token={1}",
+                    var path = String.Format("{0}?access_token={1}",
                         rInfo.requestID,
                         Prime31.Facebook.instance.accessToken);
 
                     // Each request is deleted by a separate "delete" entry in the batch.
-                    listOfRequest.Add(new FacebookBatchRequest(message,"delete"));
+                    listOfRequest.Add(new FacebookBatchRequest(path,"delete"));
                 }
                 System.Action<string, object> actionAfterCompletion = new System.Action<string, object>(this.DeletedAllRequests);
                 Prime31.Facebook.instance.graphRequestBatch(listOfRequest, actionAfterCompletion);
@@ -282,21 +282,21 @@ public class FaceBookRequester : MonoBehaviour
        );
     }
 
-    private void DeletedAllRequests(string s, object sender)
+    private void DeletedAllRequests(string error, object result)
     {
-        AVDebug.Log(s);
+        AVDebug.Log(error);
     }
 
     #endregion
     #region monitoring
 
-    void OnReceivedRequest(RequestInfo[] r)
+    void OnReceivedRequest(RequestInfo[] requests)
     {
         AVDebug.Log("Entered  OnReceivedRequest method");
         if (ReceivedRequest != null)
         {
             AVDebug.Log("firing  ReceivedRequest");
-            ReceivedRequest(r);
+            ReceivedRequest(requests);
         }
     }
     #endregion
@@ -316,14 +316,14 @@ public class FaceBookRequester : MonoBehaviour
         {
             bool gettingRequests = true;
 
-            List<RequestInfo> ri = new List<RequestInfo>();
+            List<RequestInfo> receivedRequests = new List<RequestInfo>();
 
             // A failed fetch calls back with null, so the loop goes on to the next poll.
             GetRequests(delegate(RequestInfo[] rInfo)
                 {
                     if (rInfo != null)
                     {
-                        ri.AddRange(rInfo);
+                        receivedRequests.AddRange(rInfo);
                     }
 
                     gettingRequests = false;
@@ -336,7 +336,7 @@ public class FaceBookRequester : MonoBehaviour
             }
 
             // Posts even an empty array, so listeners hear about every poll.
-            OnReceivedRequest( ri.ToArray());
+            OnReceivedRequest( receivedRequests.ToArray());
 
             yield return new WaitForSeconds(monitoringTime);
         }

@@ -176,9 +176,9 @@ public class MessageCenter : MonoBehaviour
 					//Send Request
 					string data = "type=challenge,challengeid=" + challengeId + ",score=" + score + ",levelid=" + levelId;
 					SocialManager.Instance.SendUserToUserRequest(title, message, data,
-						delegate(bool isRequestSuccessFul, RequestInfo request)
+						delegate(bool isRequestSuccessful, RequestInfo request)
 						{
-							if(isRequestSuccessFul)
+							if(isRequestSuccessful)
 							{
 								SocialManager.Instance.LoadUserInfos(request.recipientIDs,
 									delegate(bool isLoadUserInfosSuccessful, UserInfo[] userInfos) 

@@ -62,9 +62,9 @@ public class SocialManager : MonoBehaviour {
     private bool IsMonitoring {
         get { return _isMonitoring; }
         set {
-            var prev = _isMonitoring;
+            var wasMonitoring = _isMonitoring;
             _isMonitoring = value;
-            if (prev != value && value) {
+            if (wasMonitoring != value && value) {
                 AVDebug.Log("Activated monitor");
                 // The loop of an earlier start may still be in its wait; it must not poll beside the new one.
                 if (_monitor != null) StopCoroutine(_monitor);
@@ -190,14 +190,14 @@ public class SocialManager : MonoBehaviour {
                 return;
             }
             var result = (Dictionary<string, object>)obj;
-            var u = new UserInfo();
+            var userInfo = new UserInfo();
             if (result.ContainsKey("id")) {
 
-                u.id = result["id"].ToString();
-                u.first_name = result["first_name"].ToString();
-                u.last_name = result["last_name"].ToString();
-                u.username = result.ContainsKey("username") ? result["username"].ToString() : u.id;
-                if (onComplete != null) onComplete(true, u);
+                userInfo.id = result["id"].ToString();
+                userInfo.first_name = result["first_name"].ToString();
+                userInfo.last_name = result["last_name"].ToString();
+                userInfo.username = result.ContainsKey("username") ? result["username"].ToString() : userInfo.id;
+                if (onComplete != null) onComplete(true, userInfo);
             }
             else {
                 if (onComplete != null) onComplete(false, null);
@@ -267,9 +267,9 @@ public class SocialManager : MonoBehaviour {
                 AVDebug.Log("Populating achievements successful");
                 foreach (var achievement in facebookAchievements) {
                     var split = achievement.url.Split('/');
-                    var privateKey = split[split.Length - 1].Split('.')[0];
-                    if (!_achievementDictionary.ContainsKey(privateKey)) {
-                        _achievementDictionary.Add(privateKey, achievement);
+                    var achievementId = split[split.Length - 1].Split('.')[0];
+                    if (!_achievementDictionary.ContainsKey(achievementId)) {
+                        _achievementDictionary.Add(achievementId, achievement);
                     }
                 }
             }
@@ -367,8 +367,8 @@ public class SocialManager : MonoBehaviour {
                     onComplete(false, null);
             }
             else {
-                var jJson = JsonWriter.Serialize(obj);
-                var data = JsonReader.Deserialize<FaceBookUnlockedAchievements>(jJson).data;
+                var json = JsonWriter.Serialize(obj);
+                var data = JsonReader.Deserialize<FaceBookUnlockedAchievements>(json).data;
 
                 var list = new List<FaceBookUnlockedAchievement>();
                 foreach (var unlockedAchievementData in data) {
@@ -543,18 +543,18 @@ public class SocialManager : MonoBehaviour {
             _closeDialog(false, null);
             return;
         }
-        var recepientIds = new string[parameters.Count - 1];
+        var recipientIds = new string[parameters.Count - 1];
         string requestID = null;
         int i = 0;
         foreach (var key in parameters.Keys) {
             if (key == "request") requestID = parameters.GetValueForKey("request");
             else {
-                recepientIds[i++] = parameters[key];
+                recipientIds[i++] = parameters[key];
             }
         }
         AVDebug.Assert(requestID != null, "Request parameter was not found in facebook dialog complete query string");
 
-        var fbRequest = new RequestInfo { recipientIDs = recepientIds, requestID = requestID };
+        var fbRequest = new RequestInfo { recipientIDs = recipientIds, requestID = requestID };
 
         if (_closeDialog != null) _closeDialog(true, fbRequest);
     }
@@ -577,7 +577,7 @@ public class SocialManager : MonoBehaviour {
                     completionHandler(false, null);
                     return;
                 }
-                var requestInfo = new List<RequestInfo>();
+                var requestInfos = new List<RequestInfo>();
                 var results = (Dictionary<string, object>)obj;
                 var dataArray = (List<object>)results.GetValueForKey("data");
                 int i = 0;
@@ -605,11 +605,11 @@ public class SocialManager : MonoBehaviour {
                         r.createdTime = (string)dict.GetValueForKey("created_time");
                     }
 
-                    requestInfo.Add(r);
+                    requestInfos.Add(r);
                     i++;
                 }
                 if (completionHandler != null)
-                    completionHandler(true, requestInfo.ToArray());
+                    completionHandler(true, requestInfos.ToArray());
             });
     }
 
@@ -665,13 +665,13 @@ public class SocialManager : MonoBehaviour {
         });
     }
 
-    private void DeletedAllRequests(string s, object sender) {
-        AVDebug.Log(s);
+    private void DeletedAllRequests(string error, object result) {
+        AVDebug.Log(error);
     }
 
-    private void OnReceivedRequest(RequestInfo[] r) {
+    private void OnReceivedRequest(RequestInfo[] requests) {
         if (ReceivedRequest != null)
-            ReceivedRequest(r);
+            ReceivedRequest(requests);
     }
 
     private IEnumerator MonitorIncomingRequests() {
@@ -685,16 +685,16 @@ public class SocialManager : MonoBehaviour {
 
     private IEnumerator UpdateIncomingRequestsCoroutine() {
         bool gettingRequests = true;
-        var ri = new List<RequestInfo>();
-        GetRequests((isSuccessful, rInfo) => {
-            if (rInfo != null)
-                ri.AddRange(rInfo);
+        var receivedRequests = new List<RequestInfo>();
+        GetRequests((isSuccessful, requests) => {
+            if (requests != null)
+                receivedRequests.AddRange(requests);
             gettingRequests = false;
         });
         while (gettingRequests) {
             yield return null;
         }
-        OnReceivedRequest(ri.ToArray());
+        OnReceivedRequest(receivedRequests.ToArray());
     }
 
     public void UpdateIncomingRequests() {
@@ -768,9 +768,9 @@ public class SocialManager : MonoBehaviour {
     #region Helpers
     private string ComputeHash(string message) {
         var encoder = new System.Text.UTF8Encoding();
-        var btyesArray = encoder.GetBytes(message);
+        var messageBytes = encoder.GetBytes(message);
         var hasher = new System.Security.Cryptography.SHA1CryptoServiceProvider();
-        var hash = hasher.ComputeHash(btyesArray);
+        var hash = hasher.ComputeHash(messageBytes);
         hasher.Dispose();
 
         var hString = string.Empty;
