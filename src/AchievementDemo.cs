@@ -44,9 +44,9 @@ public class AchievementDemo : MonoBehaviour
         {
             if (GUILayout.Button("Unlock " + IDAchievement, GUILayout.Width(130), GUILayout.Height(80)))
             {
-                SocialManager.Instance.UnlockAchievement(IDAchievement, delegate(bool isSuccessful, string unlockedAhcievement)
+                SocialManager.Instance.UnlockAchievement(IDAchievement, delegate(bool isSuccessful, string unlockedAchievement)
                 {
-                    AVDebug.Log("unlocked " + unlockedAhcievement);
+                    AVDebug.Log("unlocked " + unlockedAchievement);
                 });
             }
         }

@@ -36,9 +36,9 @@ public class DummyAssetBundleStoreUI : MonoBehaviour
 	
 	private List<IAPProduct> GetKnownProducts()
 	{
-		List<IAPProduct> temp = new List<IAPProduct>();
-		temp.Add( new IAPProduct( "skin001", "Skin 001", "Free", "First skin", "$" ) );
-		return temp;
+		List<IAPProduct> knownProducts = new List<IAPProduct>();
+		knownProducts.Add( new IAPProduct( "skin001", "Skin 001", "Free", "First skin", "$" ) );
+		return knownProducts;
 	}
 	
 	
@@ -110,12 +110,12 @@ public class DummyAssetBundleStoreUI : MonoBehaviour
 	
 	private IAPProduct GetDefaultSkinProduct()
 	{
-		var tmpDict = new Dictionary<string, object> ();
-		tmpDict ["title"] = "default";
-		tmpDict ["price"] = string.Empty;
-		tmpDict ["description"] = string.Empty;
-		tmpDict ["productId"] = "default";
-		return new IAPProduct( (string)tmpDict ["productId"], (string)tmpDict ["title"], (string)tmpDict ["price"], (string)tmpDict ["description"], string.Empty );
+		var productFields = new Dictionary<string, object> ();
+		productFields ["title"] = "default";
+		productFields ["price"] = string.Empty;
+		productFields ["description"] = string.Empty;
+		productFields ["productId"] = "default";
+		return new IAPProduct( (string)productFields ["productId"], (string)productFields ["title"], (string)productFields ["price"], (string)productFields ["description"], string.Empty );
 	}
 }
 

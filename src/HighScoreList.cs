@@ -235,7 +235,7 @@ public class HighScoreList : MonoBehaviour
 			// Whole-number coordinates keep sprites pixel-aligned.
 			avatarTransform.localPosition = new Vector3((int)xPos, (int)yPos);
 			count++;
-		} while(IsColliderInstersectingOthers(avatar, _placedAvatars) && count < 10);
+		} while(IsColliderIntersectingOthers(avatar, _placedAvatars) && count < 10);
 		
 		ScoreAvatar avatarCtrl = avatar.GetComponent<ScoreAvatar>();
 		avatarCtrl.SetData(data);		
@@ -397,7 +397,7 @@ public class HighScoreList : MonoBehaviour
 		RetrieveScores();
 	}	
 	
-	bool IsColliderInstersectingOthers(PoolObject p1, List<PoolObject> players)
+	bool IsColliderIntersectingOthers(PoolObject p1, List<PoolObject> players)
 	{
 		foreach(PoolObject p2 in players)
 		{			

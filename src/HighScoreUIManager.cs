@@ -132,11 +132,11 @@ public class HighScoreUIManager : MonoBehaviour
 				}
 				// The next button appears only when the saved "Level" value is above the next
 				// level's one-based number and the current level is not the last one.
-				int curLEvel=PlayerPrefs.GetInt("Level");
+				int unlockedLevel=PlayerPrefs.GetInt("Level");
 				if(LevelsManager.Instance.CurrentLevelIndex==LevelsManager.Instance.levels.Length-1)
                 {
                     nextButton.gameObject.SetActive(false);
-                }else if(curLEvel>LevelsManager.Instance.CurrentLevelIndex+1)
+                }else if(unlockedLevel>LevelsManager.Instance.CurrentLevelIndex+1)
 				{
 					Debug.Log("curLEvel > LevelsManager.Instance.CurrentLevelIndexs"); 
                     nextButton.gameObject.SetActive(true);

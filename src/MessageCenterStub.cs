@@ -165,15 +165,15 @@ public class MessageCenterStub : MonoBehaviour
 
                 // The database report runs first; the social score is sent only when it succeeds,
                 // so a failure skips both.
-                GameDatabaseManager.Instance.ReportScore(userID, score, _leaderboardName, "<ReplayData>", success1 =>
+                GameDatabaseManager.Instance.ReportScore(userID, score, _leaderboardName, "<ReplayData>", databaseReported =>
                     {
-                        AVDebug.Log(success1 ? "Successful" : "Failed");
+                        AVDebug.Log(databaseReported ? "Successful" : "Failed");
 
-                        if (success1)
+                        if (databaseReported)
                         {
-                            SocialManager.Instance.ReportScore(score, success2 =>
+                            SocialManager.Instance.ReportScore(score, socialReported =>
                                 {
-                                    AVDebug.Log(success2 ? "Successful" : "Failed");
+                                    AVDebug.Log(socialReported ? "Successful" : "Failed");
                                 });
                         }
                     });
