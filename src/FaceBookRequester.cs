@@ -276,8 +276,7 @@ public class FaceBookRequester : MonoBehaviour
                     // Each request is deleted by a separate "delete" entry in the batch.
                     listOfRequest.Add(new FacebookBatchRequest(path,"delete"));
                 }
-                System.Action<string, object> actionAfterCompletion = new System.Action<string, object>(this.DeletedAllRequests);
-                Prime31.Facebook.instance.graphRequestBatch(listOfRequest, actionAfterCompletion);
+                Prime31.Facebook.instance.graphRequestBatch(listOfRequest, DeletedAllRequests);
             }
        );
     }

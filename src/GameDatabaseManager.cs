@@ -515,7 +515,7 @@ public class GameDatabaseManager : MonoBehaviour
 		form.AddField ("userId", userId);
 		form.AddField ("score", score);
 		form.AddField ("leaderboardName", leaderboardName);
-		form.AddField ("replayData", (string.IsNullOrEmpty(replayData) ? "<EmptyReplayData>" : replayData).ToString());
+		form.AddField ("replayData", string.IsNullOrEmpty(replayData) ? "<EmptyReplayData>" : replayData);
 		form.AddField ("version", "1.0");
 		form.AddField ("hash", ComputeHash(userId + score + leaderboardName + replayData + Secret));
 		

@@ -177,8 +177,7 @@ public class SkinDownloadManager : MonoBehaviour
         // come from the remote bundle URL.
         if (skinId == "default")
         {
-            string fullPath = Application.streamingAssetsPath + "/" + AssetBundleUtils.GetBuildTargetPrefix() + "/" + bundleName;
-            return fullPath;
+            return Application.streamingAssetsPath + "/" + AssetBundleUtils.GetBuildTargetPrefix() + "/" + bundleName;
         }
         else
         {
@@ -327,12 +326,7 @@ public class SkinDownloadManager : MonoBehaviour
         // Same name as the texture above; the requested type selects the prefab instead.
         request = bundle.LoadAsync("GameAtlas" + resolutionSuffix, typeof(GameObject));
         yield return request;
-        try{
         atlasBundle.atlasPrefab = (request.asset as GameObject).GetComponent<UIAtlas>();
-        }catch(Exception)
-        {
-            throw;
-        }
         _loadedObjects.Add(atlasBundle.atlasPrefab);
 
         request = bundle.LoadAsync("ButtonFont" + resolutionSuffix, typeof(GameObject));
@@ -376,9 +370,7 @@ public class SkinDownloadManager : MonoBehaviour
 
     public  static string GetAtlasNameAccordingToResolution()
     {
-        string suffix = GetSuffixAccordingToResolution();
-
-        return suffix;
+        return GetSuffixAccordingToResolution();
     }
 
     /// <summary>

@@ -175,8 +175,8 @@ public class SocialManager : MonoBehaviour {
         AVDebug.LogError("Login failed: " + error);
         if (_onLoginCompleted != null) {
             string reason = null;
-            if ((Dictionary<string, object>)error.userInfo != null && ((Dictionary<string, object>)error.userInfo).ContainsKey("com.facebook.sdk:ErrorLoginFailedReason")) {
-                reason = (string)((Dictionary<string, object>)error.userInfo).GetValueForKey("com.facebook.sdk:ErrorLoginFailedReason");
+            if (error.userInfo != null && error.userInfo.ContainsKey("com.facebook.sdk:ErrorLoginFailedReason")) {
+                reason = (string)error.userInfo.GetValueForKey("com.facebook.sdk:ErrorLoginFailedReason");
             }
             _onLoginCompleted(false, reason);
         }
@@ -580,7 +580,6 @@ public class SocialManager : MonoBehaviour {
                 var requestInfos = new List<RequestInfo>();
                 var results = (Dictionary<string, object>)obj;
                 var dataArray = (List<object>)results.GetValueForKey("data");
-                int i = 0;
                 foreach (var d in dataArray) {
                     var dict = (Dictionary<string, object>)d;
                     var r = new RequestInfo();
@@ -606,7 +605,6 @@ public class SocialManager : MonoBehaviour {
                     }
 
                     requestInfos.Add(r);
-                    i++;
                 }
                 if (completionHandler != null)
                     completionHandler(true, requestInfos.ToArray());
@@ -660,8 +658,7 @@ public class SocialManager : MonoBehaviour {
                 batchRequests.Add(new FacebookBatchRequest(url, "delete"));
             }
 
-            Action<string, object> onComplete = DeletedAllRequests;
-            Prime31.Facebook.instance.graphRequestBatch(batchRequests, onComplete);
+            Prime31.Facebook.instance.graphRequestBatch(batchRequests, DeletedAllRequests);
         });
     }
 
