@@ -135,7 +135,7 @@ public class ChallengeResultsList : ListBase
                 lastSeenChallengeIds += c.challenge.id + ",";
             }
         }
-        PlayerPrefs.SetString("LastSeenChallengeIds", lastSeenChallengeIds);
+        PlayerPrefs.SetString(FacebookHelper.LAST_SEEN_CHALLENGE_IDS_KEY, lastSeenChallengeIds);
         // Saved immediately so the seen list persists even if the app is closed right after.
         PlayerPrefs.Save();
 

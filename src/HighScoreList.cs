@@ -140,7 +140,7 @@ public class HighScoreList : MonoBehaviour
 		// the padded edges.
 		float centerPositionAvailable = (PaddingFromBottom - PADDING_TOP) / 2;						
 		// Screen height scaled to a 1024-wide reference, e.g. 768x1024 gives 1365.
-		int heightInPixels = (1024 * Screen.height) / Screen.width;
+		int heightInPixels = (GameConstants.GAME_WIDTH * Screen.height) / Screen.width;
 		int heightAvailable = heightInPixels - PADDING_TOP - PaddingFromBottom;
 		// Example: height 1365, top 150, bottom 240 gives available 975, center 45, so y runs from
 		// -442.5 to 532.5 with a lane step of 195.
