@@ -467,17 +467,17 @@ public class SocialManager : MonoBehaviour {
         var decodedResult = JsonReader.Deserialize<Hashtable>(facebookResult);
         var data = (Dictionary<string, object>[])decodedResult["data"];
 
-        foreach (var score in data) {
-            var s = new Score();
-            s.score = (int)score.GetValueForKey("score");
-            var userJObject = (Dictionary<string, object>)score.GetValueForKey("user");
-            s.user = new User();
+        foreach (var entry in data) {
+            var score = new Score();
+            score.score = (int)entry.GetValueForKey("score");
+            var userJObject = (Dictionary<string, object>)entry.GetValueForKey("user");
+            score.user = new User();
             var nameAndSurname = (string)userJObject.GetValueForKey("name");
             var spaceIndex = nameAndSurname.IndexOf(" ");
-            s.user.name = nameAndSurname.Substring(0, spaceIndex);
-            s.user.surname = nameAndSurname.Substring(spaceIndex + 1);
-            s.user.id = (string)userJObject.GetValueForKey("id");
-            scores.Add(s);
+            score.user.name = nameAndSurname.Substring(0, spaceIndex);
+            score.user.surname = nameAndSurname.Substring(spaceIndex + 1);
+            score.user.id = (string)userJObject.GetValueForKey("id");
+            scores.Add(score);
         }
         scores.Sort();
         for (int i = 0; i < scores.Count; i++) {
