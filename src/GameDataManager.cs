@@ -125,7 +125,7 @@ public class GameDataManager : MonoBehaviour
 
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnPickedUpWeaponUpgrade, NotificationType.PickedUpWeaponUpgrade);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnEnemyGoneThrough, NotificationType.EnemyGoneThrough);
-        GenericNotificationCenter<NotificationType, Notification>.AddListener(OnFiredSpermidicalWave, NotificationType.FireSpermicidalWave);
+        GenericNotificationCenter<NotificationType, Notification>.AddListener(OnFiredSpermicidalWave, NotificationType.FireSpermicidalWave);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnSpermHitBySpermicidalWave, NotificationType.SpermHitBySpermicidalWave);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnRocketHitEnemies, NotificationType.RocketHitEnemies);
         GenericNotificationCenter<NotificationType, Notification>.AddListener(OnGiantCondomCaughtEnemies, NotificationType.GiantCondomCaughtEnemies);
@@ -145,7 +145,7 @@ public class GameDataManager : MonoBehaviour
 
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnPickedUpWeaponUpgrade, NotificationType.PickedUpWeaponUpgrade);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnEnemyGoneThrough, NotificationType.EnemyGoneThrough);
-        GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnFiredSpermidicalWave, NotificationType.FireSpermicidalWave);
+        GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnFiredSpermicidalWave, NotificationType.FireSpermicidalWave);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnSpermHitBySpermicidalWave, NotificationType.SpermHitBySpermicidalWave);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnRocketHitEnemies, NotificationType.RocketHitEnemies);
         GenericNotificationCenter<NotificationType, Notification>.RemoveListener(OnGiantCondomCaughtEnemies, NotificationType.GiantCondomCaughtEnemies);
@@ -324,7 +324,7 @@ public class GameDataManager : MonoBehaviour
         Logger.LogFlurryEvent("Enemy Gone Through", "Virus", type.ToString(), "Level", LevelsManager.Instance.CurrentLevelIndex.ToString()); 
     }
 
-    void OnFiredSpermidicalWave(Notification note)
+    void OnFiredSpermicidalWave(Notification note)
     {
         _spermsHitInCurrentSpermicidalWave = 0;
     }
@@ -336,7 +336,7 @@ public class GameDataManager : MonoBehaviour
         // touch the AnyWeapon column or the aggregate rows that OnHitSomething updates.
         _enemiesCaughtWithWeapon[(int)enemy.type][(int)PickupType.SpermicidalWave]++;
 
-        // This counter covers only the current wave. OnFiredSpermidicalWave sets it back to 0, so
+        // This counter covers only the current wave. OnFiredSpermicidalWave sets it back to 0, so
         // the best value is the largest single wave, not a running sum.
         _spermsHitInCurrentSpermicidalWave++;
 

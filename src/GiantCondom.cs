@@ -8,14 +8,14 @@ public class GiantCondom : CondomBase
 	public GameObject expanded;
 
 	private List<Enemy> _capturedEnemies = new List<Enemy>();
-	private Vector3 _orginalExpandedLocalScale;
+	private Vector3 _originalExpandedLocalScale;
 
 	#region Methods
 
 	protected override void Awake()
 	{
 		base.Awake();
-		_orginalExpandedLocalScale = expanded.transform.localScale;
+		_originalExpandedLocalScale = expanded.transform.localScale;
 	}
 
 	protected override void OnSpawnMsg()
@@ -54,7 +54,7 @@ public class GiantCondom : CondomBase
 		if ( _capturedEnemies.Count == 1 )
 		{
 			// scale from 0 only for the first enemy. Otherwise just leave it how it is
-			expanded.transform.localScale = _orginalExpandedLocalScale;
+			expanded.transform.localScale = _originalExpandedLocalScale;
 
 			// ScaleFrom starts x at 0.01 and grows back to the original scale over half a second.
 			iTween.ScaleFrom( expanded, iTween.Hash( "time", 0.5f, "x", 0.01f, "easetype", iTween.EaseType.linear ) );

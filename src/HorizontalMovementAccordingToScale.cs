@@ -30,8 +30,8 @@ public class HorizontalMovementAccordingToScale : MovementBase
 			_isSetup = true;
 		}
 		
-		float distanceFrameo = _speed * Time.deltaTime;
-		transform.localPosition += new Vector3(distanceFrameo,0);
+		float distanceThisFrame = _speed * Time.deltaTime;
+		transform.localPosition += new Vector3(distanceThisFrame,0);
 	}
 	
 	/// <summary>
