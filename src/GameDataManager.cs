@@ -179,7 +179,7 @@ public class GameDataManager : MonoBehaviour
             EnemyType[] enemyTypes = (EnemyType[]) Enum.GetValues(typeof (EnemyType));
             foreach (EnemyType enemyType in enemyTypes)
             {
-                _enemiesCaughtWithWeapon[(int) enemyType][(int) 0] = 100;
+                _enemiesCaughtWithWeapon[(int) enemyType][0] = 100;
                 _enemiesGoneThrough[(int) enemyType] = 0;
             }
             PickupType[] pickupTypes = (PickupType[]) Enum.GetValues(typeof (PickupType));

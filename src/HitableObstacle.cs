@@ -16,7 +16,7 @@ public class HitableObstacle : DataCodec
 	int _partsRemovedPerHit;
 	PoolObject _poolObject;
 
-	System.Collections.Generic.List<GameObject> _currentlyVisible = new System.Collections.Generic.List<GameObject>();
+	List<GameObject> _currentlyVisible = new List<GameObject>();
 
 	void Awake()
 	{
@@ -25,7 +25,7 @@ public class HitableObstacle : DataCodec
 		if (hits != 0) {
 			// Integer division: 10 parts and 3 hits gives 3 per hit, leaving the rest for the
 			// final hit.
-			_partsRemovedPerHit = (int)(parts.Length / hits);
+			_partsRemovedPerHit = parts.Length / hits;
 		}
 	}
 
@@ -90,7 +90,7 @@ public class HitableObstacle : DataCodec
 		index += sizeof(int);
 		// The level's hits come after Awake, so the parts per hit follow them here.
 		if (hits != 0) {
-			_partsRemovedPerHit = (int)(parts.Length / hits);
+			_partsRemovedPerHit = parts.Length / hits;
 		}
 	}
 }
