@@ -95,7 +95,7 @@ public abstract class CondomBase : Collidable
 
 	protected virtual int GetOffScreenXFromRightScreenEdge
 	{
-		get { return -1024; }
+		get { return -GameConstants.GAME_WIDTH; }
 	}
 
 	public void ModifySpeed( float speedFactor )

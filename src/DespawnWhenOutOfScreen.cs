@@ -12,7 +12,7 @@ public class DespawnWhenOutOfScreen : MonoBehaviour
     void Update()
     {
         // Only the right edge is checked: past local x 1024 the object goes back to its pool.
-        if (transform.localPosition.x > 1024)
+        if (transform.localPosition.x > GameConstants.GAME_WIDTH)
         {
             _poolObject.Despawn();
         }

@@ -92,7 +92,7 @@ public class Enemy : Collidable, ILevelEditorGameEntity
 		if ( !captured )
 		{
 			// An uncaptured enemy past x 1024 escaped; despawn and report it as gone through.
-			if ( transform.localPosition.x > 1024 )
+			if ( transform.localPosition.x > GameConstants.GAME_WIDTH )
 			{
 				_poolObject.Despawn();
 				GoneThrough();
@@ -187,7 +187,7 @@ public class Enemy : Collidable, ILevelEditorGameEntity
 	public static int GetScaledPointsAccordingToCapturePosition( int points, float posX )
 	{
 		// InverseLerp clamps, so x outside 0..1024 scores like the nearest edge.
-		float percentage = Mathf.InverseLerp( 0f, 1024f, posX );
+		float percentage = Mathf.InverseLerp( 0f, GameConstants.GAME_WIDTH, posX );
 		float scaleFactor;
 
 		if ( percentage < 0.5f )

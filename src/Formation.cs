@@ -74,7 +74,7 @@ public class Formation : MonoBehaviour
 
 		// Bounds are authored against a 768-pixel-high screen; for example, at 1536 px a y of 100
 		// becomes 200.
-		float factor = (float)Screen.height / 768;
+		float factor = (float)Screen.height / GameConstants.GAME_HEIGHT;
 		_enemyBounds.minY *= factor;
 		_enemyBounds.maxY *= factor;
 	}

@@ -316,8 +316,8 @@ public class LevelFromDiskGameEntitySpawnManager : GameEntitySpawnManager
         float originalZ;
         PositionInAppropriateAnchor(entity, out originalZ);
 
-        const float REFERENCE_X = 1024f;
-        const float REFERENCE_Y = 768f;
+        const float REFERENCE_X = GameConstants.GAME_WIDTH;
+        const float REFERENCE_Y = GameConstants.GAME_HEIGHT;
         // Y is scaled by the reference aspect over the screen aspect: at 1920x1080 the proportion
         // is (1024/1920)/(768/1080), about 0.75, so y 100 becomes 75.
         float xProportion = REFERENCE_X / Screen.width;
