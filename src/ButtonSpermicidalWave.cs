@@ -96,9 +96,8 @@ public class ButtonSpermicidalWave : MonoBehaviour
 	{
 		if (HasInInventory())
 		{
-			// Cap of five waves per level; the same 5 is passed into the limit message, so change
-			// both together.
-			if (_usedWavesInThisLevel < 5)
+			// At most MAX_WAVES_PER_LEVEL waves a level; the limit message shows the same number.
+			if (_usedWavesInThisLevel < GameConstants.MAX_WAVES_PER_LEVEL)
 			{
 				// Only one wave at a time; _waveInScene clears on SpermicidalWaveDespawned, and
 				// _hasBeenPressed blocks a second click before the fixed step consumes.
@@ -119,7 +118,7 @@ public class ButtonSpermicidalWave : MonoBehaviour
 			else
 			{
 				Logger.LogFlurryEvent("Tried Spermicidal Wave but reached limit per level");
-				GenericNotificationCenter.Post(NotificationType.ShowGenericNotification, string.Format(Localization.instance.Get("spermicidalWave.limitPerLevelReached"), 5));
+				GenericNotificationCenter.Post(NotificationType.ShowGenericNotification, string.Format(Localization.instance.Get("spermicidalWave.limitPerLevelReached"), GameConstants.MAX_WAVES_PER_LEVEL));
 			}
 		}
 		else
