@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AssemblyCSharp.Utils;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
