@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AssemblyCSharp.Utils;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -30,8 +29,8 @@ public class HorizontalMovementAccordingToScale : MovementBase
 			_isSetup = true;
 		}
 		
-		float distanceFrameo = _speed * Time.deltaTime;
-		transform.localPosition += new Vector3(distanceFrameo,0);
+		float distanceThisFrame = _speed * Time.deltaTime;
+		transform.localPosition += new Vector3(distanceThisFrame,0);
 	}
 	
 	/// <summary>
