@@ -49,7 +49,7 @@ public class LevelWithStageEffectsProgressionManager : LevelProgressionManager
         LootTable lootTable = _level.enemiesLootTable;
         if (!_originalLootTables.ContainsKey(lootTable))
         {
-            LootTable original = (LootTable)Instantiate(lootTable);
+            LootTable original = Instantiate(lootTable);
             original.gameObject.SetActive(false);
             _originalLootTables[lootTable] = original;
         }

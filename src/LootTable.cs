@@ -97,7 +97,7 @@ public class LootTable : MonoBehaviour
     /// </summary>
     protected virtual Transform GetItemForIndex(int index)
     {
-        return Instantiate(items[index].transform) as Transform;
+        return Instantiate(items[index].transform);
     }
 
     

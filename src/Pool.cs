@@ -136,7 +136,7 @@ public class Pool
         // quantity 5 adds _3 and _4.
         for (int i = currentItemCount; i < quantity; i++)
         {
-            PoolObject newObj = GameObject.Instantiate(prefab) as PoolObject;
+            PoolObject newObj = GameObject.Instantiate(prefab);
             newObj.pool = this;
             newObj.name = newObj.name + "_" + i;
 

@@ -28,7 +28,7 @@ public class TweakCondomDispenserValues : MonoBehaviour
 		GUILayout.Label( label + " " + output );
 		// Cast truncates the slider value, so the maximum 10 is reached only at the slider's far
 		// end.
-		output = (int)GUILayout.HorizontalSlider( (float)output, (float)min, (float)max );
+		output = (int)GUILayout.HorizontalSlider( output, min, max );
 	}
 
 	private void OnDebugView()
