@@ -64,13 +64,13 @@ public class LootTable : MonoBehaviour
     
     private int GetTotalWeight()
     {
-        int count = 0;
-        foreach (LootItem t in items)
+        int totalWeight = 0;
+        foreach (LootItem item in items)
         {
-            count += t.weight;
+            totalWeight += item.weight;
         }
 
-        return count;
+        return totalWeight;
     }
 
     
@@ -168,11 +168,11 @@ public class LootTable : MonoBehaviour
                 LootItem currOriginalItem = original.items[i];
 
                 currItem.weight = currOriginalItem.weight;
-                var lootTable = currOriginalItem.transform.GetComponent<LootTable>();
-                if (lootTable != null)
+                var originalLootTable = currOriginalItem.transform.GetComponent<LootTable>();
+                if (originalLootTable != null)
                 {
-                    var temp = currItem.transform.GetComponent<LootTable>();
-                    temp.ResetFromOriginal(lootTable);
+                    var currLootTable = currItem.transform.GetComponent<LootTable>();
+                    currLootTable.ResetFromOriginal(originalLootTable);
                 }
             }
             else

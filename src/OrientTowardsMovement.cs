@@ -22,8 +22,8 @@ public class OrientTowardsMovement : MovementBase
 		{
 			return;
 		}
-		Vector3 normalized = (_transform.localPosition - _oldPos).normalized;
-		float z = Quaternion.FromToRotation(Vector3.right, normalized).eulerAngles.z;
+		Vector3 direction = (_transform.localPosition - _oldPos).normalized;
+		float z = Quaternion.FromToRotation(Vector3.right, direction).eulerAngles.z;
 		Vector3 eulerAngles = _transform.rotation.eulerAngles;
 		eulerAngles.z = z;
 		_transform.rotation = Quaternion.Euler(eulerAngles);

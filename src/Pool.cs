@@ -58,18 +58,18 @@ public class Pool
     /// </summary>
     public static Pool Create(PoolObject prefab, int quantity)
     {
-        Pool spawner = Pool.Get(prefab);
-        if (spawner == null)
+        Pool pool = Pool.Get(prefab);
+        if (pool == null)
         {
-            spawner = new Pool(prefab, quantity);
-            _pools.Add(prefab, spawner);
+            pool = new Pool(prefab, quantity);
+            _pools.Add(prefab, pool);
         }
 
         // This runs for existing pools too. Populate only tops up to quantity, so asking again for
         // the same or a smaller number adds nothing.
-        spawner.Populate(prefab, quantity);
+        pool.Populate(prefab, quantity);
 
-        return spawner;
+        return pool;
     }
 
     // Returns the existing pool for the prefab, or null if none was created

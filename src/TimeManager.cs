@@ -166,9 +166,9 @@ public class TimeManager : MonoBehaviour
 	private void OnTimeBonus(Notification note)
 	{
 		// The bonus must also arrive as a boxed int, and it is added even after time has run out.
-		int _timeAdd = (int)note.data;
-		_timeLeft += _timeAdd;
-		GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.Announcement, string.Format(Localization.instance.Get("timeBonus.text"), _timeAdd));
+		int timeBonus = (int)note.data;
+		_timeLeft += timeBonus;
+		GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.Announcement, string.Format(Localization.instance.Get("timeBonus.text"), timeBonus));
 	}
 	
 	private void TimeUp()
