@@ -68,12 +68,12 @@ public class SceneryGenerator : MonoBehaviour
 		// The loop runs backward so RemoveAt keeps indices valid; both lists must stay parallel.
 		for (int i = _sceneryPropsTransforms.Count - 1; i >= 0; i--) 
 		{
-			Transform transform = _sceneryPropsTransforms[i];
+			Transform sceneryPropTransform = _sceneryPropsTransforms[i];
 			SceneryProp sceneryProp = _sceneryProps[i];
-			transform.localPosition += new Vector3(xOffset, 0, 0);
+			sceneryPropTransform.localPosition += new Vector3(xOffset, 0, 0);
 			
 			// Despawned when its left edge passes 512.
-			if (transform.localPosition.x + sceneryProp.MinX > 512f)
+			if (sceneryPropTransform.localPosition.x + sceneryProp.MinX > 512f)
 			{
 				sceneryProp.Despawn();
 				_sceneryPropsTransforms.RemoveAt(i);

@@ -28,14 +28,14 @@ public class SpermicidalWaveManager : MonoBehaviour
 		PoolObject poolObject = _pool.Spawn();
 		// Added to the dispenser's list alongside its other CondomBase instances.
 		condomDispenser.condoms.Add(poolObject.GetComponent<CondomBase>());
-		Transform transform = poolObject.transform;
-		spermicidalWaveParticleSystem.StartFollowing(transform);
+		Transform waveTransform = poolObject.transform;
+		spermicidalWaveParticleSystem.StartFollowing(waveTransform);
 		
 		// Reparenting can change local scale, so it is saved and reapplied before placing the wave
 		// at the anchor's origin.
-		Vector3 originalScale = transform.localScale;
-		transform.parent = anchor;
-		transform.localScale = originalScale;
-		transform.localPosition = Vector3.zero;
+		Vector3 originalScale = waveTransform.localScale;
+		waveTransform.parent = anchor;
+		waveTransform.localScale = originalScale;
+		waveTransform.localPosition = Vector3.zero;
 	}
 }
