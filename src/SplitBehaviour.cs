@@ -12,7 +12,7 @@ public class SplitBehaviour : MonoBehaviour
 
 	public float splitAtX = 500;
 
-	float _x;
+	float _lastX;
 
 	PoolObject _poolObject;
 	PoolObject _clone;
@@ -54,26 +54,26 @@ public class SplitBehaviour : MonoBehaviour
 		float x = transform.localPosition.x;
 		// Only a crossing between the last and current step triggers a split, so hovering past the
 		// line splits once.
-		if (_x < splitAtX && x >= splitAtX) {
+		if (_lastX < splitAtX && x >= splitAtX) {
 			SoundManager.Play(SoundEvent.splitting);
 			_clone = _poolObject.GetClone();
 			if (_clone == null) {
 				// The pool has no object left for a clone, so this one goes on unsplit.
-				_x = x;
+				_lastX = x;
 				return;
 			}
 			GenericNotificationCenter<NotificationType, Notification>.Post(NotificationType.ClonedAnEnemy, _clone);
 
 			// Setting the clone's last x to the current x stops it from splitting again on its own
 			// first step.
-			_clone.GetComponent<SplitBehaviour>()._x = x;
+			_clone.GetComponent<SplitBehaviour>()._lastX = x;
 
 			iTween.RotateTo(_clone.gameObject, iTween.Hash("usefixedupdate", true, "rotation", new Vector3(0, 0, 45), "time", TIME_TO_ROTATE));
 			// Only the original gets the completion callback, which straightens both objects.
 			iTween.RotateTo(gameObject, iTween.Hash("usefixedupdate", true, "rotation", new Vector3(0, 0, -45), "time", TIME_TO_ROTATE, "oncomplete", "OniTweenFinishedStartSplitRotation", "oncompletetarget", gameObject));
 		}
 
-		_x = x;
+		_lastX = x;
 	}
 
 	void OnHitSomething(Notification note)
@@ -87,8 +87,7 @@ public class SplitBehaviour : MonoBehaviour
 
 	void OniTweenFinishedStartSplitRotation()
 	{
-		const float TIME = TIME_TO_RESET_ROTATION;
-		Hashtable args = iTween.Hash("usefixedupdate", true, "time", TIME, "rotation", Vector3.zero, "easetype", iTween.EaseType.easeInOutSine);
+		Hashtable args = iTween.Hash("usefixedupdate", true, "time", TIME_TO_RESET_ROTATION, "rotation", Vector3.zero, "easetype", iTween.EaseType.easeInOutSine);
 		iTween.RotateTo(_clone.gameObject, args);
 		iTween.RotateTo(gameObject, args);
 		// Clearing the clone reference means the next split's rotations must finish before this
