@@ -7,6 +7,6 @@ public class SceneryPropFromiPadTop : SceneryProp
 		// Fixed shift of 384, half the base layout height.
 		base.OnSpawnMsg ();
 		
-		_transform.localPosition += new Vector3(0, 384);
+		_transform.localPosition += new Vector3(0, GameConstants.GAME_HEIGHT/2);
 	}
 }
