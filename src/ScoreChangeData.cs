@@ -8,7 +8,7 @@ public class ScoreChangeData
 		Enemy
 	}
 
-	public ScoreChangeData.Source source;
+	public Source source;
 
 	public int scoreDelta;
 
@@ -17,7 +17,7 @@ public class ScoreChangeData
 	/// </summary>
 	public Vector3 position;
 
-	public ScoreChangeData(ScoreChangeData.Source source, int scoreDelta, Vector3 position)
+	public ScoreChangeData(Source source, int scoreDelta, Vector3 position)
 	{
 		this.source = source;
 		this.scoreDelta = scoreDelta;
