@@ -9,7 +9,7 @@ public class OrientTowardsMovement : MovementBase
 
 	private void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 	}
 
 	/// <summary>

@@ -14,25 +14,25 @@ public class SineMovement : MovementBase
 
 	private void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 	}
 
 	private void OnEnable()
 	{
 		// Random starting phase within one full cycle.
-		_phasorAngle = RandomSingleton.Instance.NextFloat(0f, 6.28318548f);
+		_phasorAngle = RandomSingleton.Instance.NextFloat(0f, Mathf.PI * 2f);
 	}
 
 	private void CustomFixedUpdate()
 	{
 		// Messages sent by name also reach disabled components, so this check keeps a disabled
 		// piece from moving.
-		if (!base.enabled)
+		if (!enabled)
 		{
 			return;
 		}
 		_phasorAngle += phasorSpeed * Time.deltaTime;
-		_transform.localPosition = new Vector3(y: Mathf.Sin(_phasorAngle) * amplitude, x: _transform.localPosition.x);
+		_transform.localPosition = new Vector3(_transform.localPosition.x, Mathf.Sin(_phasorAngle) * amplitude);
 	}
 
 	public override void Encode(List<byte> data)
