@@ -9,7 +9,7 @@ public class ButtonMenuTransitionEvent : MonoBehaviour
     /// <summary>
     /// Ends the time-up viewing state two seconds after it starts.
     /// </summary>
-    IEnumerator DalayTimeUpScreen()
+    IEnumerator DelayTimeUpScreen()
     {
         yield return new WaitForSeconds(2);
         

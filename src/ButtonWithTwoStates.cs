@@ -4,14 +4,14 @@ public class ButtonWithTwoStates : MonoBehaviour
 {
     private GameObject normal;
     private GameObject pressed;
-    private BoxCollider _colider;
+    private BoxCollider _collider;
 
     /// <summary>
     /// Both background children must exist with these exact names.
     /// </summary>
     private void Awake()
     {        
-        _colider = GetComponent<BoxCollider>();
+        _collider = GetComponent<BoxCollider>();
         normal = transform.Find("BackgroundNormal").gameObject;
         pressed = transform.Find("BackgroundPressed").gameObject;
         AVDebug.Assert(normal != null, "BackgroundNormal not found as a child in " + name);
@@ -39,13 +39,13 @@ public class ButtonWithTwoStates : MonoBehaviour
     {
         normal.SetActive(false);
         pressed.SetActive(true);
-        _colider.enabled = false;
+        _collider.enabled = false;
     }
 
     public void ActivateButton()
     {
         normal.SetActive(true);
         pressed.SetActive(false);
-        _colider.enabled = true;
+        _collider.enabled = true;
     }
 }

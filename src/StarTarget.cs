@@ -76,7 +76,7 @@ public class StarTarget : MonoBehaviour
         else if (_isReached && score < _scoreToReach)
         {
             _isReached = false;
-            AnimateLoosingStar();
+            AnimateLosingStar();
         }
     }
 
@@ -100,7 +100,7 @@ public class StarTarget : MonoBehaviour
         _sprite.MakePixelPerfect();
     }
 
-    private void AnimateLoosingStar()
+    private void AnimateLosingStar()
     {
         // Losing a star switches the sprite straight back to empty, with no animation.
         _sprite.StopAllCoroutines();

@@ -18,7 +18,7 @@ public class VirusInfoScreen : MonoBehaviour
     public Texture2D[] textures; //contains all the virus textures, should be in the same order as in the enum EnemyType
     public float scaleY;
 
-	private int curVirese;
+	private int currentVirus;
 	
 	void Start()
 	{
@@ -28,26 +28,26 @@ public class VirusInfoScreen : MonoBehaviour
 	public void NextPage()
 	{
 		// Wraps at both ends, so paging past the last virus returns to the first.
-		curVirese++;
-		if ( curVirese >= textures.Length )
-			curVirese = 0;
+		currentVirus++;
+		if ( currentVirus >= textures.Length )
+			currentVirus = 0;
 
-		Texture2D t = textures[curVirese];
+		Texture2D t = textures[currentVirus];
 		background.mainTexture = t;
-		label.text = Localization.instance.Get("virus." + (EnemyType)curVirese + ".info");
+		label.text = Localization.instance.Get("virus." + (EnemyType)currentVirus + ".info");
 		// Scales the background to fill the screen in NGUI units for the current resolution.
 		background.transform.localScale = new Vector3(Screen.width * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), Screen.height * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), background.transform.localScale.z);
 		Debug.Log(Screen.height+" "+Screen.dpi);		
 	}
 	public void BackPage()
 	{
-		curVirese--;
-		if ( curVirese < 0 )
-			curVirese = textures.Length - 1;
+		currentVirus--;
+		if ( currentVirus < 0 )
+			currentVirus = textures.Length - 1;
 		
-		Texture2D t = textures[curVirese];
+		Texture2D t = textures[currentVirus];
 		background.mainTexture = t;
-		label.text = Localization.instance.Get("virus." + (EnemyType)curVirese + ".info");
+		label.text = Localization.instance.Get("virus." + (EnemyType)currentVirus + ".info");
 		background.transform.localScale = new Vector3(Screen.width * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), Screen.height * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), background.transform.localScale.z);
 		Debug.Log(Screen.height+" "+Screen.dpi);
 	}
@@ -55,7 +55,7 @@ public class VirusInfoScreen : MonoBehaviour
 	public void SetVirus(EnemyType virus)
 	{
 		// Keeps the page index in line so Next and Back continue from this virus.
-		curVirese = (int)virus;
+		currentVirus = (int)virus;
 		Texture2D t = textures[(int)virus];
 		background.mainTexture = t;
 		background.transform.localScale = new Vector3(Screen.width * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), Screen.height * UIRoot.Instance.GetPixelSizeAdjustment(Screen.height), background.transform.localScale.z);
