@@ -103,10 +103,10 @@ public class LivesCounterUI : MonoBehaviour
         int lives = LivesManager.Instance.Lives; 
         livesCountLabel.text = lives.ToString();
         // The fill assumes a maximum of two lives: one life fills 0.5, two fill 1.0.
-        float toCircleFilledAmoutn = (float)lives / 2.0f;
+        float circleFillAmount = (float)lives / 2.0f;
         // Starting from the current fill means a change made mid-animation never jumps. Each step
         // goes through OniTweenUpdateLivesCircle on this object.
-        iTween.ValueTo(livesCircle.gameObject, iTween.Hash("from", livesCircle.fillAmount, "to", toCircleFilledAmoutn,
+        iTween.ValueTo(livesCircle.gameObject, iTween.Hash("from", livesCircle.fillAmount, "to", circleFillAmount,
             "easeType", iTween.EaseType.easeOutCubic, "onupdate", "OniTweenUpdateLivesCircle", "onupdatetarget", gameObject));
     }
 

@@ -156,17 +156,17 @@ public class Logger : MonoBehaviour
 
             if (_lastException != null && GUILayout.Button("Email Last Exception"))
             {
-                string subject = "mailto:" + GameConstants.SUPPORT_EMAIL_FOR_IOS_CRASH_LOG +
+                string mailtoUrl = "mailto:" + GameConstants.SUPPORT_EMAIL_FOR_IOS_CRASH_LOG +
                     "?subject=" + WWW.EscapeURL(GameConstants.GAME_NAME) + "%20log" +
                         "&body=" + WWW.EscapeURL(_lastException);
 
                 // Cutting the link to MAX_URL_SIZE characters drops the end of the exception text.
-                if (subject.Length > MAX_URL_SIZE)
+                if (mailtoUrl.Length > MAX_URL_SIZE)
                 {
-                    subject = subject.Substring(0, MAX_URL_SIZE);
+                    mailtoUrl = mailtoUrl.Substring(0, MAX_URL_SIZE);
                 }
 
-                Application.OpenURL(subject);
+                Application.OpenURL(mailtoUrl);
             }
         }
         GUILayout.EndHorizontal();

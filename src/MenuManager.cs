@@ -95,7 +95,7 @@ public class MenuManager : MonoBehaviour
     /// Starts at 4, outside the 0 to 3 range that OnLeavingViewingVirusInfoState counts through, so
     /// nothing counts until an ad has ended and reset it to 0.
     /// </summary>
-    private int Counter = 4;
+    private int _virusInfoExitsSinceAd = 4;
 
     private FinishedTransaction _timeUpFinishedTransaction;
 
@@ -254,17 +254,17 @@ public class MenuManager : MonoBehaviour
         SoundManager.Instance.SetSfxVolume(1);
         
         // An ended ad starts a new count: the next three exits from the virus screen increment
-        // Counter from 0, and the third clears ShowVungleAll.
+        // _virusInfoExitsSinceAd from 0, and the third clears ShowVungleAll.
         ShowVungleAll = true;
-        Counter = 0;
+        _virusInfoExitsSinceAd = 0;
         Debug.Log(CurState);
         switch (CurState)
         {
             case StateAd.SpermKiller:
-                int CurrenLevel=PlayerPrefs.GetInt("Level");
+                int unlockedLevels=PlayerPrefs.GetInt("Level");
                 // Both branches give the same reward: a player holding no special wave gets two,
                 // whatever the level; a player holding one or more gets nothing.
-                if (CurrenLevel < 5 && GenericInventoryManager<StoreProductId, InventoryItem>.Instance.GetItemCount(InventoryItem.specialwave) < 1)
+                if (unlockedLevels < 5 && GenericInventoryManager<StoreProductId, InventoryItem>.Instance.GetItemCount(InventoryItem.specialwave) < 1)
                 {
                     GenericInventoryManager<StoreProductId, InventoryItem>.Instance.Increment(InventoryItem.specialwave);
                     GenericInventoryManager<StoreProductId, InventoryItem>.Instance.Increment(InventoryItem.specialwave);
@@ -551,8 +551,8 @@ public class MenuManager : MonoBehaviour
         // Only the intro source is stopped; other sources on the sound manager keep playing.
         if (AudioIntro != null)
         {
-            AudioSource[] athingy = SoundManager.Instance.gameObject.GetComponents<AudioSource>();
-            foreach (AudioSource source in athingy)
+            AudioSource[] audioSources = SoundManager.Instance.gameObject.GetComponents<AudioSource>();
+            foreach (AudioSource source in audioSources)
             {
                 if (source == AudioIntro)
                 {
@@ -812,21 +812,22 @@ public class MenuManager : MonoBehaviour
         // seconds later.
         StartCoroutine(CoroutineMopubTime(5));
 
-        // Counts only while an ended ad has set ShowVungleAll; with Counter at 4 nothing changes.
-        if (Counter <= 2 && ShowVungleAll)
+        // Counts only while an ended ad has set ShowVungleAll; with _virusInfoExitsSinceAd at 4
+        // nothing changes.
+        if (_virusInfoExitsSinceAd <= 2 && ShowVungleAll)
         {
-            Counter++;
+            _virusInfoExitsSinceAd++;
         }
         else
         {
 
         }
         // Reached on the third exit after an ad: 0, 1, 2, then 3, when the flag is cleared and
-        // Counter is parked at 4.
-        if (Counter == 3)
+        // _virusInfoExitsSinceAd is parked at 4.
+        if (_virusInfoExitsSinceAd == 3)
         {
             ShowVungleAll = false;
-            Counter = 4;
+            _virusInfoExitsSinceAd = 4;
         }
 
 

@@ -124,7 +124,7 @@ public class ObjectivesDialog : ScreenBase
 
           
          int score = GameDataManager.Instance.Score;
-         int ObjectiveTroue = 0;
+         int objectivesMet = 0;
          if (score >= _level.star1Threshold)
          {
              for (int i = 0; i < _level.objectives.Length; i++)
@@ -134,31 +134,31 @@ public class ObjectivesDialog : ScreenBase
                  Debug.Log("Obljective "+i+" "+act + "/" + target);
                  if (act == target)
                  {
-                     ObjectiveTroue++;
+                     objectivesMet++;
                  }
              }
 
-             if (ObjectiveTroue == _level.objectives.Length)
+             if (objectivesMet == _level.objectives.Length)
              {
                 
                  // "Level" in PlayerPrefs is read as 0 when unset. It only advances when the level
                  // just won is the one right after it (CurrentLevelIndex + 1 == Level), so
                  // replaying an earlier level leaves it unchanged. It stops increasing once it
                  // passes 10, so its largest value is 11.
-                 int temp = PlayerPrefs.GetInt("Level");
-                 if (LevelsManager.Instance.CurrentLevelIndex + 1 == temp)
+                 int unlockedLevels = PlayerPrefs.GetInt("Level");
+                 if (LevelsManager.Instance.CurrentLevelIndex + 1 == unlockedLevels)
                  {
-                     if (temp <= 10) { temp++; }
-                     PlayerPrefs.SetInt("Level", temp);
+                     if (unlockedLevels <= 10) { unlockedLevels++; }
+                     PlayerPrefs.SetInt("Level", unlockedLevels);
 
 
                      // Ads are keyed to the new Level value: a Vungle ad at 1, 3, 6 and 9, and a
                      // MoPub banner at 2, 5, 7 and 10.
-                     if (temp == 1 || temp == 3 || temp == 6 || temp == 9)
+                     if (unlockedLevels == 1 || unlockedLevels == 3 || unlockedLevels == 6 || unlockedLevels == 9)
                      {
                          Vungle.playAd(false, string.Empty); 
                      }
-                     if (temp == 2 || temp == 5 || temp == 7 || temp==10 )
+                     if (unlockedLevels == 2 || unlockedLevels == 5 || unlockedLevels == 7 || unlockedLevels==10 )
                      {
                          MoPub.showBanner(true);
                        
@@ -233,16 +233,16 @@ public class ObjectivesDialog : ScreenBase
              return;
          }
          
-                 int temp = PlayerPrefs.GetInt("Level");
-                 if (LevelsManager.Instance.CurrentLevelIndex + 1 == temp)
+                 int unlockedLevels = PlayerPrefs.GetInt("Level");
+                 if (LevelsManager.Instance.CurrentLevelIndex + 1 == unlockedLevels)
                  {
-                     temp++;
-                     PlayerPrefs.SetInt("Level", temp);
-                     if (temp == 1 || temp == 3 || temp == 6 || temp == 8 || temp==9)
+                     unlockedLevels++;
+                     PlayerPrefs.SetInt("Level", unlockedLevels);
+                     if (unlockedLevels == 1 || unlockedLevels == 3 || unlockedLevels == 6 || unlockedLevels == 8 || unlockedLevels==9)
                      {
                          Vungle.playAd(false, string.Empty); 
                      }
-                     if (temp == 2 || temp == 5 || temp == 4 || temp==7 || temp==10 )
+                     if (unlockedLevels == 2 || unlockedLevels == 5 || unlockedLevels == 4 || unlockedLevels==7 || unlockedLevels==10 )
                      {
                          MoPub.showBanner(true);
                        

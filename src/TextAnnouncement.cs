@@ -39,13 +39,13 @@ public class TextAnnouncement : MonoBehaviour
 		
 		_label.text = text;
 	
-		Vector3 originalScale = _originalScale * 0.01f; // set from so as to not have a pop visual and fixes the target scale to not wiggle
-		transform.localScale = originalScale;	
+		Vector3 shrunkScale = _originalScale * 0.01f; // set from so as to not have a pop visual and fixes the target scale to not wiggle
+		transform.localScale = shrunkScale;	
 
 		// Grows over introTime, then after intro plus stay shrinks back to 1% and despawns; the
 		// defaults give 1.25 s.
 		MyTween.ScaleTo(this, _originalScale, introTime, 0, MyTween.Ease.easeOutBack);
-		MyTween.ScaleTo(this, originalScale, outroTime, introTime + stayTime, MyTween.Ease.easeInBack, delegate() 
+		MyTween.ScaleTo(this, shrunkScale, outroTime, introTime + stayTime, MyTween.Ease.easeInBack, delegate() 
 		{
 			_poolObject.Despawn();
 		});
