@@ -11,7 +11,7 @@ public class ButtonLevelSelector : MonoBehaviour {
     /// </summary>
     private void Awake()
     {
-        if ((bool)gameObject.GetComponent<ButtonWithTwoStates>())
+        if (gameObject.GetComponent<ButtonWithTwoStates>())
         {
             ButtonWithTwoState = gameObject.GetComponent<ButtonWithTwoStates>();
         }

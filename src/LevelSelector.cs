@@ -22,8 +22,7 @@ public class LevelSelector : MonoBehaviour
         for (int i = 0; i < levelCount; i++)
         {
             Transform buttonTransform = (NGUITools.AddChild(parent, levelButtonPrefab)).transform;
-            Vector3 scale = new Vector3(0.0f, y, 0.0f);
-            buttonTransform.localPosition = scale;
+            buttonTransform.localPosition = new Vector3(0.0f, y, 0.0f);
             y -= BUTTON_SPACING;
             UILabel label = buttonTransform.GetComponentInChildren<UILabel>();
             // The label is one-based, while levelIndex stays zero-based.

@@ -144,7 +144,7 @@ public class SoundManager : MonoBehaviour
 			// Every action is scheduled up front with its cumulative offset, so three actions with
 			// delays 0.5, 0.2 and 1.0 fire at 0.5, 0.7 and 1.7 seconds. PlayNextSound relies on
 			// these Invokes firing in list order to advance currentPlaybackSound.
-			Invoke("PlayNextSound", (float)currentTime);
+			Invoke("PlayNextSound", currentTime);
 		}
 	}
 	
@@ -226,8 +226,7 @@ public class SoundManager : MonoBehaviour
 		// Range with an int upper bound is exclusive, so the index stays within the array.
 		AVDebug.Assert (sounds.Length != 0, "The passed sounds should not be empty");
 		int index = UnityEngine.Random.Range (0, sounds.Length);
-		SoundEvent Sound = sounds[index];
-		SoundManager.Play(Sound);
+		SoundManager.Play(sounds[index]);
 	}
 	
 	public static void PlayRandomPitch(SoundEvent sound, float maxNegativePitch, float maxPositivePitch)
