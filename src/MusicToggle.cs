@@ -5,7 +5,7 @@ public class MusicToggle : ToggleButton
 {
     private void Start()
     {
-        SetEnabledState(SoundManager.Instance.MusicVolume == 0.6f);
+        SetEnabledState(SoundManager.Instance.MusicVolume == GameConstants.MUSIC_VOLUME);
     }
 
     void OnClick()
@@ -17,14 +17,14 @@ public class MusicToggle : ToggleButton
     {
         // Exact float compare; a volume of 0.6 set elsewhere must match this constant to read as
         // on.
-        if (SoundManager.Instance.MusicVolume == 0.6f)
+        if (SoundManager.Instance.MusicVolume == GameConstants.MUSIC_VOLUME)
         {
             SoundManager.Instance.SetMusicVolume(0f);
             SetEnabledState(false);
         }
         else
         {
-            SoundManager.Instance.SetMusicVolume(0.6f);
+            SoundManager.Instance.SetMusicVolume(GameConstants.MUSIC_VOLUME);
             SetEnabledState(true);
         }
     }

@@ -74,7 +74,7 @@ public class SoundManager : MonoBehaviour
 		
 		// Saved volumes are loaded here; the defaults apply on first launch.
 		sfxVolume = PlayerPrefs.GetFloat("sfxVolume", 1f);
-		musicVolume = PlayerPrefs.GetFloat("musicVolume", 0.6f);
+		musicVolume = PlayerPrefs.GetFloat("musicVolume", GameConstants.MUSIC_VOLUME);
 	}
 	
 	#endregion
@@ -455,5 +455,5 @@ public class SoundManager : MonoBehaviour
 	}
 	
 	private float sfxVolume = 1f;
-	private float musicVolume = 0.6f;
+	private float musicVolume = GameConstants.MUSIC_VOLUME;
 }

@@ -28,7 +28,7 @@ public class SoundToggle : ToggleButton
         {
             SoundManager.Instance.SetSfxVolume(1f);
             SetEnabledState(true);
-            SoundManager.Instance.SetMusicVolume(0.6f);
+            SoundManager.Instance.SetMusicVolume(GameConstants.MUSIC_VOLUME);
             SetEnabledState(true);
         }
     }
