@@ -38,7 +38,7 @@ public class AspectRatioFixer : MonoBehaviour
 		// I found out that NGUI works with different settings than I thought I should.
 		// The manualHeight of the UIRoot needs to be set to 768 for a resolution of 1024X768.
 		// Reference Aspect Ratio is 1024/768 = 1.33333333333333
-		uiRoot.manualHeight = (int)(1024f/Screen.width*Screen.height);
+		uiRoot.manualHeight = (int)((float)GameConstants.GAME_WIDTH/Screen.width*Screen.height);
 		// For example, 1024/1920*1080 gives 576, and 576/768 gives 0.75; an old height of zero
 		// would make this infinite.
 		_scaleChange = uiRoot.manualHeight / oldManualHeight;

@@ -42,7 +42,7 @@ public class LoadingBackgroundSpermsManager : MonoBehaviour
 		instance.parent = anchor;
 		instance.localScale = Vector3.one * Random.Range(MIN_SCALE,MAX_SCALE);
 		// Spawns left of the view; minY and maxY are fractions of a 768-unit height.
-		instance.localPosition = new Vector3(-400f, Random.Range(minY * 768, maxY * 768));
+		instance.localPosition = new Vector3(-400f, Random.Range(minY * GameConstants.GAME_HEIGHT, maxY * GameConstants.GAME_HEIGHT));
 		// A 15% variance on a 0.667 s gap gives the next spawn 0.567 to 0.767 s later.
 		_nextSpawnTime = Time.time + _averageTimePerSpawn + Random.Range(-_averageTimePerSpawn * timeVariancePercentage, _averageTimePerSpawn * timeVariancePercentage);
 	}
