@@ -6,7 +6,7 @@ public class CompetitionInfoButton : MonoBehaviour
 
     private void OnClick()
     {
-        // The strings look like localization keys rather than display text.
+        // Localization keys of the competition rules' title and text.
         commonInfoDialog.SetTitleAndText("competitionRules.title", "competitionRules.text", UIWidget.Pivot.TopLeft, null);
         commonInfoDialog.Show();
     }
