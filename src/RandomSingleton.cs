@@ -46,6 +46,3 @@ public class RandomSingleton
         return min + (max - min) * NextFloat();
     }
 }
-
-// HorizontalMovementAccordingToScale imports this namespace; RandomSingleton stays global for its other callers.
-namespace AssemblyCSharp.Utils { }
