@@ -184,7 +184,7 @@ public class AchievementsManager : MonoBehaviour
                 // empty when the player is not logged in.
                 if (_unlockedAchievementsInJustPlayedGame.Count > 0)
                 {
-                    _unlockedAchievementPopup = Instantiate(unlockedAchievementPopupPrefab) as UnlockedAchievementPopup;
+                    _unlockedAchievementPopup = Instantiate(unlockedAchievementPopupPrefab);
                     Transform popupTransform = _unlockedAchievementPopup.transform;
                     Vector3 prefabLocalScale = popupTransform.localScale;
                     popupTransform.parent = popupAnchor;

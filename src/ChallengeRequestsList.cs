@@ -62,7 +62,7 @@ public class ChallengeRequestList : ListBase
         RequestInfo challengeRequestInfo = new RequestInfo();
         challengeRequestInfo.senderName = "Avatar " + index;
         challengeRequestInfo.data = "{ score : " + Random.Range(100, 500) + " }";
-        ChallengeRequestItem challengeRequestItem = (ChallengeRequestItem)Instantiate(challengeRequestItemPrefab);
+        ChallengeRequestItem challengeRequestItem = Instantiate(challengeRequestItemPrefab);
         challengeRequestItem.SetData(challengeRequestInfo);
         return challengeRequestItem.transform;
     }
@@ -79,7 +79,7 @@ public class ChallengeRequestList : ListBase
         int row = 0;
         foreach (RequestInfo requestInfo in FacebookHelper.Instance.lastReceivedRequests.challengeRequests)
         {
-            ChallengeRequestItem challengeRequestItem = (ChallengeRequestItem)Instantiate(challengeRequestItemPrefab);
+            ChallengeRequestItem challengeRequestItem = Instantiate(challengeRequestItemPrefab);
             challengeRequestItem.SetData(requestInfo);
             PlaceItem(challengeRequestItem.transform, row);
             row++;

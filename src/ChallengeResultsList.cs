@@ -95,7 +95,7 @@ public class ChallengeResultsList : ListBase
         ChallengeResultUIData crd = new ChallengeResultUIData();
         crd.otherScore = Random.Range(100, 500);
         crd.playerScore = Random.Range(100, 500);
-        ChallengeResultItem challengeResultItem = (ChallengeResultItem)Instantiate(challengeResultItemPrefab);
+        ChallengeResultItem challengeResultItem = Instantiate(challengeResultItemPrefab);
         challengeResultItem.SetData(crd);
         return challengeResultItem.transform;
     }
@@ -120,7 +120,7 @@ public class ChallengeResultsList : ListBase
             if (c.WasChallengeDeclined()) continue;
             
             ChallengeResultUIData crd = new ChallengeResultUIData(c);
-            ChallengeResultItem challengeResultItem = (ChallengeResultItem)Instantiate(challengeResultItemPrefab);
+            ChallengeResultItem challengeResultItem = Instantiate(challengeResultItemPrefab);
             challengeResultItem.SetData(crd);
             Transform itemTransform = challengeResultItem.transform;
             PlaceItem(itemTransform, row++);

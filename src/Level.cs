@@ -50,7 +50,7 @@ public class Level : MonoBehaviour
         // less left.
         if (timeLeft <= timeLeftWhenToSpawnLevelEnd)
         {
-            Transform levelEnd = (Transform)Instantiate(levelEndPrefab);
+            Transform levelEnd = Instantiate(levelEndPrefab);
             levelEnd.parent = levelEndAnchor;
             levelEnd.localScale = levelEndPrefab.localScale;
             levelEnd.localPosition = new Vector3(levelEndSpawnX, 0);

@@ -14,7 +14,7 @@ public class LifeMessagesList : ListBase
         {
             RequestInfo lifeRequestInfo = new RequestInfo();
             lifeRequestInfo.senderName = "Avatar " + index;
-            LifeRequestItem lifeRequestItem = (LifeRequestItem)Instantiate(lifeRequestItemPrefab);
+            LifeRequestItem lifeRequestItem = Instantiate(lifeRequestItemPrefab);
             lifeRequestItem.SetData(lifeRequestInfo);
             return lifeRequestItem.transform;
         }
@@ -22,7 +22,7 @@ public class LifeMessagesList : ListBase
         {
             RequestInfo lifeGivenInfo = new RequestInfo();
             lifeGivenInfo.senderName = "Avatar " + index;
-            LifeGivenItem lifeGivenItem = (LifeGivenItem)Instantiate(lifeGivenItemPrefab);
+            LifeGivenItem lifeGivenItem = Instantiate(lifeGivenItemPrefab);
             lifeGivenItem.SetData(lifeGivenInfo);
             return lifeGivenItem.transform;
         }
@@ -42,7 +42,7 @@ public class LifeMessagesList : ListBase
         int row = 0;
         foreach (RequestInfo requestInfo in FacebookHelper.Instance.lastReceivedRequests.lifeDemandRequests)
         {
-            LifeRequestItem lifeRequestItem = (LifeRequestItem)Instantiate(lifeRequestItemPrefab);
+            LifeRequestItem lifeRequestItem = Instantiate(lifeRequestItemPrefab);
             lifeRequestItem.SetData(requestInfo);
             PlaceItem(lifeRequestItem.transform, row);
             row++;
@@ -51,7 +51,7 @@ public class LifeMessagesList : ListBase
         // row carries on from the first loop, so received lives sit below the requests.
         foreach (RequestInfo respondInfo in FacebookHelper.Instance.lastReceivedRequests.lifeRequests)
         {
-            LifeGivenItem lifeGivenItem = (LifeGivenItem)Instantiate(lifeGivenItemPrefab);
+            LifeGivenItem lifeGivenItem = Instantiate(lifeGivenItemPrefab);
             lifeGivenItem.SetData(respondInfo);
             PlaceItem(lifeGivenItem.transform, row);
             row++;

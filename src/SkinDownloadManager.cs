@@ -358,7 +358,7 @@ public class SkinDownloadManager : MonoBehaviour
 
         // Replaces the active object named "Scenery".
         Destroy(GameObject.Find("Scenery"));
-        GameObject scenery = Instantiate(sceneryPrefab) as GameObject; 
+        GameObject scenery = Instantiate(sceneryPrefab); 
         // Renamed so that the next skin's Find locates this clone.
         scenery.name = "Scenery";
         scenery.SetActive(true);
