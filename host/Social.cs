@@ -131,7 +131,8 @@ namespace Host
             return Kit.Add<PoolObject>(avatar);
         }
 
-        // A list screen: its title, the rows' anchor, the empty-list label and the way back to the main menu.
+        // A list screen: its title, the rows' anchor, the empty-list label and the way back to the main menu. The list sits
+        // on the rows' element, so that it rebuilds them each time that element is turned on at the screen's show.
         private static ScreenBase List<T>(string name, string caption, string empty, string back, System.Action<T> setup) where T : ListBase
         {
             ScreenBase screen = Menus.Screen<ScreenBase>(name, -20);
@@ -141,7 +142,7 @@ namespace Host
             Transform items = Kit.Node(panel, "Rows").transform;
             GameObject emptyLabel = Kit.Label(panel, "Empty", empty).gameObject;
             Transition(Kit.Element(t, "Bottom", 0, -330).transform, back, "Back", -380, 0, MenuManager.MenuTransition.Back);
-            Kit.Add<T>(screen.gameObject, l =>
+            Kit.Add<T>(panel.gameObject, l =>
             {
                 l.itemsAnchor = items;
                 l.listEmptyLabel = emptyLabel;

@@ -161,7 +161,7 @@ public class FacebookHelper : MonoBehaviour
             MessageCenter.Instance.SendChallenge(0, 1000, challengeId,
                                                  Localization.instance.Get("challenge.facebookRequest.title"),
                                                  Localization.instance.Get("challenge.facebookRequest.message"),
-                                                 null
+                                                 (bool isSuccessful) => AVDebug.Log("Sent dummy challenge: " + isSuccessful)
                                                  );
         }
     }

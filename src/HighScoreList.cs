@@ -340,8 +340,6 @@ public class HighScoreList : MonoBehaviour
 		}
 		
 		progressIndicator.Hide();
-		UIUtils.EnableWidgets(buttonGlobal, true);
-		UIUtils.EnableWidgets(buttonFacebook, true);
 		if(success)
 		{		
 			// Combined results are turned into plain Score entries, overall score and rank, so
@@ -373,8 +371,8 @@ public class HighScoreList : MonoBehaviour
 		}
 		
 		progressIndicator.Hide();
-		// Switch buttons disabled in SwitchTo*ListView are re-enabled once results arrive, even if
-		// loading failed.
+		// Switch buttons disabled in SwitchTo*ListView are re-enabled only here, once results
+		// arrive, even if loading failed.
 		UIUtils.EnableWidgets(buttonGlobal, true);
 		UIUtils.EnableWidgets(buttonFacebook, true);
 		if(success)

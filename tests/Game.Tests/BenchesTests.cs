@@ -66,6 +66,9 @@ namespace Game.Tests
             Assert.Contains("[button] Reset Lives", shown);
             s.Type("gui Email Last Exception", "wait 0.1");
             Assert.Contains("OpenURL mailto:", Run.Log());
+            // Not logged in, the dummy challenge's failure is reported, not thrown.
+            Assert.DoesNotContain("error", s.Type("gui Send Dummy Challenge", "wait 1"));
+            Assert.Contains("Error: Failed Registering Challenge", Run.Log());
             s.Stop();
         }
 

@@ -75,7 +75,8 @@ namespace Game.Tests
             Assert.Contains("\"All levels - World scores\"", world);
             Assert.Contains("\"Ben Carter\"\n  \"#1\"\n  \"9,000\"", world);
             Assert.DoesNotContain("Clara Diaz", world);
-            Assert.Contains("<tap ButtonFriendsScores>", world);
+            // The combined board loads no friends' scores, so it keeps its switch off.
+            Assert.Contains("(ButtonFriendsScores)", world);
 
             // A row reused before its last player's picture came shows the new player's picture.
             ScoreAvatar row = UnityEngine.Object.FindObjectsOfType(typeof(ScoreAvatar)).OfType<ScoreAvatar>().First(a => a.playerName.text == "Ben Carter");
@@ -134,6 +135,9 @@ namespace Game.Tests
             anna.Type("wait 10");
             Assert.Contains("\"Life bank\" \"1\"", anna.Show());
             anna.Type("tap ButtonLifeBank", "wait 1");
+            Assert.Contains("\"Ben Carter asks you for a life.\"", anna.Show());
+            // Opened again, the bank lists its rows again.
+            anna.Type("tap ButtonLifeBankBack", "wait 1", "tap ButtonLifeBank", "wait 1");
             Assert.Contains("\"Ben Carter asks you for a life.\"", anna.Show());
             anna.Type("tap ButtonLife", "wait 2");
             string sent = anna.Show();
