@@ -29,6 +29,7 @@ namespace Host
             Directory.CreateDirectory(root);
             PlayerLoop.Reset();
             Pool.ClearAllPools();
+            GoogleIABManager.Reset();
             Prime31.SocialGraph.FilePath = Path.Combine(root, "facebook-graph.json");
             Application.persistentDataPath = Path.Combine(root, "player-" + Prime31.SocialGraph.UserId);
             Directory.CreateDirectory(Application.persistentDataPath);
