@@ -25,7 +25,7 @@ public class Obstacle : Collidable, ILevelEditorGameEntity {
 	void CustomFixedUpdate () 
 	{
 		// Once past x 1024 the obstacle goes back to the pool.
-		if (transform.localPosition.x > 1024)
+		if (transform.localPosition.x > GameConstants.GAME_WIDTH)
 		{
 			_poolObject.Despawn();
 		}

@@ -44,7 +44,7 @@ public abstract class Pickup : CompareXMonoBehaviour, ILevelEditorGameEntity
 			GetComponent<Collider>().enabled = false;
 		}
 		
-		if (transform.localPosition.x > 1024)
+		if (transform.localPosition.x > GameConstants.GAME_WIDTH)
 		{
 			_poolObject.Despawn();
 		}
